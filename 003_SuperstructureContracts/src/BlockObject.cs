@@ -8,9 +8,9 @@ public static class BlockObject
     /// output only.
     /// </summary>
     public static readonly PassThrough<BlockSpec> Table = new(
-        table: "Block",
-        nicks: Nicknames.Of("Block"),
-        summary: "Create or edit a block: line members, surface members, framings and blocks grouped as one. Moved, rotated, mirrored or arrayed copies stay linked; a scaled copy is detached.",
+        name: "Block",
+        nickname: Nicknames.Of("Block"),
+        description: "Create or edit a block: line members, surface members, framings and blocks grouped as one. Moved, rotated, mirrored or arrayed copies stay linked; a scaled copy is detached.",
         create: () => new BlockSpec("", []),
         fields:
         [
@@ -21,7 +21,7 @@ public static class BlockObject
             new("Name", "N", "Name of the block, shared by its copies. Default: \"Block n\"",
                 FieldKind.Text,
                 b => b.Name,
-                (b, v) => { var w = b with { }; string? t = FieldValues.Text(v).Trim(); w.Name = t is { Length: > 0 } ? t : null; return w; }),
+                (b, v) => { string? t = FieldValues.Text(v).Trim(); return b with { Name = t is { Length: > 0 } ? t : null }; }),
             new("Detached", "Dt", "True when the block no longer follows its copies",
                 FieldKind.Boolean,
                 b => b.Detached,

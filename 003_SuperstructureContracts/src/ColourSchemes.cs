@@ -336,7 +336,7 @@ public static class ColourSchemes
 
         // Primary is a mono scheme on the app's primary colour, ThemeMonoBase.
         new(Name: "Primary", Kind: SchemeKind.Mono, Stops: Array.Empty<PaletteStop>(),
-            Id: Guid.Parse("6e935090-bd8a-4d81-8694-926e576de09c")) { ThemeMono = true },
+            Component: Guid.Parse("6e935090-bd8a-4d81-8694-926e576de09c")) { ThemeMono = true },
 
         // Signed: orange below zero, the app's blue above, neutral on zero.
         new("Signed", SchemeKind.Diverging, Array.Empty<PaletteStop>(), Guid.Parse("abea8a80-4b8c-4208-bfd5-0e3430ef0749"))

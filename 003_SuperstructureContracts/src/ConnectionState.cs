@@ -75,7 +75,7 @@ public sealed record ConnectionState(
 }
 
 /// <summary>What a request to load the model produced.</summary>
-public sealed record PullReport(string Tick, bool Changed, string Error)
+public sealed record PullReport(string Tick, bool Changed, string? Error = null)
 {
     /// <summary>
     /// Error is what marks the failure, so passing null here would make Pulled report true for a
@@ -102,7 +102,7 @@ public sealed record LatestReport(ModelVersion Main, bool Changed, string Error)
 }
 
 /// <summary>What a request to push the model produced.</summary>
-public sealed record SaveReport(string Where, int Commands, string Error)
+public sealed record SaveReport(string Where, int Commands, string? Error = null)
 {
     /// <summary>
     /// As with pulls, a null error would make Saved true, here with zero commands and no location.

@@ -327,6 +327,17 @@ public sealed partial class ElementCurve
     /// <summary>Evaluates a Bernstein polynomial (a Bézier curve, or one-dimensional control values) over control points <paramref name="p"/> at parameter <paramref name="t"/></summary>
     public static Vec3d Bezier(IReadOnlyList<Vec3d> p, double t) => p is Vec3d[] one ? Bezier(one.AsSpan(), t) : Bezier(p.ToArray().AsSpan(), t);
 
+    /// <summary>The same evaluation by de Casteljau's steps; an empty polygon gives zero</summary>
+    public static Vec3d Bezier(ReadOnlySpan<Vec3d> p, double t)
+    {
+        if (p.Length == 0) return Vec3d.Zero;
+        Vec3d[] w = p.ToArray();
+        for (int n = w.Length - 1; n > 0; n--)
+            for (int k = 0; k < n; k++)
+                w[k] = w[k] * (1 - t) + w[k + 1] * t;
+        return w[0];
+    }
+
     /// <summary>The same polynomial raised to <paramref name="degree"/>; an empty polygon gives zero control points</summary>
     public static Vec3d[] Elevate(IReadOnlyList<Vec3d> p, int degree)
     {

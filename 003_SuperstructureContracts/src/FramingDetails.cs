@@ -28,9 +28,9 @@ public sealed record FramingDetails
     public bool EdgeBeams { get; init; }
 
     /// <summary>
-    /// FlangeBeam unless set; Describe does not mention it.
+    /// Beam unless set; Describe does not mention it.
     /// </summary>
-    public MemberKind Type { get; init; } = MemberKind.FlangeBeam;
+    public MemberKind Type { get; init; } = MemberKind.Beam;
 
     /// <summary>Releases of the framing members; <see cref="MemberReleases.Fixed"/> (no releases)
     /// by default. A precast panel plan releases the members against rotation about their own

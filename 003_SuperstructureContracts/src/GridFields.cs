@@ -149,7 +149,7 @@ public static class GridSeriesObject
         Module("Module y", "My", "y", s => s.ModuleYMm, (s, mm) => s with { ModuleYMm = mm }),
         Subdivisions("Subdivisions y", "Sy", "local y (rays, on a radial series)", s => s.SubdivisionsY,
             (s, n) => s with { SubdivisionsY = n }),
-        ModellingFields.Name("Name of the series. Default: \"Grid n\"", s => s.Name, (s, n) => s with { Name = n }))
+        ModellingFields.Name<GridSeriesSpec>("Name of the series. Default: \"Grid n\"", s => s.Name, (s, n) => s with { Name = n }))
     {
         // Finish is applied after the fields are set, so its warnings concern the series as a
         // whole.

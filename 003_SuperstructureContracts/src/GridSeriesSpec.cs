@@ -104,7 +104,7 @@ public sealed record GridlineSpec(string Key)
     public string? Label { get; init; }
 
     /// <summary>Which patterns the unset position falls back on.</summary>
-    public required GridSeriesSpec Series { get; init; }
+    public GridSeriesSpec? Series { get; init; }
 
     /// <summary>The position in the app's terms: metres, or degrees when angular.</summary>
     [JsonIgnore]

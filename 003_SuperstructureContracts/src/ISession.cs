@@ -87,7 +87,7 @@ public interface ISession : IDisposable
     Task<LatestReport> Latest(ModelTarget source, string? unit = null);
 
     /// <summary>Save the current model back to the open version's file.</summary>
-    Task<SaveReport> Save(ModelVersion version, string name);
+    Task<SaveReport> Save(ModelVersion version, string? name = null);
 
     /// <summary>Save the open version to a new file, leaving the recorded one intact.</summary>
     Task<SaveReport> SaveAs(ModelVersion version, string path);

@@ -17,7 +17,7 @@ public static class LineMemberObject
         name: "Line member",
         nickname: Nicknames.Of("Line member"),
         description: "Create or edit a line member: a beam, column or brace from a line, polyline or arc.",
-        initial: () => new MemberSpec("", [], MemberShape.Straight, MemberKind.Beam, null) { TypeAuto = true },
+        create: () => new MemberSpec("", [], MemberShape.Straight, MemberKind.Beam, null) { TypeAuto = true },
         fields:
         [
             new("Curve", "C",

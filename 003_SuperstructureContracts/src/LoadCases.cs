@@ -1,4 +1,3 @@
-using Inputs.Fields;
 
 namespace Superstructure.Contracts;
 

@@ -211,7 +211,7 @@ public static class LoadMark
     }
 
     static List<(double Start, double End)> Fractions(MemberSpec m)
-        => LineGeometry.RowFractions(m).Select(f => (f.Start, f.End)).ToList();
+        => LineGeometry.RowFractions(m).Select(f => (f.A, f.B)).ToList();
 
     /// <summary>A member's own axis, the perpendicular its local Z makes with it, and its local Z.</summary>
     static (Vec3d X, Vec3d Y, Vec3d Z) Axes(MemberRow row)
@@ -390,7 +390,7 @@ public static class LoadMark
     public static (Vec3d[] Vertices, int[] Indices, Vec3d Normal)? Sheet(LoadGlyph g)
     {
         if (g.Shape != LoadShape.Area) return null;
-        var (vertices, indices, normal) = Polygons.Planar(g.At);
+        var (vertices, indices, normal) = Polygons.Planar(g.At, []);
         return indices.Length > 0 ? (vertices, indices, normal) : null;
     }
 
@@ -513,7 +513,7 @@ public static class LoadMark
         };
         // Labels always adds at least one place for every shown glyph, so Max has values to work
         // on.
-        return new DiagramDrawing(new[] { polyline }, new ShownUnit(s.UnitOf(UnitOf(first)), 1), labels.Max(Math.Abs));
+        return new DiagramDrawing(new[] { polyline }, new ShownUnit(s.UnitOf(UnitOf(first)), 1), labels.Max(Math.Abs), 1, 0);
     }
 
     /// <summary>Two perpendiculars to a direction, and to each other.</summary>

@@ -67,4 +67,4 @@ public sealed record LoadStanding(string Tick, IReadOnlyList<CaseStanding> Cases
 /// <summary>
 /// Where along a member the displayed results are taken.
 /// </summary>
-public readonly record struct MemberStation(double X, int Piece, double T, bool Right);
+public readonly record struct MemberStation(double X, int Piece, double T, bool Right = false);

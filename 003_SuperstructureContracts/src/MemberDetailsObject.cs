@@ -24,7 +24,7 @@ public static class MemberDetailsObject
         name: "Member details",
         nickname: Nicknames.Of("Member details"),
         description: "Create or edit a member's details: type, rotation, offset, label and the rest.",
-        initial: () => new(null, 0, default, null),
+        create: () => new(null, 0, default, null),
         fields:
         [
             new("Type", Nicknames.Of("Type"),

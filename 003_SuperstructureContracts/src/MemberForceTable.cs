@@ -117,7 +117,7 @@ namespace Superstructure.Contracts
                 // The end rows replace the member's entry; the governor array is all nulls, so
                 // Branches writes "" for each of its names.
                 _byMember[member] = ends.Select(e => (
-                    e.End, e.Forces, new string[Actions.Length])).ToList();
+                    e.Item1, e.Item2, new string[Actions.Length])).ToList();
             }
         }
 

@@ -72,8 +72,8 @@ public static class MemberFunctions
         // A parameter that sits on a seam, within Same, belongs to the next interval only when the
         // station is taken from the right.
         while (i + 1 < piece.Intervals && (s.Right
-            ? s.T >= piece.Interval(i).End - Same
-            : s.T > piece.Interval(i).End + Same))
+            ? s.T >= piece.Interval(i).To - Same
+            : s.T > piece.Interval(i).To + Same))
             i++;
         return i;
     }
@@ -131,7 +131,7 @@ public static class MemberFunctions
         var start = 0.0;
         var output = new List<MemberStation>();
         // The first end is taken from the right, so its value is read from the start of piece 0.
-        output.Add(new(0, 0, 0, right: true));
+        output.Add(new(0, 0, 0, Right: true));
         for (var p = 0; p < lengths.Count; p++)
         {
             var seams = new List<double>();
@@ -151,7 +151,7 @@ public static class MemberFunctions
                 var piece = action[p];
                 for (var j = 0; j < piece.Intervals; j++)
                 {
-                    var end = piece.Interval(j).End;
+                    var end = piece.Interval(j).To;
                     if (j + 1 < piece.Intervals)
                         seams.Add(end);
                     var ends = ResultDiagrams.SideSwaps(piece, j, side);
@@ -189,7 +189,7 @@ public static class MemberFunctions
             {
                 // Where the member's next piece starts: one position, two stations.
                 var ahead = new MemberStation(joint, p, 1.0);
-                var beyond = new MemberStation(joint, p + 1, 0.0, right: true);
+                var beyond = new MemberStation(joint, p + 1, 0.0, Right: true);
                 output.Add(ahead);
                 // The next piece's start is added only where some action's value differs across
                 // the joint.
@@ -270,7 +270,7 @@ public static class MemberFunctions
         {
             // Values at every station; a piece without a field counts as zero.
             var value = robust.Select(s => At(action, s, side) ?? 0).ToArray();
-            if (show == ValueShow.Extremes)
+            if (show == ValueShow.Peaks)
             {
                 int hi = 0, lo = 0;
                 for (var i = 1; i < value.Length; i++)

@@ -86,7 +86,7 @@ public sealed record RestraintRelease(Dof Ux, Dof Uy, Dof Uz, Dof Rx, Dof Ry, Do
 
     /// <summary>A member's remembered releases, lifted to the shape a joint uses.</summary>
     public static RestraintRelease Of(Releases r) =>
-        Of([r.X, r.Y, r.Z, r.XX, r.YY, r.ZZ]
+        Of(new[] { r.X, r.Y, r.Z, r.XX, r.YY, r.ZZ }
             .Select(on => new Dof(on, 0))
             .ToList());
 

@@ -13,7 +13,7 @@ public static class RestraintReleaseObject
         nickname: Nicknames.Of("Restraint/release"),
         description: "Create or edit a restraint or release: six directions, each true, false or a spring. " +
             "A support is restrained where it is true, a member's end released.",
-        initial: () => RestraintRelease.None,
+        create: () => RestraintRelease.None,
         fields:
         [
             Direction(0, "Movement along x", Quantity.ForcePerLength),

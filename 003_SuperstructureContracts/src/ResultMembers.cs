@@ -15,7 +15,7 @@ public static class ResultMembers
     public static IEnumerable<string> Ids(MemberSpec m, Guid ns) =>
         m.AppId is { } id
             ? [id]
-            : LineGeometry.RowFractions(m).Select(f => Binding.DeriveHex(ns, f.Id));
+            : LineGeometry.RowFractions(m).Select(f => Binding.DeriveHex(ns, f.Key));
 
     /// <summary>
     /// An explicit app id wins; otherwise the id is derived from the namespace and the surface key,
@@ -43,5 +43,5 @@ public static class ResultMembers
     // Id → fractions along the spec, a whole member's single row spanning it.
     public static List<(string Id, double T0, double T1)> Rows(MemberSpec m, Guid ns) =>
         m.AppId is { } id ? [(id, 0.0, 1.0)]
-        : LineGeometry.RowFractions(m).Select(f => (Binding.DeriveHex(ns, f.Id), f.T0, f.T1)).ToList();
+        : LineGeometry.RowFractions(m).Select(f => (Binding.DeriveHex(ns, f.Key), f.A, f.B)).ToList();
 }

@@ -48,9 +48,6 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
         return names;
     }
 
-    /// <summary>What one case list's choice asks for, resolved against the model's results â€” the one verdict the viewer's selectors and a host (MCP) share, so grammar and wording never drift between them. A writer fills its selectors from this, copying nothing; a host speaks <see cref="Message"/> or <see cref="Warning"/>.</summary>
-    public sealed record SelectorPick(IReadOnlyList<ResultCaseChoice> Choices, IReadOnlyList<string> Labels, string? Message, string? Warning);
-
     /// <summary>What one case list's item means â€” the one grammar every host follows. <paramref name="kind"/> is the list; <paramref name="item"/> is the spelled item (null/empty = the default).</summary>
     public static SelectorPick Pick(IReadOnlyList<CaseInfo> cases, ResultKind kind, string? item, EnvelopeReduction side)
     {
@@ -68,7 +65,7 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
         // The load-case list: an empty item (and an old â€œall overlaidâ€) shows every case, an item names one.
         if (kind == ResultKind.Case && (t.Length == 0 || Is(t, All, "all overlaid")))
         {
-            // The verdict goes out as a Warning, not a Message, so a host keeps the choice and
+            // The verdict goes out as a Note, not a Warning, so a host keeps the choice and
             // shows it again once the list arrives.
             if (!Listed(cases)) return new(none, [], null, NotListed);     // shown on the next host change â€” never a rejection
             var loadCases = List(cases, kind);
@@ -106,7 +103,7 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
             if (index < 0) index = IndexOf(list, c => c.Name.Contains(t, StringComparison.OrdinalIgnoreCase));
             if (index < 0) return new(none, [], $"No {ListName(kind, singular: true)} named \"{t}\". Known: {string.Join(", ", list.Select(c => c.Name))}.", null);
         }
-        // A side other than Worst is kept as a Warning, not a rejection, because one combination
+        // A side other than Worst is kept as a Note, not a rejection, because one combination
         // has no two ends to pick from.
         string? note = side != EnvelopeReduction.Worst ? "Side applies to the envelope only; one combination has one value at each point." : null;
         return new(

@@ -91,3 +91,6 @@ public static class RibbonPlaces
         return all;
     }
 }
+
+/// <summary>A ribbon section, and whether the entry takes a large button.</summary>
+public readonly record struct RibbonPlace(int Section, bool Large = false);

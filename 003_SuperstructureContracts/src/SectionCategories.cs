@@ -9,8 +9,8 @@ public static class SectionCategories
     /// Whether <paramref name="c"/> is one of the surface categories.
     /// </summary>
     public static bool IsSurface(SectionCategory c) => c is SectionCategory.Plate
-        or SectionCategory.Curve
-        or SectionCategory.Membrane;
+        or SectionCategory.Slab
+        or SectionCategory.Wall;
 
     /// <summary>
     /// Whether a section is a surface: of a surface category, or of an unspecified one with a

@@ -12,12 +12,12 @@ public sealed record SectionEdge(
     double StartX,
     double StartY,
     bool Arc,
-    double CentreX,
-    double CentreY,
-    double Rx,
-    double Ry,
-    double T0,
-    double T1);
+    double CentreX = 0,
+    double CentreY = 0,
+    double Rx = 0,
+    double Ry = 0,
+    double T0 = 0,
+    double T1 = 0);
 
 /// <summary>
 /// An outline: the outer edges — anticlockwise — and the openings' edges, each

@@ -111,17 +111,17 @@ public static class SectionPropertyOutputs
         // A surface is asked by its thickness alone, even if it also carries a profile or a
         // designation.
         if (s.IsSurface)
-            return new(Profile: null, Size: null, ThicknessMm: s.ThicknessMm);
+            return new(Profile: null, Catalogue: null, ThicknessMm: s.ThicknessMm);
 
         // A catalogue size with its catalogue set is asked as it is, and so is a profile spelled out
         // by its dimensions; a size named only by its label has to be looked up in the catalogue.
         if (s.Profile is { Shape: ProfileShape.Catalogue, Size: { Catalog: > 0 } headed })
-            return new(Profile: null, Size: headed, ThicknessMm: 0);
+            return new(Profile: null, Catalogue: headed, ThicknessMm: 0);
 
         // Only the case of a catalogue profile whose size has no catalogue set, or has no size at
         // all, gets past this point.
         if (s.Profile is { Shape: not ProfileShape.Catalogue })
-            return new(Profile: s.Profile, Size: null, ThicknessMm: 0);
+            return new(Profile: s.Profile, Catalogue: null, ThicknessMm: 0);
 
         // The profile's size label is tried before the section's designation. A catalogue profile
         // with no size and no designation falls through to "no profile".
@@ -132,7 +132,7 @@ public static class SectionPropertyOutputs
             CatalogueSize? size = Catalogue.Size(tables, label);
 
             if (size is not null)
-                return new(Profile: null, Size: size, ThicknessMm: 0);
+                return new(Profile: null, Catalogue: size, ThicknessMm: 0);
 
             // Either the app has no catalogue at hand, or it never heard of the size. Two different
             // answers, so the component says which.

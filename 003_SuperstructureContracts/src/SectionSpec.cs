@@ -8,11 +8,11 @@ namespace Superstructure.Contracts;
 /// <see cref="ThicknessMm"/> is a surface's, the thickness the engineer gave a plate or a
 /// wall; 0 on a member, whose thickness the profile carries.
 public sealed record SectionSpec(
-    string Key,
-    string Designation,
-    ProfileSpec Profile,
-    MaterialSpec Material,
-    SectionCategory Category,
+    string Key = "",
+    string? Designation = null,
+    ProfileSpec? Profile = null,
+    MaterialSpec? Material = null,
+    SectionCategory Category = SectionCategory.Beam,
     double ThicknessMm = 0)
 {
     /// <summary>Which version the values read off; null when they are the defaults.</summary>

@@ -85,7 +85,7 @@ public static class SectionSurfaces
         // Every span is raised to the highest degree so that all spans share one control-point
         // layout.
         int degree = spans.Max(s => s.Shape.Degree);
-        var along = new List<(Vec3d[] Rest, Vec3d[] Displacement, Vec3d[] Rotation)>(spans.Count);
+        var along = new List<(Vec3d[] RestPts, Vec3d[] Displacement, Vec3d[] Rotation)>(spans.Count);
         var knotsAlong = new List<double>();
         double length = 0d;
         foreach (var (element, shape, from, to) in spans)

@@ -8,7 +8,7 @@ namespace Superstructure.Contracts;
 // `<kind> envelope <side>`. Everything between the tools and the settings shows
 // and takes the choice through this one type, so the wire, the dropdown, and the
 // chat report share one spelling.
-public sealed record ResultCaseChoice(ResultKind Kind, int? Number, EnvelopeReduction Side)
+public sealed record ResultCaseChoice(ResultKind Kind, int? Number = null, EnvelopeReduction Side = EnvelopeReduction.Worst)
 {
     // "<kind> #2", "<kind> envelope", "<kind> envelope <side>".
     public string Text => Number is { } n
@@ -46,4 +46,4 @@ public sealed record ResultCaseChoice(ResultKind Kind, int? Number, EnvelopeRedu
 // The choices a selector resolved to, with their names and any warning or note
 // to pass on.
 public sealed record SelectorPick(IReadOnlyList<ResultCaseChoice> Choices,
-    IReadOnlyList<string> Names, string Warning, string Note);
+    IReadOnlyList<string> Names, string? Warning, string? Note);

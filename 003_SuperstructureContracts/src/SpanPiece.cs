@@ -1,5 +1,4 @@
 using System;
-using Superstructure.Contracts.Analysis;
 
 namespace Superstructure.Contracts;
 

@@ -87,7 +87,7 @@ public static class SurfaceFields
     /// field's own palette, or the arrays' palette where a range is given or the
     /// field has none.</summary>
     public static ColourMap Colours(
-        PlotSource source, IReadOnlyList<PaletteStop>? gradient, (float Lo, float Hi)? range)
+        PlotSource source, IReadOnlyList<PaletteStop>? gradient = null, (float Lo, float Hi)? range = null)
     {
         var field = source.Field;
         // A given range is used as it stands. Otherwise the field's minimum and maximum are

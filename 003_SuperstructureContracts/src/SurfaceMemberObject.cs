@@ -25,10 +25,10 @@ public static class SurfaceMemberObject
         out2 = out2 with { MeshSizeM = d.MeshSizeM, MeshMethod = d.MeshMethod };
         // An unset stability, span mode, span or span angle is written as its type's default
         // rather than left as it was, so each edit replaces all four.
-        out2.Stability = d.Stability.GetValueOrDefault();
-        out2.SpanMode = d.SpanMode.GetValueOrDefault();
-        out2.Span = d.Span.GetValueOrDefault();
-        out2.SpanAngleRad = d.SpanAngleRad.GetValueOrDefault();
+        out2 = out2 with { Stability = d.Stability.GetValueOrDefault(),
+        SpanMode = d.SpanMode.GetValueOrDefault(),
+        Span = d.Span.GetValueOrDefault(),
+        SpanAngleRad = d.SpanAngleRad.GetValueOrDefault() };
         // Cantilever is replaced by Auto after the plain copy above, so the order of these two
         // steps matters.
         if (d.SpanMode == SpanModeChoice.Cantilever)
@@ -36,7 +36,7 @@ public static class SurfaceMemberObject
             out2 = out2 with { SpanMode = SpanModeChoice.Auto };
             problems.Add("a surface member has no cantilever span mode (its deflection is measured against its supported edges); auto is used.");
         }
-        if (d.ReferencePoint is { } rp && rp != ReferencePointKind.LineMiddle)
+        if (d.ReferencePoint is { } rp && rp != ReferencePointKind.Centroid)
             problems.Add("a reference point is for line members only; left out.");
         if (d.PrecamberM is { } pc && pc != 0) problems.Add("a precamber is for line members only; left out.");
         // A type a surface can't take falls back to auto in the same way as no type at all, with a

@@ -1,5 +1,4 @@
 using System.Linq;
-using Superstructure.Cli;
 
 namespace Superstructure.Contracts;
 

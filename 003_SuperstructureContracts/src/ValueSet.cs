@@ -14,8 +14,8 @@ public sealed record ValueLabel(double Value, string Unit, TextPlane Plane) : IE
 }
 
 /// <summary>
-/// One facet's contour presentation-data: world positions, wire-unit values, and triangle indices 0-based into
-/// this record's own arrays; <see cref="Unit"/> is the wire unit.
+/// One facet's contour presentation-data: world positions, wire-unit values, and faces of four indices each (a
+/// repeated last index makes a triangle) 0-based into this record's own arrays; <see cref="Unit"/> is the wire unit.
 /// </summary>
 public sealed record ContourPart(string Member, float[] Positions, float[] Values, int[] Faces, string Unit);
 

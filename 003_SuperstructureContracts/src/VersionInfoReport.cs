@@ -10,5 +10,5 @@ public sealed record VersionInfoReport(
     IReadOnlyList<Collaborator> Collaborators,
     string Source,
     IReadOnlyList<string> Unread,
-    string Error
+    string? Error = null
 ) { public static VersionInfoReport Failed(string error) => new([], [], [], "", [], error); }

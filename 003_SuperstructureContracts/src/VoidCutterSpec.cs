@@ -21,7 +21,7 @@ public sealed record VoidCutterSpec(string Key)
     public Prism? Solid { get; init; }
 
     /// <summary>What the cut falls on: masses or surfaces.</summary>
-    public required VoidCuts Cuts { get; init; }
+    public VoidCuts Cuts { get; init; }
 
     /// <summary>
     /// Free label; it only shows up quoted in ToString, and is left out of the sentence when null.

@@ -13,10 +13,10 @@ public static class LineLoadObject
     private const string InSurfacesOnly = "a free line load";
 
     public static readonly PassThrough<LineLoadSpec> Table = new PassThrough<LineLoadSpec>(
-        Component: "Load", Category: Nicknames.Of("Load"),
-        Description: "Create or edit a line load: a distributed load along a line member, or a free one along a line, polyline or arc, which the app puts on the beam it lies along, else into the slabs and walls under it.",
-        New: () => new LineLoadSpec("", null, LoadCases.Default, Vec3d.Zero),
-        Fields:
+        name: "Load", nickname: Nicknames.Of("Load"),
+        description: "Create or edit a line load: a distributed load along a line member, or a free one along a line, polyline or arc, which the app puts on the beam it lies along, else into the slabs and walls under it.",
+        create: () => new LineLoadSpec("", null, LoadCases.Default, Vec3d.Zero),
+        fields:
         [
             LoadFields.Case<LineLoadSpec>(l => l.Case, (l, c) => l with { Case = c }),
             new PassField<LineLoadSpec>("Line member", Nicknames.Of("Line member"),
@@ -126,10 +126,10 @@ public static class LineLoadObject
 public static class MemberPointLoadObject
 {
     public static readonly PassThrough<MemberPointLoadSpec> Table = new PassThrough<MemberPointLoadSpec>(
-        Component: "Load", Category: Nicknames.Of("Load"),
-        Description: "Create or edit a member point load: a force at a point along a line member.",
-        New: () => new MemberPointLoadSpec("", null, LoadCases.Default, 0.5, Vec3d.Zero),
-        Fields:
+        name: "Load", nickname: Nicknames.Of("Load"),
+        description: "Create or edit a member point load: a force at a point along a line member.",
+        create: () => new MemberPointLoadSpec("", null, LoadCases.Default, 0.5, Vec3d.Zero),
+        fields:
         [
             LoadFields.Case<MemberPointLoadSpec>(l => l.Case, (l, c) => l with { Case = c }),
             LoadFields.LineMember<MemberPointLoadSpec>("a member point load", l => l.Member, (l, m) => l with { Member = m }),
@@ -185,10 +185,10 @@ public static class AreaLoadObject
     private const string FreeOnly = "is a free area load's; a load on a surface member acts against its normal. Left out.";
 
     public static readonly PassThrough<AreaLoadSpec> Table = new PassThrough<AreaLoadSpec>(
-        Component: "Load", Category: Nicknames.Of("Load"),
-        Description: "Create or edit an area load: a pressure on a surface, taken down to the members under it, or on a surface member.",
-        New: () => new AreaLoadSpec("", System.Array.Empty<Vec3d>(), LoadCases.Default, 0),
-        Fields:
+        name: "Load", nickname: Nicknames.Of("Load"),
+        description: "Create or edit an area load: a pressure on a surface, taken down to the members under it, or on a surface member.",
+        create: () => new AreaLoadSpec("", System.Array.Empty<Vec3d>(), LoadCases.Default, 0),
+        fields:
         [
             LoadFields.Case<AreaLoadSpec>(l => l.Case, (l, c) => l with { Case = c }),
             new PassField<AreaLoadSpec>("Surface", "S", "Planar surface or closed planar curve, for a free load; or a surface member, which the load is then attached to. Required", FieldKind.Object,
@@ -293,10 +293,10 @@ public static class GravityObject
     }
 
     public static readonly PassThrough<GravitySpec> Table = new PassThrough<GravitySpec>(
-        Component: "Load", Category: Nicknames.Of("Load"),
-        Description: "Create or edit gravity: the structure's own weight in a load case, by a factor. With a Gravity wired in, the model's self-weight is what Gravity gives and no more; with none, the model keeps its own Self weight case.",
-        New: () => new GravitySpec("", null, 1),
-        Fields:
+        name: "Load", nickname: Nicknames.Of("Load"),
+        description: "Create or edit gravity: the structure's own weight in a load case, by a factor. With a Gravity wired in, the model's self-weight is what Gravity gives and no more; with none, the model keeps its own Self weight case.",
+        create: () => new GravitySpec("", null, 1),
+        fields:
         [
             new PassField<GravitySpec>("Case", Nicknames.Of("Load case"),
                 "Load case the structure's own weight goes in: a self-weight or permanent case, or a name. Default: the model's own Self weight case", FieldKind.Object,
@@ -314,10 +314,10 @@ public static class GravityObject
 public static class SettlementObject
 {
     public static readonly PassThrough<SettlementSpec> Table = new PassThrough<SettlementSpec>(
-        Component: "Load", Category: Nicknames.Of("Load"),
-        Description: "Create or edit a settlement: an imposed displacement and rotation of a supported node.",
-        New: () => new SettlementSpec("", null, LoadCases.Default, Vec3d.Zero, Vec3d.Zero),
-        Fields:
+        name: "Load", nickname: Nicknames.Of("Load"),
+        description: "Create or edit a settlement: an imposed displacement and rotation of a supported node.",
+        create: () => new SettlementSpec("", null, LoadCases.Default, Vec3d.Zero, Vec3d.Zero),
+        fields:
         [
             LoadFields.Case<SettlementSpec>(l => l.Case, (l, c) => l with { Case = c }),
             LoadFields.Point<SettlementSpec>("settlement", l => l.Point, (l, p) => l with { Point = p }),
