@@ -15,8 +15,8 @@ public sealed record ContourColours(ColourMap Map, string Unit, Lazy<Mesh> Joine
     // The joined coloured surface.
     public Mesh Mesh => Joined.Value;
 
-    // The unit shown with the legend; a diverging axis shows none.
-    public string LegendUnit => Map.Axis is ColourAxis.Diverging ? "" : Unit;
+    // The unit shown with the legend; a utilisation (ratio) axis shows none.
+    public string LegendUnit => Map.Axis is ColourAxis.Utilisation ? "" : Unit;
 }
 
 // A plain mesh, its edges and the box around them.

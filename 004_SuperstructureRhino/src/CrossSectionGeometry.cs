@@ -134,7 +134,7 @@ public static class CrossSectionGeometry
         var plane = new Plane(new Point3d(e.CentreX / scale, e.CentreY / scale, 0), Vector3d.ZAxis);
         // Radii within 1e-12 count as a circle and stay an exact arc; otherwise an ellipse as
         // NURBS.
-        var curve = Math.Abs(e.Rx - e.Ry) <= 1e-12
+        Curve curve = Math.Abs(e.Rx - e.Ry) <= 1e-12
             ? new ArcCurve(new Circle(plane, e.Rx / scale)) // circle rings stay exact arcs
             : new Ellipse(plane, e.Rx / scale, e.Ry / scale).ToNurbsCurve();
         if (e.T1 < e.T0) curve.Reverse();

@@ -53,7 +53,7 @@ public static class MemberMeshes
     public static (SMesh? Mesh, SLine[] Lines) Solid(IReadOnlyList<SolidPiece> pieces, double scale)
     {
         // Sweeps are capped, so the solids are closed.
-        var line = SectionSweep.Undeformed(pieces, scale, capped: true);
+        var line = SectionSweep.Undeformed(pieces, scale);
         // When there are no faces, both the mesh and the edge lines are left empty.
         return line.Faces.Length == 0 ? (null, [])
         : (RhinoGeometry.BlockMesh(line.Rest, line.Faces, null, line.Normals), RhinoGeometry.Lines(line.Rest, line.Edges));

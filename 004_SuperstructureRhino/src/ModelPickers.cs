@@ -30,7 +30,7 @@ public static class ModelPickers
             // Waits out a session still connecting.
             for (int i = 0; i < 30 && !session.Connect(TimeSpan.FromSeconds(5)).Connected; i++)
                 Thread.Sleep(1000);
-            return factory.ListServerModels(identity);
+            return factory.ListServerModels(identity, "", TimeSpan.FromSeconds(20));
         }).ContinueWith(t =>
         {
             // A faulted listing is turned into an error list so the user sees a message instead of

@@ -72,10 +72,10 @@ public static class RhinoGeometry
         null => "no unit",
     };
 
-    public static V ToMetres(Point3d p, double scale) => new(p.X * scale, p.Y * scale, p.Z * scale);
-    public static V ToMetres(Vector3d v, double scale) => new(v.X * scale, v.Y * scale, v.Z * scale);
-    public static Point3d ToPoint(V m, double scale) => new(m.X / scale, m.Y / scale, m.Z / scale);
-    public static Vector3d ToVector(V m, double scale) => new(m.X / scale, m.Y / scale, m.Z / scale);
+    public static V ToMetres(this Point3d p, double scale) => new(p.X * scale, p.Y * scale, p.Z * scale);
+    public static V ToMetres(this Vector3d v, double scale) => new(v.X * scale, v.Y * scale, v.Z * scale);
+    public static Point3d ToPoint(this V m, double scale) => new(m.X / scale, m.Y / scale, m.Z / scale);
+    public static Vector3d ToVector(this V m, double scale) => new(m.X / scale, m.Y / scale, m.Z / scale);
 
     /// <summary>
     /// A line member's path: two points for a straight curve, the corners of a polyline, three for an arc - a
@@ -87,7 +87,7 @@ public static class RhinoGeometry
                                      bool strict = false)
     {
         note = null;
-        shape = MemberShape.Polyline;
+        shape = MemberShape.Straight;
         var tol = toleranceM / scale;
 
         // Lines are taken first so that two points come back even where the points are within the
@@ -140,7 +140,7 @@ public static class RhinoGeometry
     /// A line member's description back as Rhino's own geometry, for placing the solve's vertices - an arc
     /// member is a Rhino arc curve through its start, mid point and end.
     /// </summary>
-    public static Curve MemberCurve(MemberSpec m, double scale)
+    public static Curve MemberCurve(this MemberSpec m, double scale)
     {
         if (m.Vertices.Count < 2)
             return null;
@@ -213,7 +213,7 @@ public static class RhinoGeometry
             along  = xAxis * circle.Radius;
             across = Vector3d.CrossProduct(zAxis, xAxis) * circle.Radius;
         }
-        else if (curve.TryGetEllipse(out var ellipse, tol))
+        else if (curve.TryFitEllipse(out var ellipse, tol))
         {
             plane  = ellipse.Plane;
             along  = plane.XAxis * ellipse.Radius1;
@@ -239,7 +239,7 @@ public static class RhinoGeometry
     /// A surface's plate as Rhino's geometry: a planar Brep bounded by its closed outline and each opening -
     /// a ring as a polyline, or, where marked as an ellipse, as an ellipse - with holes where the openings are.
     /// </summary>
-    public static Brep SurfaceBrep(SurfaceSpec s, double scale)
+    public static Brep SurfaceBrep(this SurfaceSpec s, double scale)
     {
         var oriented = new List<Curve> { RingCurve(s.Vertices, s.Ellipse, scale) };
         oriented.AddRange(s.Openings.Select((o, i) =>
@@ -250,7 +250,7 @@ public static class RhinoGeometry
     }
 
     /// <summary>A Rhino transform read as an affine one, the translation taken into metres.</summary>
-    public static Affine ToAffine(Transform x, double scale) => new(
+    public static Affine ToAffine(this Transform x, double scale) => new(
         x.M00, x.M01, x.M02, x.M10, x.M11, x.M12, x.M20, x.M21, x.M22,
         new V(x.M03 * scale, x.M13 * scale, x.M23 * scale));
 
@@ -649,7 +649,7 @@ public static class RhinoGeometry
     /// Rendered geometry as one Rhino mesh, from flat xyz positions, four indices per face, and optionally
     /// one colour per vertex and xyz normals.
     /// </summary>
-    public static Mesh BlockMesh(float[] positions, int[] faces, int[] colours = null, float[] normals = null)
+    public static Mesh BlockMesh(this float[] positions, int[] faces, int[] colours = null, float[] normals = null)
     {
         // Normals must match positions float for float, one xyz normal per vertex.
         if (normals != null && normals.Length != positions.Length)
@@ -723,7 +723,7 @@ public static class RhinoGeometry
     }
 
     /// <summary>Edges as index pairs (2·edge, 2·edge+1) into a flat xyz array, as Rhino lines.</summary>
-    public static Line[] Lines(float[] positions, int[] edges)
+    public static Line[] Lines(this float[] positions, int[] edges)
     {
         var lines = new Line[edges.Length / 2];
         for (var i = 0; i < lines.Length; i++)
@@ -739,7 +739,7 @@ public static class RhinoGeometry
     }
 
     /// <summary>The axis-aligned box of a flat xyz array, or an empty box.</summary>
-    public static BoundingBox Box(float[] positions)
+    public static BoundingBox Box(this float[] positions)
     {
         if (positions.Length < 3)
             return BoundingBox.Empty;

@@ -34,7 +34,7 @@ public sealed class SurfaceContour
     // Asks for the surface results of one quantity of the model `id` is among, for the chosen case.
     public static void Ask(ResultAsker asker, ModelVersion handle, Guid id, string quantity, IReadOnlyList<string> ids, ResultCaseAsk chosen)
     {
-        asker.Want(handle, id, ResultWant.Surface, quantity, ids, chosen);
+        asker.Want(handle, id, ResultWant.SurfaceArrays, quantity, ids, chosen);
     }
 
     // The plot of one quantity over the model's surface members. Where the field cannot be read, or the model has no surface members,
@@ -51,7 +51,7 @@ public sealed class SurfaceContour
             // The fold note is still added when nothing is plotted, so the reader learns which
             // envelope was asked for.
             if (ResultCaseInput.FoldNote(chosen, info.Own) is { } omitted) { notes.Add(omitted); }
-            notes.Add(new ResultNote(missing.Warning ? ResultNoteLevel.Warning : ResultNoteLevel.Normal, "Not plotted", missing.Why));
+            notes.Add(new ResultNote(missing.Warning ? ResultNoteLevel.Warning : ResultNoteLevel.Remark, "Not plotted", missing.Why));
 
             return null;
         }

@@ -143,8 +143,8 @@ namespace Superstructure.Rhino
         {
             get
             {
-                var field = Field;
-                if (field != null) return new ContourPart(Reference.MemberId, field.RestPositions, field.Values, field.Block.Faces, field.Unit);
+                var f = Field;
+                if (f != null) return new ContourPart(Reference.MemberId, f.RestPositions, f.Values, f.Block.Faces, f.Unit);
                 var lines = LineFace;
                 if (lines != null) return new ContourPart(Reference.MemberId, lines.Positions, lines.Values, lines.Block.Faces, lines.Unit);
                 return null;
@@ -163,8 +163,8 @@ namespace Superstructure.Rhino
                 if (kept != null) return kept;
                 var undeformed = Plain();
                 if (undeformed != null) return undeformed;
-                var field = Field;
-                if (field != null) return RhinoGeometry.BlockMesh(field.RestPositions, field.Block.Faces);
+                var f = Field;
+                if (f != null) return RhinoGeometry.BlockMesh(f.RestPositions, f.Block.Faces);
                 var lines = LineFace;
                 return lines == null ? null : RhinoGeometry.BlockMesh(lines.Positions, lines.Block.Faces);
             }

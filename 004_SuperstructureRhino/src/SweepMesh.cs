@@ -22,7 +22,7 @@ public sealed class SweepMesh(SectionSweep sweep)
     public unsafe SMesh Moved(DeformedModel model, double scale, double metresPerUnit)
     {
         var n = Sweep.VertexCount;
-        return RhinoGeometry.BlockMesh(n, Sweep.Faces, null, weld: true, (v, normals) =>
+        return RhinoGeometry.BlockMesh(n, Sweep.Faces, null, withNormals: true, (v, normals) =>
         {
             // Each part writes only its own vertex range, so the parallel displacement needs no
             // locking.
