@@ -47,6 +47,10 @@ public sealed class BindingCache
     /// KeptAt is not serialised, so after FromJson it is always back at -1.
     /// </summary>
     [System.Text.Json.Serialization.JsonIgnore] public long KeptAt { get; set; } = -1;
+    /// <summary>
+    /// The branch commit the last settled push was pulled at; like KeptAt, not serialised.
+    /// </summary>
+    [System.Text.Json.Serialization.JsonIgnore] public Google.Protobuf.ByteString? PulledAt { get; set; }
     public List<string> Edited { get; set; } = [];
     public Dictionary<string, double> Gravity { get; set; } = [];
 

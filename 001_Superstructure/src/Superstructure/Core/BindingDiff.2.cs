@@ -624,7 +624,7 @@ internal static partial class BindingDiff
                 // Two cases need the catalogue: a tube with a catalogue size of 0, or a section
                 // with no profile but a designation. In both, the catalogue is read, and a read
                 // failure refuses the whole push.
-                if (spec is { Shape: ProfileShape.Tube, Size.Catalog: 0 } || spec is null && sec.Designation is not null)
+                if (spec is { Shape: ProfileShape.Catalogue, Size.Catalog: 0 } || spec is null && sec.Designation is not null)
                 {
                     var label = spec?.Size?.Label ?? sec.Designation;
                     var read = tables?.Invoke();
@@ -870,6 +870,7 @@ internal static partial class BindingDiff
 
             // haveOffset is the model's surface, or null when the surface is new.
             mirror.Surfaces.TryGetValue(u, out var haveOffset);
+            Opening OpeningOf(IReadOnlyList<Vec3d> ring, int k, SurfaceMember? held) => Wire.Opening(ring, s.EllipseOpenings.Contains(k), held?.Openings);
             var openingsWire = s.Openings.Select((loop, index) => OpeningOf(loop, index, haveOffset)).ToList();
             SurfaceSectionOffset? hostOffset = Math.Abs(s.OffsetM) > 1e-9
                 ? new SurfaceSectionOffset { NormalMm = s.OffsetM * 1000 } : null;
@@ -1049,6 +1050,8 @@ internal static partial class BindingDiff
         foreach (var (k, series) in gridSeries)
             if (produced.Contains(Keys.Key(ns, k)) && !series.Radial)
                 seriesFrames[Keys.Key(ns, k)] = series;
+        // Only while blank is set: the seed grid's lines and series that this push did not produce.
+        Func<string, bool> unownedSeries = u => blank && Keys.IsSeedGrid(u) && !produced.Contains(u);
         // Plan series the host owns join the frames, unless unownedSeries takes them out.
         foreach (var (u, cur) in mirror.GridSeries)
             if (!Keys.IsOurs(u) && cur.Kind == GridSeriesKind.Plan
@@ -1064,14 +1067,14 @@ internal static partial class BindingDiff
             var series = lineSpec.Series is not null ? Keys.Key(ns, lineSpec.Series.Key) : "";
             // A level belongs to no series; one under another series is
             // moved to the world grid rather than left out.
-            if (lineSpec.Axis == GridAxisKind.Horizontal && series.Length > 0)
+            if (lineSpec.Axis == GridAxisKind.Level && series.Length > 0)
             {
                 o.Warnings.Add($"Gridline \"{name}\": a level belongs to no grid series; it is set in the world grid.");
                 // The level is kept, but moved to the world grid.
                 series = "";
             }
-            var radial = lineSpec.Axis is GridAxisKind.Radial or GridAxisKind.Angular;
-            if (lineSpec.Axis != GridAxisKind.Horizontal && radial != (lineSpec.Series?.Radial ?? false))
+            var radial = lineSpec.Axis is GridAxisKind.Radius or GridAxisKind.Angle;
+            if (lineSpec.Axis != GridAxisKind.Level && radial != (lineSpec.Series?.Radial ?? false))
             {
                 o.Warnings.Add((radial
                     ? $"Gridline \"{name}\": a radius or angle line needs a radial grid series"
@@ -1088,7 +1091,7 @@ internal static partial class BindingDiff
             // mark.
             if (lineSpec.AppPosition is not { } placed || !double.IsFinite(placed))
             {
-                o.Warnings.Add($"Gridline \"{name}\": its {(lineSpec.Axis == GridAxisKind.Angular ? "angle" : "position")} is not a number; left out.");
+                o.Warnings.Add($"Gridline \"{name}\": its {(lineSpec.Axis == GridAxisKind.Angle ? "angle" : "position")} is not a number; left out.");
                 continue;
             }
             p = placed;
@@ -1127,7 +1130,7 @@ internal static partial class BindingDiff
         // Levels are ordered by their authored height (PositionM), not by the position sent to the
         // app. A level with no height does not cut the solids.
         foreach (var (k, line) in gridlines)
-            if (line.Axis == GridAxisKind.Horizontal && produced.Contains(Keys.Key(ns, k))
+            if (line.Axis == GridAxisKind.Level && produced.Contains(Keys.Key(ns, k))
                 && line.PositionM is { } level)
                 levelPositions.Add((Keys.Key(ns, k), level));
         foreach (var (u, line) in mirror.Gridlines)
@@ -1316,14 +1319,14 @@ internal static partial class BindingDiff
                     // m becomes 600.
                     var byCount = mass.Framing.Count.HasValue;
                     body.FramingSection = Wire.Id(Keys.Key(ns, mass.SecondarySection.Key));
-                    body.FramingRule = byCount ? FramingRule.Count : FramingRule.Spacing;
+                    body.FramingRule = byCount ? FramingRule.Count : FramingRule.MaxSpacing;
                     body.FramingCount = (uint)mass.Framing.Count.GetValueOrDefault();
                     body.FramingMaxSpacing = byCount ? 0 : mass.Framing.MaxSpacingM * 1000;
                     body.FramingSpanFlipped = mass.Framing.Flip;
                 }
                 foreach (var level in mass.Details.ExcludedLevels)
                 {
-                    if (level.Axis != GridAxisKind.Horizontal)
+                    if (level.Axis != GridAxisKind.Level)
                         o.Warnings.Add($"Mass \"{name}\": an excluded level must be a level; {level} is not; left out.");
                     else
                         body.ExcludedLevels.Add(Wire.Id(Keys.Key(ns, level.Key)));
@@ -1357,7 +1360,7 @@ internal static partial class BindingDiff
             produced.Add(u); next.LastEntities[u] = f.Key;   // its mark, so it can go
             var sec = framingSec[u];
             var byCount = f.Details.Count.HasValue;
-            var rule = byCount ? FramingRule.Count : FramingRule.Spacing;
+            var rule = byCount ? FramingRule.Count : FramingRule.MaxSpacing;
             // With no count, 0 is sent. With Spacing, 0.6 m is sent as 600 mm.
             var count = (uint)f.Details.Count.GetValueOrDefault();
             var spacing = byCount ? 0 : f.Details.MaxSpacingM * 1000;
@@ -1703,7 +1706,7 @@ internal static partial class BindingDiff
             var polygon = lv.Polygon.Select(Wire.Mm).ToList();
             var pressure = lv.Pressure * 1e-6;
             // A two-way span is sent as 0; any other span is sent as 1.
-            var area = (uint)(lv.Span == AreaSpan.TwoWay ? 0 : 1);
+            var area = (uint)(lv.Span == AreaSpan.Tributary ? 0 : 1);
             var spanDirection = Wire.V(lv.SpanDirection);
             var direction = Wire.V(lv.Direction);
             if (!mirror.AreaLoads.TryGetValue(areaId, out var keptArea))
@@ -1948,10 +1951,394 @@ internal static partial class BindingDiff
             next.KeptAt = cache.KeptAt;
         }
         // Settling stores the commit that was pulled and hands next to the settlement.
-        o.Settling = (done, mirror) => { next.PulledAt = done.BranchCommitId; Settlement.New(o, ns).Settle(next, mirror); };
+        o.Settling = (done, mirror) => { next.PulledAt = done?.BranchCommitId; Settlement(done, mirror); };
         // A batch that sends nothing is settled at once, on the mirror as it stands.
         if (!o.Sends) o.Settle(null, mirror);
         DiffClock.Mark("unused nodes and the batch");
         return o;
+
+        // --- the helpers the steps above call ---
+
+        // With no inherited set, every entry is kept. Otherwise an entry is kept unless Skip asks
+        // to drop it.
+        bool Inherited(string key, object spec) => inherited is null || !inherited.Skip(key, spec);
+        // A defaulted entry that still carries its default's own tables comes back as a catalogue
+        // one, so the command and the write-back it schedules have to be skipped to match.
+        // The seed test runs once per key. Later calls reuse that result even if the table
+        // changes. Each key's hex is derived once and kept.
+        bool InheritedSeed<T>(string key, object spec, Dictionary<string, T> table) => DefaultSections.IsSeed(key)
+            && (seedNamed.TryGetValue(key, out var seed) ? seed : seedNamed[key] = DefaultSections.AsSeeded(key, spec)
+                && table.ContainsKey(derived.TryGetValue(key, out var h) ? h : derived[key] = Keys.Key(ns, key)));
+
+        void Use(MaterialSpec m)
+        {
+            if (!InheritedSeed(m.Key, m, mirror.Materials) && Inherited(m.Key, m))
+                materials.TryAdd(m.Key, m);
+        }
+
+        void UseSection(SectionSpec? s)
+        {
+            // A null or seeded section is skipped whole, so its material is not added through it
+            // either.
+            if (s is null || InheritedSeed(s.Key, s, mirror.Sections)) return;
+            if (Inherited(s.Key, s)) sections.TryAdd(s.Key, s);
+            if (s.Material is not null) Use(s.Material);
+        }
+
+        void Add(LoadCaseSpec c) => saidCases.Add(c);
+
+        // A key already taken keeps its first case; an inherited case that did not change is not
+        // sent again.
+        bool AddCase(string key, LoadCaseSpec lc) => !cases.ContainsKey(key) && Inherited(key, lc);
+
+        void Gridlines(GridlineSpec g)
+        {
+            gridlines.TryAdd(g.Key, g);
+            if (g.Series is not null) gridSeries.TryAdd(g.Series.Key, g.Series);
+        }
+
+        // The warning is added at most once per diff, however many generated members turn up.
+        void GeneratedMember()
+        {
+            if (generatedWarned) return;
+            generatedWarned = true;
+            o.Warnings.Add("Generated members belong to the app: use them for loads and results, not in Members. They were left out. A moved or mirrored copy of one is a member of its own.");
+        }
+
+        // Only keys in id form are checked against the model's members. Other keys count as seen
+        // only once they have a row.
+        bool Carries(MemberSpec member, string memberHex) =>
+            rows.ContainsKey(memberHex) || EntityKey.IsId(member.Key) && mirror.Members.ContainsKey(memberHex);
+
+        IReadOnlyList<string> MemberRowIds(MemberSpec m) =>
+            LineGeometry.Rows(m).Select(r => Keys.Key(ns, r.Key)).Where(h => Carries(m, h)).ToList();
+        string? SurfaceId(SurfaceSpec s) => surfaceNodes.ContainsKey(Keys.Key(ns, s.Key))
+            || (EntityKey.IsId(s.Key) && mirror.Surfaces.ContainsKey(Keys.Key(ns, s.Key))) ? Keys.Key(ns, s.Key) : null;
+        string? FramingId(FramingSpec f) => produced.Contains(Keys.Key(ns, f.Key))
+            || (EntityKey.IsId(f.Key) && mirror.Framings.ContainsKey(Keys.Key(ns, f.Key))) ? Keys.Key(ns, f.Key) : null;
+
+        void Credit(string node)
+        {
+            if (mirror.NodePositionM(node) is { } at) onNode.Add(at);
+        }
+
+        // The model's node positions, gathered on first use.
+        bool Stated(Vec3d p)
+        {
+            if (modelNodes is null)
+            {
+                modelNodes = new NodeSites(tol);
+                foreach (var n in mirror.Nodes.Values)
+                    modelNodes.Add(Mirror.PositionM(n));
+            }
+            return modelNodes.Has(p);
+        }
+
+        bool PointOnSurface(PointLoadSpec l)
+        {
+            // Loads with extra parts, or with no point, are never placed as free point loads.
+            if (l.More is not null || l.Point is not { } p) return false;
+            // The load's key resolves as a plain hex first, then the base of a part key, then the
+            // parent of a split load key. If none applies, the key stays null.
+            var k = EntityKey.TryHex(l.Key, out var h) ? h
+                : EntityKey.TryPart(l.Key, out var b, out _) ? b
+                : LoadParts.TrySplitKey(l.Key, out var parent) ? parent : null;
+            // A load the model already holds as a free point load stays free, whatever nodes now
+            // sit under it.
+            if (k is not null && mirror.FreePointLoads.ContainsKey(k)) return true;
+            // A load held as a node load goes back to its node only when a model node sits at its
+            // point.
+            if (k is not null && mirror.NodeLoads.ContainsKey(k) && Stated(p)) return false;
+            // Otherwise the load is free unless it lands on a node noted through Credit.
+            return !onNode.Has(p);
+        }
+
+        string? MatchNode(Ep ep)
+        {
+            // A cached endpoint node counts only while that node still exists in the model.
+            // Otherwise the lookup falls through to the ref itself.
+            if (cache.EndpointNode.TryGetValue(ep.Ref, out var known) && mirror.Nodes.ContainsKey(known)) return known;
+            // An endpoint ref ending in ":n" names a node directly, so "abc:n" resolves to node
+            // "abc" if the model still has it.
+            if (ep.Ref.EndsWith(":n", StringComparison.Ordinal) && mirror.Nodes.ContainsKey(ep.Ref[..^2])) return ep.Ref[..^2];
+            var found = NodeAt(ep.Ref);
+            return found is not null && mirror.Nodes.ContainsKey(found) ? found : null;
+        }
+
+        string? NodeAt(string epRef)
+        {
+            var cut = epRef.LastIndexOf(':');
+            var owner = epRef.Substring(0, cut);
+            var part = epRef.Substring(cut + 1);
+            switch (part)
+            {
+                case "a":
+                case "b":
+                    if (!mirror.Members.TryGetValue(owner, out var member) || Mirror.Ends(member) is not { } ends) return null;
+                    // End "a" maps to the member's first end and "b" to its second.
+                    return part == "a" ? ends.Item1 : ends.Item2;
+                case "p":
+                    if (mirror.Supports.TryGetValue(owner, out var support)) return IdHex(support.Node);
+                    if (mirror.NodeLoads.TryGetValue(owner, out var load) && load.Nodes.Count > 0) return IdHex(load.Nodes[0]);
+                    if (mirror.Settlements.TryGetValue(owner, out var settlement) && settlement.Nodes.Count > 0) return IdHex(settlement.Nodes[0]);
+                    return null;
+            }
+            // An empty part after the colon names nothing.
+            if (part.Length < 1) return null;
+            if (part[0] == 'v')
+            {
+                if (!mirror.Surfaces.TryGetValue(owner, out var surface)) return null;
+                var i = Ordinal(part);
+                // A vertex index outside the surface's list yields no node, and never throws.
+                return i >= 0 && i < surface.Vertices.Count ? IdHex(surface.Vertices[i]) : null;
+            }
+            if (part[0] == 'c')
+            {
+                if (!mirror.Framings.TryGetValue(owner, out var framing)) return null;
+                var i = Ordinal(part);
+                return i >= 0 && i < framing.Corners.Count ? IdHex(framing.Corners[i]) : null;
+            }
+            return null;
+        }
+
+        Vec3d? EndAt(string epRef, string n)
+        {
+            // Positions are looked up in order: the cached endpoint, then the cached node, then
+            // the live model.
+            if (cache.EndpointPos.TryGetValue(epRef, out var c)) return c.Pos;
+            if (cache.Nodes.TryGetValue(n, out var nc)) return nc.Pos;
+            return mirror.NodePositionM(n);
+        }
+
+        bool Fits(Ep ep, string n)
+        {
+            // A match within 1e-9 m is taken as exact before falling back to the integer
+            // millimetre comparison.
+            if (EndAt(ep.Ref, n) is { } p && p.DistanceTo(ep.Pos) <= 1e-9) return true;
+            // Structures work in metres and the workplane's own value is whatever last drifted
+            // through the plane's millimetre frame, so a read-back position can sit
+            // proportionally far from the drawing's own number: hold the documented 1 nm.
+            if (mirror.Nodes.TryGetValue(n, out var node))
+                return Wire.SameIntVec(node.Position, Wire.Mm(ep.Pos));
+            return false;
+        }
+
+        // A node placed in this seed is a place id, not yet a node of the model.
+        bool IsOurNode(string node) => placeIds.Contains(node);
+        bool KeepsNode(string v) => !IsOurNode(v);
+
+        string FreeLoadId(PointLoadSpec l) => Keys.Key(ns, l.Key);
+        string AreaLoadId(AreaLoadSpec l) => Keys.Key(ns, l.Key);
+        string SurfaceLoadId(SurfaceLoadSpec l) => Keys.Key(ns, l.Key);
+        string SurfaceLineLoadId(SurfaceLineLoadSpec l) => Keys.Key(ns, l.Key);
+        // A load added in the app: neither produced by this step nor marked by the last one.
+        bool Unowned(string id) => !ownedLoadIds.Contains(id) && !cache.LastEntities.ContainsKey(id);
+        List<string> MemberLoadsOn(string member) => mirror.MemberLoads
+            .Where(kv => Keys.Hex(kv.Value.Member.Value) == member && Unowned(kv.Key)).Select(kv => kv.Key).ToList();
+
+        bool Near(Vec3d p, Vec3d q) => p.DistanceTo(q) <= tol;
+        // Two pairs match in either orientation, so (A,B) matches (B,A). The tolerance bound is
+        // inclusive, so points exactly tol apart count as near.
+        bool SameSpan((Vec3d, Vec3d) g, (Vec3d, Vec3d) h) =>
+            Near(g.Item1, h.Item1) && Near(g.Item2, h.Item2) || Near(g.Item1, h.Item2) && Near(g.Item2, h.Item1);
+        (Vec3d, Vec3d)? LastEnds(string v) => cache.LastRows.TryGetValue(v, out var r) && cache.Nodes.TryGetValue(r.A, out var a) && cache.Nodes.TryGetValue(r.B, out var b) ? (a.Pos, b.Pos) : null;
+        (Vec3d, Vec3d)? ModelEnds(string v) => mirror.Members.TryGetValue(v, out var m) && Mirror.Ends(m) is (var a, var b)
+            && mirror.NodePositionM(a) is { } pa && mirror.NodePositionM(b) is { } pb ? (pa, pb) : null;
+        // A member missing from the mirror counts as changed.
+        bool IsNewRow(string u) => changed.Contains(u) || !mirror.Members.ContainsKey(u);
+
+        void RemoveGone<T>(Dictionary<string, T> table, string kind, Func<string, Command> remove, List<Command> into)
+        {
+            foreach (var id in table.Keys)
+            {
+                // Keys produced in this pass, and keys that are not ours, are left alone. Only
+                // ours that have dropped out of the definition are candidates for removal.
+                if (produced.Contains(id) || !Keys.IsOurs(id)) continue;
+                if (cache.LastEntities.TryGetValue(id, out var name))
+                {
+                    into.Add(remove(id));
+                    // The name is stored as both the label and the previous name, so a later Kept
+                    // notice can restore it.
+                    removing[id] = (kind, name, name);
+                    o.Removed++;
+                }
+                else o.Unclaimed.Add((kind, id));
+            }
+        }
+
+        void PruneLoads<T>(Dictionary<string, T> table, LoadFamily tableFamily, string kind, Func<string, Command> remove)
+        {
+            foreach (var id in table.Keys)
+            {
+                // A produced key belongs to this table unless producedIn names another load
+                // family. A produced key filed under another family is removed from this table, so
+                // a load that changed family does not stay in two places.
+                bool inTable = produced.Contains(id) && (!producedIn.TryGetValue(id, out var f) || f == tableFamily),
+                    byValue = produced.Contains(id) && !inTable;
+                // Loads listed in movedLoads are never removed here.
+                if (inTable || !(byValue || Keys.IsOurs(id)) || movedLoads.Contains(id)) continue;
+                // A key that is ours but was never recorded in the cache cannot be tied to a
+                // prior submission. It is reported as unclaimed rather than removed.
+                if (byValue || cache.LastEntities.ContainsKey(id))
+                {
+                    removeLoads.Add(remove(id));
+                    o.Removed++;
+                }
+                else o.Unclaimed.Add((kind, id));
+            }
+        }
+
+        void PruneProps<T>(Dictionary<string, T> table, string kind, Func<T, string> name, Func<string, Command> remove)
+        {
+            foreach (var (id, body) in table)
+            {
+                if (produced.Contains(id) || !Keys.IsOurs(id)) continue;
+                if (!cache.LastEntities.TryGetValue(id, out var prev))
+                {
+                    o.Unclaimed.Add((kind, id));
+                    continue;
+                }
+                removeProps.Add(remove(id));
+                // The label comes from the current body, while prev is the name recorded last
+                // time. If the model keeps the item, prev is what gets restored.
+                removing[id] = (kind, name(body), prev);
+                o.Removed++;
+            }
+        }
+
+        (string, string)? Crossing(Vec3d p)
+        {
+            // Each grid series is tried in turn, and the first series where both an x line and a
+            // y line fall within tolerance wins. A series with a non-empty key and no frame is
+            // skipped. The empty key means global X and Y.
+            foreach (var series in planLines.Select(l => l.Item4).Distinct())
+            {
+                double lx = p.X, ly = p.Y;
+                if (series.Length > 0)
+                {
+                    if (!seriesFrames.TryGetValue(series, out var f)) continue;
+                    (lx, ly) = f.Local(p);
+                }
+                var a = planLines.FirstOrDefault(l => l.Item4 == series && l.Item2 && Math.Abs(l.Item3 - lx) <= tol);
+                var d = planLines.FirstOrDefault(l => l.Item4 == series && !l.Item2 && Math.Abs(l.Item3 - ly) <= tol);
+                // Both lines must match; a match on one axis alone gives nothing for that series.
+                if (a.Item1 is { } x && d.Item1 is { } y) return (x, y);
+            }
+            return null;
+        }
+
+        void RecordConstraints(string u, DofConstraints6? given, SupportFixity fixity)
+        {
+            // A preset is added only when no explicit constraints were given.
+            if (given is null)
+                o.Rules.SupportPresets.Add(new PresetSupport { Support = Wire.Id(u), Preset = Wire.Preset(fixity) });
+        }
+
+        (string, int)? Surface(SurfaceSpec s) => s.AppId is { } app ? mirror.Surfaces.TryGetValue(app, out var b) ? (app, b.Vertices.Count) : null
+            : surfaceNodes.TryGetValue(Keys.Key(ns, s.Key), out var k)
+            ? (Keys.Key(ns, s.Key), k.Count) : EntityKey.IsId(s.Key) && mirror.Surfaces.TryGetValue(Keys.Key(ns, s.Key), out var h)
+            ? (Keys.Key(ns, s.Key), h.Vertices.Count) : null;
+
+        List<Uuid> LoadNodes(string u, string node, IReadOnlyList<Vec3d>? more)
+        {
+            var nodes = new List<string> { node };
+            // Extra points are looked up as u:p1, u:p2 and so on. Points with no reference node,
+            // and duplicate nodes, are dropped, and the main node always comes first.
+            for (var k = 0; k < (more?.Count ?? 0); k++)
+                if (refNode.TryGetValue($"{u}:p{k + 1}", out var n) && !nodes.Contains(n))
+                    nodes.Add(n);
+            return nodes.Select(Wire.Id).ToList();
+        }
+
+        bool RemovesNothing(Command c)
+        {
+            // A removal is skipped when it targets an id the model kept last time.
+            var p = RemovedId(c);
+            return p is not null && cache.Kept.Contains(p);
+        }
+
+        void Settlement(SubmitToBranchDone? done, Mirror landed)
+        {
+            var placed = new Dictionary<string, string>(StringComparer.Ordinal);
+            if (done is { } d)
+                foreach (var p in d.Placed)
+                    placed[Keys.Hex(p.Place.Value)] = Keys.Hex(p.Node.Value);
+            // A place id maps to the node the app placed for it, and to null when the submission
+            // placed nothing for it. Every other key is already a node id and passes through
+            // unchanged.
+            string? On(string n) => IsOurNode(n) ? placed.GetValueOrDefault(n) : n;
+            foreach (var ep in eps)
+            {
+                var node = On(refNode[ep.Ref]);
+                if (node is null || !landed.Nodes.ContainsKey(node)) continue;
+                next.EndpointNode[ep.Ref] = node;
+                if (!next.Nodes.TryGetValue(node, out var n))
+                {
+                    // A node that has moved gets a new entry but keeps its old Order. Only a
+                    // node the cache has never seen takes the next OrderSeq number.
+                    next.Nodes[node] = n = !cache.Nodes.TryGetValue(node, out var known)
+                        ? new CachedNode { Pos = ep.Pos, Order = next.OrderSeq++ }
+                        : known.Pos == ep.Pos ? known : new CachedNode { Pos = ep.Pos, Order = known.Order };
+                }
+                // The node already recorded may come from another endpoint at a slightly
+                // different position, within tolerance. In that case this endpoint's own
+                // position is stored separately.
+                if (n.Pos != ep.Pos)
+                    next.EndpointPos[ep.Ref] = cache.EndpointPos.TryGetValue(ep.Ref, out var p) && p.Pos == ep.Pos ? p : new CachedNode { Pos = ep.Pos };
+            }
+            // OrderSeq never goes backwards, so order numbers handed out before stay unique even
+            // after their nodes drop out.
+            if (next.OrderSeq < cache.OrderSeq) next.OrderSeq = cache.OrderSeq;
+            // A member whose ends came to one node is left out.
+            var left = done is not null ? done.LeftOut.Select(id => Keys.Hex(id.Value)).ToHashSet(StringComparer.Ordinal) : [];
+            foreach (var (u, r) in rows)
+            {
+                if (left.Contains(u))
+                    o.Warnings.Add($"Member {r.Key}: its two ends came to one node (within the model's snap tolerance), so the app left it out. If it was in the model, it is removed with its loads.");
+                else if (landed.Members.TryGetValue(u, out var m) && Mirror.Ends(m) is (var a, var e))
+                    next.LastRows[u] = new CachedMember { Key = r.Key, A = a, B = e, Section = Keys.Hex(m.Section?.Value ?? ByteString.Empty) };
+            }
+            // Only ids that are not member rows are checked here, because member rows were handled
+            // above. Removing the id from LastEntities also means it is no longer treated as ours
+            // on the next pass.
+            foreach (var u in left)
+                if (!rows.ContainsKey(u) && next.LastEntities.Remove(u, out var name))
+                    o.Warnings.Add(surfaceRefs.ContainsKey(u)
+                        ? $"Surface \"{name}\": two of its corners came to one node, so the app left it out. If it was in the model, it is removed with its loads and edge supports."
+                        : framingRefs.ContainsKey(u)
+                        ? $"Framing \"{name}\": two of its corners came to one node, so the app left it out. If it was in the model, it is removed."
+                        : $"\"{name}\" is on an object the app left out; left out with it.");
+            if (done is not null)
+            {
+                foreach (var k in done.Kept)
+                {
+                    var u = Keys.Hex(k.Value);
+                    // A kept id is restored only if this pass was removing it. Its previous name
+                    // goes back into LastEntities, and the version is recorded in KeptAt.
+                    if (!removing.TryGetValue(u, out var prev)) continue;
+                    next.LastEntities[u] = prev.Item3;
+                    next.Kept.Add(u);
+                    next.KeptAt = landed.Version;
+                    o.Warnings.Add($"The {prev.Item1} \"{prev.Item2}\" left the definition, but the model still uses it: kept.");
+                }
+                o.Warnings.AddRange(done.Notes);
+            }
+            var byGeom = new Dictionary<(string, string), string>();
+            foreach (var m in next.LastRows.Values)
+            {
+                // The end pair is put in ordinal order, so A-B and B-A count as the same geometry.
+                // Only the first member seen with a pair is named as the twin.
+                var key = string.CompareOrdinal(m.A, m.B) <= 0 ? (m.A, m.B) : (m.B, m.A);
+                if (byGeom.TryGetValue(key, out var twin))
+                    o.Warnings.Add($"Members {twin} and {m.Key} have the same geometry: two overlapping members.");
+                else byGeom[key] = m.Key;
+            }
+            var supported = landed.Supports.Values.Select(s => Keys.Hex(s.Node.Value)).ToHashSet(StringComparer.Ordinal);
+            foreach (var (u, s) in settlementRefs)
+                // Only the first node of a settlement is checked against the supports.
+                if (landed.Settlements.TryGetValue(u, out var c) && c.Nodes.Count > 0 && !supported.Contains(Keys.Hex(c.Nodes[0].Value)))
+                    o.Warnings.Add($"Settlement \"{s.Key}\" is at a node with no support; the app applies a settlement only where a support fixes that freedom.");
+            if (inherited is not null) Inheritance.Strip(next);
+        }
     }
 }

@@ -157,5 +157,15 @@ internal static partial class BindingDiff
             }
         }
         return cache;
+
+        string CachedKey(string key) => Keys.Key(ns, key);
+
+        // Claims an existing entity whose id matches the id derived from the key. This ties
+        // pre-existing entities to their definition keys.
+        void CacheMirror<T>(Dictionary<string, T> table, IEnumerable<string> keys)
+        {
+            foreach (var k in keys)
+                if (table.ContainsKey(CachedKey(k))) cache.LastEntities[CachedKey(k)] = k;
+        }
     }
 }

@@ -123,7 +123,7 @@ internal static partial class BindingDiff
         }
     }
 
-    private static bool SectionChanged(Section have, string name, SectionCategory category, string designation,
+    private static bool SectionChanged(Section have, string name, Belnoto.Model.V1.SectionCategory category, string designation,
         string materialHex, SectionSpec spec, Profile profile, SectionProperties props, LineSectionOffset offset)
     {
         if (have.Name != name || have.Category != category) return true;
@@ -168,7 +168,7 @@ internal static partial class BindingDiff
     {
         // The filter is copied to a list first, because the loop removes entries from the same
         // collection it walks.
-        foreach (var v in def.VoidCutters.Where(v => v.Cuts == VoidCuts.Volume).ToList())
+        foreach (var v in def.VoidCutters.Where(v => v.Cuts == VoidCuts.Masses).ToList())
         {
             def.VoidCutters.Remove(v);
             // the mass keeps the cutter's key only while that key is an id the mirror does not
@@ -225,7 +225,7 @@ internal static partial class BindingDiff
         if (have.BaseSupports != want.BaseSupports || have.FramingRule != want.FramingRule
             || !Wire.SameUuid(have.FramingSection, want.FramingSection)
             || have.FramingSpanFlipped != want.FramingSpanFlipped
-            || (want.FramingRule != FramingRule.None && (countRule
+            || (want.FramingRule != FramingRule.Unspecified && (countRule
                 ? have.FramingCount != want.FramingCount
                 : Math.Abs(have.FramingMaxSpacing - want.FramingMaxSpacing) > 0.001))
             || !Ids(have.ExcludedLevels).SequenceEqual(Ids(want.ExcludedLevels))
@@ -284,7 +284,7 @@ internal static partial class BindingDiff
     private static bool Close(double a, double b) => Math.Abs(a - b) <= 1e-9 * Math.Max(1, Math.Max(Math.Abs(a), Math.Abs(b)));
 
     /// The start and end fractions of each row a member is split into.
-    internal static List<(double, double)> Fractions(MemberSpec m)
+    internal static List<(double, double)> MemberSplits(MemberSpec m)
         => LineGeometry.RowFractions(m).Select(f => (f.Item2, f.Item3)).ToList();
 
     internal static string IdHex(Uuid id) => Keys.Hex(id.Value);
@@ -295,7 +295,7 @@ internal static partial class BindingDiff
 
     /// Whether the stored constraints already match the wanted support, and the explicit
     /// constraints to write when a six-way release is given.
-    internal static (bool, DofConstraints6?) SupportMatch(DofConstraints6? stored, SupportFixity fixity, RestraintRelease? six)
+    internal static (bool, DofConstraints6?) Constraints(DofConstraints6? stored, SupportFixity fixity, RestraintRelease? six)
     {
         // With an explicit six-way release, the exact constraints are compared and returned for
         // writing. Otherwise only the preset fixity is compared and nothing explicit is written.
@@ -309,8 +309,11 @@ internal static partial class BindingDiff
     }
 
     /// A direction on the wire, or null for a zero vector.
-    internal static Vec3? OptionalVec(Vec3d v) => v.Length > 0 ? Wire.V(v) : null;
+    internal static Vec3? NearZero(Vec3d v) => v.Length > 0 ? Wire.V(v) : null;
+    /// A scalar on the wire, with anything within 1e-9 of zero sent as zero.
+    internal static double NearZero(double v) => Math.Abs(v) <= 1e-9 ? 0 : v;
 
-    internal static bool SameOptionalVec(Vec3? a, Vec3? b, double tol = 1e-9)
+    internal static bool SameNearby(Vec3? a, Vec3? b, double tol = 1e-9)
         => Wire.SameVec(a ?? Wire.V(0, 0, 0), b ?? Wire.V(0, 0, 0), tol);
+    internal static bool SameNearby(double a, double b, double tol) => Math.Abs(a - b) <= tol;
 }

@@ -12,16 +12,16 @@ public static class FirstInstallRule
   {
     // While installing, progress is -1 (unknown); only the running stage reports a figure.
     if (s.Running)
-      return new(s.Installing ? FirstInstallStage.Installing : FirstInstallStage.Running,
+      return new(s.Installing ? FirstInstallStage.Installing : FirstInstallStage.Downloading,
         s.Step, s.Installing ? -1 : s.Progress, null);
     // An installed app hides any earlier error or decline.
     if (appInstalled)
-      return new(s.Finished ? FirstInstallStage.Ready : FirstInstallStage.None, "", -1, null);
+      return new(s.Finished ? FirstInstallStage.Finished : FirstInstallStage.Installed, "", -1, null);
     if (platform.Unavailable is { } why)
       return new(FirstInstallStage.Unavailable, why, -1, null);
     // An error outranks a decline.
     return s.Error is { } e ? new(FirstInstallStage.Failed, "", -1, e)
-      : new(s.Declined ? FirstInstallStage.Skipped : FirstInstallStage.Needed, "", -1, null);
+      : new(s.Declined ? FirstInstallStage.Declined : FirstInstallStage.NotInstalled, "", -1, null);
   }
 
   // The plugin's reading of whether setup is open—the one question both

@@ -25,7 +25,7 @@ internal sealed class GravityCases
   // that kind as one—anything else leaves Gravity's create behind a
   // load that will not open.
   private static bool CarriesSelfWeight(LoadCaseKind kind) =>
-    kind is LoadCaseKind.Dead or LoadCaseKind.Permanent;
+    kind is LoadCaseKind.Permanent;
 
   // The factor, left unset where it is the kind's own default.
   private static LoadCaseSpec WithFactor(LoadCaseSpec c, double factor) => c with
@@ -91,7 +91,7 @@ internal sealed class GravityCases
     bool unclaimed(string hex) => !made.Contains(hex) && !cache.LastEntities.ContainsKey(hex);
     // Gravity without a case reuses the first unclaimed dead case; only when none exists is a new
     // "Self weight" case made.
-    var existing = mirror.Cases.Where(kv => unclaimed(kv.Key) && Wire.CaseKindOf(kv.Value.Kind) == LoadCaseKind.Dead).Select(kv => kv.Key).FirstOrDefault();
+    var existing = mirror.Cases.Where(kv => unclaimed(kv.Key) && Wire.CaseKindOf(kv.Value.Kind) == LoadCaseKind.Permanent).Select(kv => kv.Key).FirstOrDefault();
     var roles = new Dictionary<string, LoadCaseSpec>(StringComparer.Ordinal);
     foreach (var item in asked)
     {

@@ -21,6 +21,8 @@ public static class Keys
 
   public static byte[] Derive(Guid ns, string key) => Binding.Derive(ns, key);
   public static string DeriveHex(Guid ns, string key) => Hex(Derive(ns, key));
+  /// <summary>The id of a definition key in a document's namespace, as hex.</summary>
+  public static string Key(Guid ns, string key) => DeriveHex(ns, key);
 
   /// <summary>
   /// A derived id is recognised by its first byte, 'G' (0x47), which is why the hex form checks

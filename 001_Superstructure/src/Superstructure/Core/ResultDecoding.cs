@@ -344,7 +344,7 @@ internal static class ResultDecoding
                 c.Name,
                 c.Combination)
             {
-                Group = c.Group,
+                Group = (ResultGroup)c.Group,
                 Number = (int)c.Number,
                 Purposes = [.. c.Purposes.Select(Purpose)],
             })];

@@ -217,10 +217,10 @@ internal sealed class ResultWants
             case ResultWant.Mesh:
                 yield return ("mesh", new Subscription { Family = ResultFamily.Mesh });
                 break;
-            case ResultWant.MeshMember:
-            case ResultWant.MeshMax:
-                // Only MeshMax is per member and filtered; MeshMember asks the whole mesh.
-                bool perMember = want == ResultWant.MeshMax;
+            case ResultWant.MeshArrays:
+            case ResultWant.SurfaceArrays:
+                // Only SurfaceArrays is per member and filtered; MeshArrays asks the whole mesh.
+                bool perMember = want == ResultWant.SurfaceArrays;
                 var m = new Subscription { Family = ResultFamily.Mesh, PerMember = perMember };
                 if (perMember) Filter(m, members);
                 yield return ("mesh", m);
@@ -230,38 +230,38 @@ internal sealed class ResultWants
                 arrays.Quantities.AddRange(ArrayQuantities(quantity));
                 yield return ("arrays", arrays);
                 break;
-            case ResultWant.Shape:
+            case ResultWant.BeamShapes:
                 yield return ("shapes", Asked(ResultFamily.BeamShapes, ref a));
                 break;
-            case ResultWant.Diagram:
+            case ResultWant.MemberForces:
                 var d = new Subscription { Family = ResultFamily.SpanFields };
                 Choose(d, chosen, true); Filter(d, members);
                 d.Quantities.AddRange(Actions);
                 yield return ("forces", d);
                 yield return ("sections", Sections(a.members));
                 break;
-            case ResultWant.MemberEnd:
+            case ResultWant.MemberEnds:
                 // With the envelope chosen the per-case entry is skipped and only the envelope
                 // part is asked; with a named case only the per-case entry is asked.
                 if (chosen?.Envelope != true) yield return ("ends", Asked(ResultFamily.MemberForces, ref a));
                 if (EnvelopePart("members", ref a) is { } e) yield return ("envelope.members", e);
                 break;
-            case ResultWant.Reaction:
+            case ResultWant.Reactions:
                 if (chosen?.Envelope != true) yield return ("reactions", Asked(ResultFamily.Reactions, ref a));
                 if (EnvelopePart("reactions", ref a) is { } r) yield return ("envelope.reactions", r);
                 break;
-            case ResultWant.Extreme:
+            case ResultWant.Deflections:
                 if (chosen?.Envelope != true) yield return ("deflections", Asked(ResultFamily.Deflections, ref a));
                 if (EnvelopePart("nodes", ref a) is { } n) yield return ("envelope.nodes", n);
                 break;
-            case ResultWant.Sections:
+            case ResultWant.CrossSections:
                 yield return ("sections", Sections(a.members));
                 break;
-            case ResultWant.Detail:
-            case ResultWant.Ring:          // always asks the envelope
+            case ResultWant.SpanFields:
+            case ResultWant.SpanEnvelope:          // always asks the envelope
                 var spans = new Subscription { Family = ResultFamily.SpanFields };
-                // Ring ignores the caller's choice and always asks the envelope with no cases.
-                Choose(spans, want == ResultWant.Ring ? new ResultCaseAsk(null, true) : chosen, true);
+                // SpanEnvelope ignores the caller's choice and always asks the envelope with no cases.
+                Choose(spans, want == ResultWant.SpanEnvelope ? new ResultCaseAsk(null, true) : chosen, true);
                 Filter(spans, members);
                 // Unlike ArrayQuantities, unknown spellings are dropped, not passed on, and
                 // first-seen order is kept.

@@ -381,7 +381,7 @@ public sealed class Session : ISession, IDisposable
             : null;
         return SetState(new ConnectionState(Connected: true,
             AppRelease: w.AppRelease, AppBuild: w.AppBuild, Branch: w.Branch,
-            Shared: w.Shared, StaleReason: null, Nudge: nudge)
+            Shared: w.Shared, Error: null, Notice: nudge)
         {
             Model = w.Model, Endpoint = w.Endpoint, FilePath = w.FilePath, Target = w.Target,
             BranchPerDefinition = w.GrasshopperBranches, Versions = w.Versions,
@@ -1164,7 +1164,7 @@ public sealed class Session : ISession, IDisposable
                 _standings.Carried(push.Branch, tick, push.Set, push.SolveNotices);
             switch (push.Family)
             {
-                case ResultFamily.Deflection:
+                case ResultFamily.Deflections:
                     var dst = Bucket(s.Deflections, Keys.Hex(push.Set.LoadCase.Value));
                     foreach (var d in push.Set.Deflection)
                         dst.Add(new Deflection(Keys.Hex(d.Node.Value), V(d.Translation) * 0.001, V(d.Rotation)));
@@ -1198,7 +1198,7 @@ public sealed class Session : ISession, IDisposable
                     foreach (var k in _pieces.Keys.Where(k => !live.Contains(k)).ToList())
                         _pieces.Remove(k);
                     break;
-                case ResultFamily.EnvelopeArrays:
+                case ResultFamily.MeshArrays:
                     var arr = push.Arrays;
                     // Envelope sides get fixed keys, and any other side is keyed by its load case.
                     // Publish reads "envelope:max" and "envelope:min" by exactly these names.
@@ -1244,7 +1244,7 @@ public sealed class Session : ISession, IDisposable
                     var fieldKey = (sf.Envelope ? "envelope" : Keys.Hex(sf.LoadCase.Value), sf.Quantity);
                     s.Spans[fieldKey] = ResultDecoding.Spans(s.Spans.TryGetValue(fieldKey, out var sprev) ? sprev : null, sf);
                     break;
-                case ResultFamily.Shapes:
+                case ResultFamily.BeamShapes:
                     var sh = push.Shapes;
                     var shapeKey = Keys.Hex(sh.LoadCase.Value);
                     s.Shapes[shapeKey] = ResultDecoding.Shapes(s.Shapes.TryGetValue(shapeKey, out var shprev) ? shprev : null, sh);
@@ -1387,7 +1387,7 @@ public sealed class Session : ISession, IDisposable
         public Transport(Session s) { _s = s; }
 
         public VersionInfoDone VersionInfo(TimeSpan timeout)
-            => _s.Call(id => new SessionRequest { VersionInfo = new VersionInfo { RequestId = id } },
+            => _s.Call(id => new SessionRequest { VersionInfo = new Belnoto.Loopback.V1.VersionInfo { RequestId = id } },
                    timeout, out var error)?.VersionInfoDone
                ?? new VersionInfoDone { Error = error ?? "no answer" };
 

@@ -46,6 +46,6 @@ public sealed class SessionFactory : ISessionFactory
             // callback was given.
             if (s is { OnItsWay: true, Error: { } e }) status?.Invoke(e);
         }, null, 0, 200);
-        return await session.Reach(cancel, reportPicker: true).ConfigureAwait(false);
+        return await session.Reach(cancel).ConfigureAwait(false);
     }
 }

@@ -51,7 +51,7 @@ internal static class SolidCuts
             if (holes > 0 && !holed.Any(h => Math.Abs(h - plane) <= tol)) holed.Add(plane);
             foreach (var ring in rings)
                 prisms.Add(new Prism(
-                    ring.Select(p => { p.Z = a; return p; }).ToList(),
+                    ring.Select(p => p with { Z = a }).ToList(),
                     new Vec3d(0, 0, height)));
         }
 

@@ -30,7 +30,7 @@ internal static class VersionElementsOf
 	{
 		// Only a catalogue size with an empty label is looked up. A profile that already carries a
 		// label is returned unchanged, even if the tables disagree.
-		if (p is not { Shape: ProfileShape.CatalogueSize, Size: { Label: "" } size }) return p;
+		if (p is not { Shape: ProfileShape.Catalogue, Size: { Label: "" } size }) return p;
 		// The first size across all families whose catalogue and variant both match wins. Later
 		// duplicates are ignored.
 		return tables?.Catalogue.SelectMany(f => f.Sizes).FirstOrDefault(s => s.Catalog == size.Catalog && s.Variant == size.Variant) is { } s
@@ -83,7 +83,7 @@ internal static class VersionElementsOf
 			if (pa is not { } p0 || pb is not { } p1) continue;
 			// A missing or zero LocalZ means no roll.
 			var rod = pm.LocalZ;
-			var roll = rod == null || (rod.X == 0 && rod.Y == 0 && rod.Z == 0) ? null : new Vec3d(rod.X, rod.Y, rod.Z);
+			var roll = rod == null || (rod.X == 0 && rod.Y == 0 && rod.Z == 0) ? (Vec3d?)null : new Vec3d(rod.X, rod.Y, rod.Z);
 			var spec = new MemberSpec(EntityKey.Of(id), p0, p1, Wire.MemberKindOf(pm.Type), SectionOf(pm.Section))
 			{ LocalZ = roll, ReleasesA = Wire.ReleasesOf(pm.ReleasesA), ReleasesB = Wire.ReleasesOf(pm.ReleasesB), Origin = origin,
 				OffsetM = pm.OffsetOverride is { } o ? new Vec3d(0, o.YMm / 1000d, o.ZMm / 1000d) : default,
@@ -162,7 +162,7 @@ internal static class VersionElementsOf
 			{
 				Origin = origin, ForceEnd = e == s ? null : e,
 				Start = md.PositionRangeStart, End = md.PositionRangeEnd,
-				Axes = md.Projection switch { 1 => LoadAxes.Global, 2 => LoadAxes.Bending, _ => LoadAxes.Local },
+				Axes = md.Projection switch { 1 => LoadAxes.Global, 2 => LoadAxes.Local, _ => LoadAxes.Local },
 				Moment = m0, MomentEnd = m1 == m0 ? null : m1,
 				OffsetM = Wire.Vec(md.Offset) * 1e-3
 			});
@@ -188,7 +188,7 @@ internal static class VersionElementsOf
 			if (CaseOf(fl.LoadCase) is not { } cs || fl.Polyline.Count < 2) continue;
 			var s = Wire.Vec(fl.IntensityStart) * 1000; var e = Wire.Vec(fl.IntensityEnd) * 1000;
 			loads.Add(new SurfaceLineLoadSpec(EntityKey.Of(key), fl.Polyline.Select(Wire.M).ToList(), cs, s)
-			{ Origin = origin, ForceEnd = e == s ? null : e, Axes = fl.Projection switch { 1 => LoadAxes.Global, 2 => LoadAxes.Bending, _ => LoadAxes.Local } });
+			{ Origin = origin, ForceEnd = e == s ? null : e, Axes = fl.Projection switch { 1 => LoadAxes.Global, 2 => LoadAxes.Local, _ => LoadAxes.Local } });
 		}
 		foreach (var (key, mp) in m.MemberPointLoads.OrderBy(kv => kv.Key, StringComparer.Ordinal))
 		{
@@ -202,7 +202,7 @@ internal static class VersionElementsOf
 			// Pressure is scaled by 1e6. SpanMode 0 is one-way and any other value is two-way.
 			// With no direction given, the load points straight down, (0, 0, -1).
 			loads.Add(new AreaLoadSpec(EntityKey.Of(key), al.Polygon.Select(Wire.M).ToList(), cs, al.Pressure * 1e6)
-			{ Origin = origin, Span = al.SpanMode == 0 ? AreaSpan.OneWay : AreaSpan.TwoWay, SpanDirection = Wire.Vec(al.SpanDirection),
+			{ Origin = origin, Span = al.SpanMode == 0 ? AreaSpan.OneWay : AreaSpan.Tributary, SpanDirection = Wire.Vec(al.SpanDirection),
 			  Direction = al.Direction == null ? new Vec3d(0, 0, -1) : Wire.Vec(al.Direction) });
 		}
 		foreach (var (key, sl) in m.SurfaceLoads.OrderBy(kv => kv.Key, StringComparer.Ordinal))
@@ -211,7 +211,7 @@ internal static class VersionElementsOf
 			// Only the Z value gives the normal pressure. X and Y become the in-plane part.
 			// Pattern 1 is point, and any other value is line.
 			loads.Add(new SurfaceLoadSpec(EntityKey.Of(key), surface, cs, (sl.Values?.Z ?? 0) * 1e6)
-			{ Origin = origin, Pattern = sl.Pattern == 1 ? SurfacePattern.Point : SurfacePattern.Line,
+			{ Origin = origin, Pattern = sl.Pattern == 1 ? SurfacePattern.Hydrostatic : SurfacePattern.Uniform,
 			  InPlane = new Vec3d((sl.Values?.X ?? 0) * 1e6, (sl.Values?.Y ?? 0) * 1e6, 0), OffsetM = sl.Offset * 1e-3 });
 		}
 		foreach (var (key, st) in m.Settlements.OrderBy(kv => kv.Key, StringComparer.Ordinal))
@@ -245,7 +245,7 @@ internal static class VersionElementsOf
 		foreach (var (key, mass) in m.Masses.OrderBy(kv => kv.Key, StringComparer.Ordinal))
 			if (mass.VoidCutter && mass.Prisms.Count > 0)
 				voidCutters.Add(new VoidCutterSpec(EntityKey.Of(key))
-				{ Cuts = VoidCuts.Stack, Solid = PrismOf(mass.Prisms[0]), Stack = [..mass.Prisms.Skip(1).Select(PrismOf)],
+				{ Cuts = VoidCuts.Masses, Solid = PrismOf(mass.Prisms[0]), Stack = [..mass.Prisms.Skip(1).Select(PrismOf)],
 				  Name = mass.Name.Length > 0 ? mass.Name : null,
 				  PrismIds = [..mass.Prisms.Select(p => Keys.Hex(p.Id?.Value ?? ByteString.Empty))] });
 
@@ -262,7 +262,7 @@ internal static class VersionElementsOf
 		{
 			var axis = Wire.GridAxisKindOf(gl.Axis);
 			gridlines[id] = new GridlineSpec(EntityKey.Of(id)) { Axis = axis,
-				PositionM = axis == GridAxisKind.Radial ? null : gl.Position, AngleRad = axis == GridAxisKind.Radial ? gl.Position * System.Math.PI / 180 : null,
+				PositionM = axis == GridAxisKind.Radius ? null : gl.Position, AngleRad = axis == GridAxisKind.Radius ? gl.Position * System.Math.PI / 180 : null,
 				Label = gl.Label, Series = Series(gl.Series) };
 		}
 
@@ -285,7 +285,7 @@ internal static class VersionElementsOf
 			// MassSpec. The index-based loop after BlockRows.Read depends on the two lists staying
 			// parallel.
 			if (md.VoidCutter) continue;   // voids are not masses
-			var generated = md.FramingRule != FramingRule.None;
+			var generated = md.FramingRule != FramingRule.Unspecified;
 			massSource.Add((key, md));
 			masses.Add(new MassSpec(EntityKey.Of(key), [.. md.Prisms.Select(PrismOf)])
 			{ SlabSection = SectionOf(md.SlabSection), ColumnSection = SectionOf(md.ColumnSection),
@@ -310,10 +310,10 @@ internal static class VersionElementsOf
 			var corners = fd.Corners.Select(v => m.NodePositionM(Keys.Hex(v.Value))).ToList();
 			// A framing needs exactly four resolvable corners and a rule other than None. Anything
 			// else is left out of both framings and everyFraming.
-			if (corners.Count != 4 || corners.Any(c => c == null) || fd.Rule == FramingRule.None) continue;
+			if (corners.Count != 4 || corners.Any(c => c == null) || fd.Rule == FramingRule.Unspecified) continue;
 			var generated = generatedFramingIds.Contains(id);
 			// An unspecified member type is exported as a beam.
-			var spec = new FramingSpec(EntityKey.Of(id), corners.Select(c => c!.Value).ToList()) { Section = SectionOf(fd.Section), Generated = generated, Details = Rule(fd.Rule, fd.Count, fd.MaxSpacing, fd.SpanFlipped) with { EdgeBeams = fd.IncludeEdges, Type = Wire.MemberKindOf(fd.MemberType) == MemberKind.Unspecified ? MemberKind.Beam : Wire.MemberKindOf(fd.MemberType) } };
+			var spec = new FramingSpec(EntityKey.Of(id), corners.Select(c => c!.Value).ToList()) { Section = SectionOf(fd.Section), Generated = generated, Details = Rule(fd.Rule, fd.Count, fd.MaxSpacing, fd.SpanFlipped) with { EdgeBeams = fd.IncludeEdges, Type = Wire.MemberKindOf(fd.MemberType) } };
 			everyFraming[id] = spec;   // Generated or not — a declared frame the masses read has to resolve too
 			if (!generated) framings.Add(spec);
 		}

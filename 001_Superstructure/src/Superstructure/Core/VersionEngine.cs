@@ -468,7 +468,7 @@ internal sealed class VersionEngine
                 var pieces = kind != null
                     ? new[] { new DrawnPiece(kind, 0, 1) }
                     : LineGeometry.RowFractions(x.Spec with { Key = x.Key }).Select(f =>
-                        new DrawnPiece(Binding.DeriveHex(_ns, f.Key), f.From, f.To)).ToArray();
+                        new DrawnPiece(Binding.DeriveHex(_ns, f.Key), f.A, f.B)).ToArray();
                 return new DrawnMember(key, pieces);
             })
             .ToList();

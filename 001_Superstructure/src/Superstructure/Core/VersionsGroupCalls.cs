@@ -58,7 +58,7 @@ internal static class VersionsGroupCalls
         return new Contract.VersionInfoReport(
             answer.Revisions.Select(r => new Contract.Revision(
                 r.Name,
-                r.Kind == RevisionKind.Milestone ? Contract.RevisionLabel.Milestone : Contract.RevisionLabel.Save,
+                r.Kind == RevisionKind.Milestone ? Contract.RevisionLabel.Milestone : Contract.RevisionLabel.Baseline,
                 r.Version,
                 Keys.Hex(r.Tick),
                 r.TimeMs == 0 ? null : System.DateTimeOffset.FromUnixTimeMilliseconds((long)r.TimeMs),

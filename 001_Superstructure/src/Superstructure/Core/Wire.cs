@@ -74,7 +74,7 @@ internal static class Wire
         Belnoto.Model.V1.GridAxis.Y => GridAxisKind.Y,
         Belnoto.Model.V1.GridAxis.Radius => GridAxisKind.Radius,
         Belnoto.Model.V1.GridAxis.Angle => GridAxisKind.Angle,
-        _ => GridAxisKind.Z,
+        _ => GridAxisKind.Level,
     };
 
     public static Superstructure.Contracts.SectionCategory SectionCategoryOf(Belnoto.Model.V1.SectionCategory c) => c switch
@@ -112,7 +112,7 @@ internal static class Wire
     public static Superstructure.Contracts.LoadCaseKind CaseKindOf(Belnoto.Model.V1.LoadCaseKind k) => k switch
     {
         Belnoto.Model.V1.LoadCaseKind.SelfWeight => Superstructure.Contracts.LoadCaseKind.SelfWeight,
-        Belnoto.Model.V1.LoadCaseKind.Permanent => Superstructure.Contracts.LoadCaseKind.Dead,
+        Belnoto.Model.V1.LoadCaseKind.Permanent => Superstructure.Contracts.LoadCaseKind.Permanent,
         Belnoto.Model.V1.LoadCaseKind.Imposed => Superstructure.Contracts.LoadCaseKind.Imposed,
         Belnoto.Model.V1.LoadCaseKind.Wind => Superstructure.Contracts.LoadCaseKind.Wind,
         Belnoto.Model.V1.LoadCaseKind.Snow => Superstructure.Contracts.LoadCaseKind.Snow,
@@ -120,7 +120,7 @@ internal static class Wire
         Belnoto.Model.V1.LoadCaseKind.Temperature => Superstructure.Contracts.LoadCaseKind.Temperature,
         Belnoto.Model.V1.LoadCaseKind.Accidental => Superstructure.Contracts.LoadCaseKind.Accidental,
         Belnoto.Model.V1.LoadCaseKind.Construction => Superstructure.Contracts.LoadCaseKind.Construction,
-        _ => Superstructure.Contracts.LoadCaseKind.Dead,
+        _ => Superstructure.Contracts.LoadCaseKind.Permanent,
     };
 
     /// <summary>A case observed off the wire. The self-weight factor is only kept where it differs from
@@ -193,7 +193,7 @@ internal static class Wire
     public static Belnoto.Model.V1.LoadCaseKind CaseKind(Superstructure.Contracts.LoadCaseKind k) => k switch
     {
         Superstructure.Contracts.LoadCaseKind.SelfWeight => Belnoto.Model.V1.LoadCaseKind.SelfWeight,
-        Superstructure.Contracts.LoadCaseKind.Dead => Belnoto.Model.V1.LoadCaseKind.Permanent,
+        Superstructure.Contracts.LoadCaseKind.Permanent => Belnoto.Model.V1.LoadCaseKind.Permanent,
         Superstructure.Contracts.LoadCaseKind.Imposed => Belnoto.Model.V1.LoadCaseKind.Imposed,
         Superstructure.Contracts.LoadCaseKind.Wind => Belnoto.Model.V1.LoadCaseKind.Wind,
         Superstructure.Contracts.LoadCaseKind.Snow => Belnoto.Model.V1.LoadCaseKind.Snow,
@@ -212,7 +212,7 @@ internal static class Wire
     /// becomes uncategorised.</summary>
     public static Superstructure.Contracts.ImposedCategory ImposedOf(Belnoto.Model.V1.ImposedCategory c) =>
         Enum.IsDefined(typeof(Superstructure.Contracts.ImposedCategory), (int)c)
-            ? (Superstructure.Contracts.ImposedCategory)c : Superstructure.Contracts.ImposedCategory.Uncategorised;
+            ? (Superstructure.Contracts.ImposedCategory)c : Superstructure.Contracts.ImposedCategory.None;
 
     /// <summary>Two sets of wire DOF constraints agree DOF by DOF: an unset DOF is free, and springs
     /// agree within a relative 1e-9. Two absent sets agree; an absent set agrees with no present one.</summary>
@@ -284,7 +284,7 @@ internal static class Wire
     };
 
     /// <summary>
-    /// Unspecified and unknown wire values read as MidPlane. ReferencePoint sends MidPlane as
+    /// Unspecified and unknown wire values read as Centroid. ReferencePoint sends Centroid as
     /// Unspecified, so a round trip keeps it.
     /// </summary>
     public static global::Superstructure.Contracts.ReferencePointKind ReferencePointOf(Belnoto.Model.V1.ReferencePoint p) => p switch
@@ -293,65 +293,65 @@ internal static class Wire
         Belnoto.Model.V1.ReferencePoint.Bottom => ReferencePointKind.Bottom,
         Belnoto.Model.V1.ReferencePoint.Left => ReferencePointKind.Left,
         Belnoto.Model.V1.ReferencePoint.Right => ReferencePointKind.Right,
-        _ => ReferencePointKind.MidPlane,
+        _ => ReferencePointKind.Centroid,
     };
 
     /// <summary>
     /// Comparing the projections lets two different unknown wire values agree, because both read as
-    /// MidPlane.
+    /// Centroid.
     /// </summary>
     public static bool SameReferencePoint(Belnoto.Model.V1.ReferencePoint a, Belnoto.Model.V1.ReferencePoint b) =>
         ReferencePointOf(a) == ReferencePointOf(b);
 
     public static int Stability(global::Superstructure.Contracts.StabilityChoice s) => s switch
     {
-        global::Superstructure.Contracts.StabilityChoice.Braced => 1,
-        global::Superstructure.Contracts.StabilityChoice.Unbraced => 2,
+        global::Superstructure.Contracts.StabilityChoice.Included => 1,
+        global::Superstructure.Contracts.StabilityChoice.Excluded => 2,
         _ => 0,
     };
 
     /// <summary>
-    /// Any number other than 1 or 2 reads as Literal, and Literal is written back as 0.
+    /// Any number other than 1 or 2 reads as Auto, and Auto is written back as 0.
     /// </summary>
     public static global::Superstructure.Contracts.StabilityChoice StabilityOf(int v) => v switch
     {
-        1 => global::Superstructure.Contracts.StabilityChoice.Braced,
-        2 => global::Superstructure.Contracts.StabilityChoice.Unbraced,
-        _ => global::Superstructure.Contracts.StabilityChoice.Literal,
+        1 => global::Superstructure.Contracts.StabilityChoice.Included,
+        2 => global::Superstructure.Contracts.StabilityChoice.Excluded,
+        _ => global::Superstructure.Contracts.StabilityChoice.Auto,
     };
 
     public static int SpanMode(SpanModeChoice s) => s switch
     {
-        SpanModeChoice.OneWayX => 1,
-        SpanModeChoice.OneWayY => 2,
+        SpanModeChoice.Cantilever => 1,
+        SpanModeChoice.NotChecked => 2,
         _ => 0,
     };
 
     /// <summary>
-    /// Any number other than 1 or 2 reads as TwoWay.
+    /// Any number other than 1 or 2 reads as Auto.
     /// </summary>
     public static SpanModeChoice SpanModeOf(int v) => v switch
     {
-        1 => SpanModeChoice.OneWayX,
-        2 => SpanModeChoice.OneWayY,
-        _ => SpanModeChoice.TwoWay,
+        1 => SpanModeChoice.Cantilever,
+        2 => SpanModeChoice.NotChecked,
+        _ => SpanModeChoice.Auto,
     };
 
     public static int Span(SlabSpan s) => s switch
     {
-        SlabSpan.AlongX => 1,
-        SlabSpan.AlongY => 2,
+        SlabSpan.TwoWay => 1,
+        SlabSpan.OneWay => 2,
         _ => 0,
     };
 
     /// <summary>
-    /// Any number other than 1 or 2 reads as FollowPolygon.
+    /// Any number other than 1 or 2 reads as NotSet.
     /// </summary>
     public static SlabSpan SpanOf(int v) => v switch
     {
-        1 => SlabSpan.AlongX,
-        2 => SlabSpan.AlongY,
-        _ => SlabSpan.FollowPolygon,
+        1 => SlabSpan.TwoWay,
+        2 => SlabSpan.OneWay,
+        _ => SlabSpan.NotSet,
     };
 
     /// <summary>The per-member mesh density, wire-side: the target size in integer millimetres (0 when
@@ -362,8 +362,8 @@ internal static class Wire
         TargetSize = sizeM is double m ? (int)Math.Round(m * 1000) : 0,
         Refinement = method switch
         {
-            Superstructure.Contracts.MeshMethod.Delaunay => 1u,
-            Superstructure.Contracts.MeshMethod.Adc => 2u,
+            Superstructure.Contracts.MeshMethod.Uniform => 1u,
+            Superstructure.Contracts.MeshMethod.Adaptive => 2u,
             _ => 0u,
         },
     };
@@ -375,8 +375,8 @@ internal static class Wire
         : (m.TargetSize > 0 ? m.TargetSize / 1000.0 : (double?)null,
            m.Refinement switch
            {
-               1u => (Superstructure.Contracts.MeshMethod?)Superstructure.Contracts.MeshMethod.Delaunay,
-               2u => Superstructure.Contracts.MeshMethod.Adc,
+               1u => (Superstructure.Contracts.MeshMethod?)Superstructure.Contracts.MeshMethod.Uniform,
+               2u => Superstructure.Contracts.MeshMethod.Adaptive,
                _ => null,
            });
 
@@ -391,8 +391,8 @@ internal static class Wire
     {
         Base = p.Base switch
         {
-            SupportPlaneBase.Xz => LocalPlane.Types.Base.Xz,
-            SupportPlaneBase.Yz => LocalPlane.Types.Base.Yz,
+            SupportPlaneBase.XZ => LocalPlane.Types.Base.Xz,
+            SupportPlaneBase.YZ => LocalPlane.Types.Base.Yz,
             _ => LocalPlane.Types.Base.Xy,
         },
         AngleDeg = p.AngleDeg,
@@ -405,9 +405,9 @@ internal static class Wire
         if (lp is null) return null;
         var plane = new SupportPlane(lp.Base switch
         {
-            LocalPlane.Types.Base.Xz => SupportPlaneBase.Xz,
-            LocalPlane.Types.Base.Yz => SupportPlaneBase.Yz,
-            _ => SupportPlaneBase.Xy,
+            LocalPlane.Types.Base.Xz => SupportPlaneBase.XZ,
+            LocalPlane.Types.Base.Yz => SupportPlaneBase.YZ,
+            _ => SupportPlaneBase.XY,
         }, lp.AngleDeg);
         // The world plane reads as null, the same as an absent record. This is why SamePlane
         // treats a present world plane and a missing one as equal.
@@ -479,7 +479,7 @@ internal static class Wire
         LoadCombinationKind.UlsEqu => Superstructure.Contracts.CombinationKind.UlsEqu,
         LoadCombinationKind.UlsStr => Superstructure.Contracts.CombinationKind.UlsStr,
         LoadCombinationKind.UlsGeo => Superstructure.Contracts.CombinationKind.UlsGeo,
-        _ => Superstructure.Contracts.CombinationKind.Other,
+        _ => Superstructure.Contracts.CombinationKind.Unspecified,
     };
 
     /// <summary>A surface opening, from the contract's outline in metres to the model's millimetres.</summary>
@@ -507,7 +507,7 @@ internal static class Wire
         // Cloning keeps every other field of the held style and leaves the stored record
         // untouched.
         var style = have?.Clone() ?? new OutlineStyle();
-        style.Shape = ellipse ? OutlineShape.Ellipse : OutlineShape.Linear;
+        style.Shape = ellipse ? OutlineShape.Ellipse : OutlineShape.Unspecified;
         return style;
     }
 

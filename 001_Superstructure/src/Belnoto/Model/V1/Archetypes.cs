@@ -349,7 +349,7 @@ namespace Belnoto.Model.V1 {
     /// LineShapeNone is the default and is never written, so an unset shape and an explicit none
     /// are indistinguishable after a round trip.
     /// </summary>
-    private sppr::LineMemberShape shape_ = sppr::LineMemberShape.LineShapeNone;
+    private sppr::LineMemberShape shape_ = sppr::LineMemberShape.Unspecified;
     /// <summary>
     /// *
     /// Third dimension interpretation.
@@ -382,7 +382,7 @@ namespace Belnoto.Model.V1 {
     /// <summary>
     /// LineTypeNone is the default, so a line with no type writes no tag 48 at all.
     /// </summary>
-    private sppr::LineMemberType type_ = sppr::LineMemberType.LineTypeNone;
+    private sppr::LineMemberType type_ = sppr::LineMemberType.Unspecified;
     /// <summary>
     /// *
     /// Castability of the line (cable or strut/beam).
@@ -478,7 +478,7 @@ namespace Belnoto.Model.V1 {
 
     /// <summary>Field number for the "referencePoint" field.</summary>
     public const int ReferencePointFieldNumber = 12;
-    private sppr::ReferencePoint referencePoint_ = sppr::ReferencePoint.Origin;
+    private sppr::ReferencePoint referencePoint_ = sppr::ReferencePoint.Unspecified;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public sppr::ReferencePoint ReferencePoint {
       get { return referencePoint_; }
@@ -593,15 +593,15 @@ namespace Belnoto.Model.V1 {
       hash ^= vertices_.GetHashCode();
       // Default values are skipped so that a field left at its default and a field explicitly set
       // to that default hash the same, matching Equals, which compares values only.
-      if (Shape != sppr::LineMemberShape.LineShapeNone) hash ^= Shape.GetHashCode();
+      if (Shape != sppr::LineMemberShape.Unspecified) hash ^= Shape.GetHashCode();
       if (section_ != null) hash ^= Section.GetHashCode();
-      if (Type != sppr::LineMemberType.LineTypeNone) hash ^= Type.GetHashCode();
+      if (Type != sppr::LineMemberType.Unspecified) hash ^= Type.GetHashCode();
       if (localZ_ != null) hash ^= LocalZ.GetHashCode();
       if (releasesA_ != null) hash ^= ReleasesA.GetHashCode();
       if (releasesB_ != null) hash ^= ReleasesB.GetHashCode();
       if (meshOverride_ != null) hash ^= MeshOverride.GetHashCode();
       if (offsetOverride_ != null) hash ^= OffsetOverride.GetHashCode();
-      if (ReferencePoint != sppr::ReferencePoint.Origin) hash ^= ReferencePoint.GetHashCode();
+      if (ReferencePoint != sppr::ReferencePoint.Unspecified) hash ^= ReferencePoint.GetHashCode();
       if (StabilityMember != 0) hash ^= StabilityMember.GetHashCode();
       if (SlsSpanMode != 0) hash ^= SlsSpanMode.GetHashCode();
       if (SlsPrecamber != 0) hash ^= SlsPrecamber.GetHashCode();
@@ -633,7 +633,7 @@ namespace Belnoto.Model.V1 {
       // Each vertex is written with its own tag 18 and length prefix, and nothing is written when
       // the list is empty.
       vertices_.WriteTo(ref output, _repeated_vertices_codec);
-      if (Shape != sppr::LineMemberShape.LineShapeNone) {
+      if (Shape != sppr::LineMemberShape.Unspecified) {
         output.WriteRawTag(24);
         output.WriteEnum((int) Shape);
       }
@@ -641,7 +641,7 @@ namespace Belnoto.Model.V1 {
         output.WriteRawTag(34);
         output.WriteMessage(Section);
       }
-      if (Type != sppr::LineMemberType.LineTypeNone) {
+      if (Type != sppr::LineMemberType.Unspecified) {
         output.WriteRawTag(48);
         output.WriteEnum((int) Type);
       }
@@ -667,7 +667,7 @@ namespace Belnoto.Model.V1 {
       }
       // Origin is the default and is never written, so a reader cannot tell an explicit Origin
       // from an unset value. MergeFrom likewise never copies Origin over another value.
-      if (ReferencePoint != sppr::ReferencePoint.Origin) {
+      if (ReferencePoint != sppr::ReferencePoint.Unspecified) {
         output.WriteRawTag(96);
         output.WriteEnum((int) ReferencePoint);
       }
@@ -711,13 +711,13 @@ namespace Belnoto.Model.V1 {
       // Includes one tag byte per vertex plus each entry's length prefix and body; an empty list
       // adds 0.
       size += vertices_.CalculateSize(_repeated_vertices_codec);
-      if (Shape != sppr::LineMemberShape.LineShapeNone) {
+      if (Shape != sppr::LineMemberShape.Unspecified) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Shape);
       }
       if (section_ != null) {
         size += 1 + pb::CodedOutputStream.ComputeMessageSize(Section);
       }
-      if (Type != sppr::LineMemberType.LineTypeNone) {
+      if (Type != sppr::LineMemberType.Unspecified) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Type);
       }
       if (localZ_ != null) {
@@ -735,7 +735,7 @@ namespace Belnoto.Model.V1 {
       if (offsetOverride_ != null) {
         size += 1 + pb::CodedOutputStream.ComputeMessageSize(OffsetOverride);
       }
-      if (ReferencePoint != sppr::ReferencePoint.Origin) {
+      if (ReferencePoint != sppr::ReferencePoint.Unspecified) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ReferencePoint);
       }
       if (StabilityMember != 0) {
@@ -777,7 +777,7 @@ namespace Belnoto.Model.V1 {
       vertices_.Add(other.vertices_);
       // Only non-default enum values overwrite, so a merge can never reset Shape back to
       // LineShapeNone.
-      if (other.Shape != sppr::LineMemberShape.LineShapeNone) {
+      if (other.Shape != sppr::LineMemberShape.Unspecified) {
         Shape = other.Shape;
       }
       if (other.section_ != null) {
@@ -786,7 +786,7 @@ namespace Belnoto.Model.V1 {
         }
         Section.MergeFrom(other.Section);
       }
-      if (other.Type != sppr::LineMemberType.LineTypeNone) {
+      if (other.Type != sppr::LineMemberType.Unspecified) {
         Type = other.Type;
       }
       if (other.localZ_ != null) {
@@ -819,7 +819,7 @@ namespace Belnoto.Model.V1 {
         }
         OffsetOverride.MergeFrom(other.OffsetOverride);
       }
-      if (other.ReferencePoint != sppr::ReferencePoint.Origin) {
+      if (other.ReferencePoint != sppr::ReferencePoint.Unspecified) {
         ReferencePoint = other.ReferencePoint;
       }
       // A zero in the other message cannot clear a nonzero classification here; only a nonzero

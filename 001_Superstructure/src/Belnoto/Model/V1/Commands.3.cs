@@ -140,7 +140,7 @@ public sealed partial class AddTag : pb::IMessage<AddTag>
 
   /// <summary>Field number for the "category" field.</summary>
   public const int CategoryFieldNumber = 8;
-  private global::Belnoto.Model.V1.TagCategory category_ = global::Belnoto.Model.V1.TagCategory.Group;
+  private global::Belnoto.Model.V1.TagCategory category_ = global::Belnoto.Model.V1.TagCategory.Unspecified;
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public global::Belnoto.Model.V1.TagCategory Category {
     get { return category_; }
@@ -195,7 +195,7 @@ public sealed partial class AddTag : pb::IMessage<AddTag>
     if (SlsDenomDamage != 0) hash ^= SlsDenomDamage.GetHashCode();
     if (SlsDenomComfort != 0) hash ^= SlsDenomComfort.GetHashCode();
     if (SlsDenomAppearance != 0) hash ^= SlsDenomAppearance.GetHashCode();
-    if (Category != global::Belnoto.Model.V1.TagCategory.Group) hash ^= Category.GetHashCode();
+    if (Category != global::Belnoto.Model.V1.TagCategory.Unspecified) hash ^= Category.GetHashCode();
     if (scenario_ != null) hash ^= Scenario.GetHashCode();
     if (_unknownFields != null) {
       hash ^= _unknownFields.GetHashCode();
@@ -242,7 +242,7 @@ public sealed partial class AddTag : pb::IMessage<AddTag>
       output.WriteRawTag(56);
       output.WriteSInt32(SlsDenomAppearance);
     }
-    if (Category != global::Belnoto.Model.V1.TagCategory.Group) {
+    if (Category != global::Belnoto.Model.V1.TagCategory.Unspecified) {
       output.WriteRawTag(64);
       output.WriteEnum((int) Category);
     }
@@ -279,7 +279,7 @@ public sealed partial class AddTag : pb::IMessage<AddTag>
     if (SlsDenomAppearance != 0) {
       size += 1 + pb::CodedOutputStream.ComputeSInt32Size(SlsDenomAppearance);
     }
-    if (Category != global::Belnoto.Model.V1.TagCategory.Group) {
+    if (Category != global::Belnoto.Model.V1.TagCategory.Unspecified) {
       size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Category);
     }
     if (scenario_ != null) {
@@ -320,7 +320,7 @@ public sealed partial class AddTag : pb::IMessage<AddTag>
     if (other.SlsDenomAppearance != 0) {
       SlsDenomAppearance = other.SlsDenomAppearance;
     }
-    if (other.Category != global::Belnoto.Model.V1.TagCategory.Group) {
+    if (other.Category != global::Belnoto.Model.V1.TagCategory.Unspecified) {
       Category = other.Category;
     }
     if (other.scenario_ != null) {
@@ -526,7 +526,7 @@ public sealed partial class UpdateTag : pb::IMessage<UpdateTag>
 
   /// <summary>Field number for the "category" field.</summary>
   public const int CategoryFieldNumber = 8;
-  private global::Belnoto.Model.V1.TagCategory category_ = global::Belnoto.Model.V1.TagCategory.Group;
+  private global::Belnoto.Model.V1.TagCategory category_ = global::Belnoto.Model.V1.TagCategory.Unspecified;
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
   public global::Belnoto.Model.V1.TagCategory Category {
     get { return category_; }
@@ -581,7 +581,7 @@ public sealed partial class UpdateTag : pb::IMessage<UpdateTag>
     if (SlsDenomDamage != 0) hash ^= SlsDenomDamage.GetHashCode();
     if (SlsDenomComfort != 0) hash ^= SlsDenomComfort.GetHashCode();
     if (SlsDenomAppearance != 0) hash ^= SlsDenomAppearance.GetHashCode();
-    if (Category != global::Belnoto.Model.V1.TagCategory.Group) hash ^= Category.GetHashCode();
+    if (Category != global::Belnoto.Model.V1.TagCategory.Unspecified) hash ^= Category.GetHashCode();
     if (scenario_ != null) hash ^= Scenario.GetHashCode();
     if (_unknownFields != null) {
       hash ^= _unknownFields.GetHashCode();
@@ -628,7 +628,7 @@ public sealed partial class UpdateTag : pb::IMessage<UpdateTag>
       output.WriteRawTag(56);
       output.WriteSInt32(SlsDenomAppearance);
     }
-    if (Category != global::Belnoto.Model.V1.TagCategory.Group) {
+    if (Category != global::Belnoto.Model.V1.TagCategory.Unspecified) {
       output.WriteRawTag(64);
       output.WriteEnum((int) Category);
     }
@@ -665,7 +665,7 @@ public sealed partial class UpdateTag : pb::IMessage<UpdateTag>
     if (SlsDenomAppearance != 0) {
       size += 1 + pb::CodedOutputStream.ComputeSInt32Size(SlsDenomAppearance);
     }
-    if (Category != global::Belnoto.Model.V1.TagCategory.Group) {
+    if (Category != global::Belnoto.Model.V1.TagCategory.Unspecified) {
       size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Category);
     }
     if (scenario_ != null) {
@@ -706,7 +706,7 @@ public sealed partial class UpdateTag : pb::IMessage<UpdateTag>
     if (other.SlsDenomAppearance != 0) {
       SlsDenomAppearance = other.SlsDenomAppearance;
     }
-    if (other.Category != global::Belnoto.Model.V1.TagCategory.Group) {
+    if (other.Category != global::Belnoto.Model.V1.TagCategory.Unspecified) {
       Category = other.Category;
     }
     if (other.scenario_ != null) {

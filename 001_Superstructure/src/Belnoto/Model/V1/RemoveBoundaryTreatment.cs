@@ -2,7 +2,6 @@ using System;
 using Google.Protobuf;
 using Google.Protobuf.Reflection;
 using Belnoto.Model.V1;
-using Belnoto.Model.V1.Command;
 
 namespace Belnoto.Model.V1;
 
