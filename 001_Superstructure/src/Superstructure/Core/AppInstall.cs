@@ -30,8 +30,17 @@ internal sealed class AppInstall
     public void Watch(Action hear) { lock (_gate) _watchers += hear; }
     public void Leave(Action hear) { lock (_gate) _watchers -= hear; }
 
-    /// <summary>Subscribes and returns the status at that moment, so no change falls between.</summary>
-    public Status Join(Action hear) { lock (_gate) { _watchers += hear; return _now; } }
+    /// <summary>
+    /// Subscribes and returns the status at that moment, so no change falls between. A job that has
+    /// already ended is told to the new listener at once, since no change will come for it.
+    /// </summary>
+    public Status Join(Action hear)
+    {
+        Status now;
+        lock (_gate) { _watchers += hear; now = _now; }
+        if (!now.Running && (now.Finished || now.Error is not null)) hear();
+        return now;
+    }
 
     /// <summary>The person said no; a running install goes on.</summary>
     public void Decline() => Publish(s => s.Running ? s : s with { Declined = true });
