@@ -49,7 +49,7 @@ internal static class Casts
         MemberShape shape = default;
         // MemberPath fills in the shape and, on failure, the reason; a path of fewer than two
         // points cannot make a member, and the reason it gave is kept.
-        var outline = RhinoGeometry.MemberPath(curve, scale, ToleranceM, ref shape, ref why, true);
+        var outline = RhinoGeometry.MemberPath(curve, scale, ToleranceM, out shape, out why, true);
         if (outline is null || outline.Count < 2)
             return null;
         // The empty name and TypeAuto leave naming and the member type to be settled later, so
@@ -94,7 +94,7 @@ internal static class Casts
             // MeshOutline is expected to set the holes whenever it returns a boundary, since they
             // are read without a null check.
             List<List<Vec3d>> holes = null;
-            var boundary = RhinoGeometry.MeshOutline(mesh, scale, ToleranceM, ref holes, ref why);
+            var boundary = RhinoGeometry.MeshOutline(mesh, scale, ToleranceM, out holes, out why);
             if (boundary is null || boundary.Count < 3)
                 return null;
             return new SurfaceSpec("", boundary, SurfaceKind.Slab, null, holes.Select(h => (IReadOnlyList<Vec3d>)h).ToList()) { TypeAuto = true };

@@ -172,7 +172,7 @@ public sealed class DeformedMemberGoo : GH_GeometricGoo<DeformedMember>, IGH_Pre
 
         if (cast is null)
         {
-            return base.CastTo(out target);
+            return base.CastTo(ref target);
         }
 
         target = (Q)cast;

@@ -169,7 +169,7 @@ public sealed class DeformedSurfaceGoo : GH_GeometricGoo<DeformedSurface>, IGH_P
 
     // Brep casts fall through to the base while the rows are not at hand, since Brep is then null.
     if (cast == null)
-      return base.CastTo(out target);
+      return base.CastTo(ref target);
     target = (Q)cast;
     return true;
   }

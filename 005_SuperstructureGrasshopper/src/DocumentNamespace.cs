@@ -32,7 +32,7 @@ internal static class DocumentNamespace
   /// The top document, reached through the owners of nested documents (at
   /// most 16 levels up).
   /// </summary>
-  public static GH_Document Top(GH_Document doc)
+  public static GH_Document Top(this GH_Document doc)
   {
     // The cap of 16 levels stops a cycle of owners from looping forever; a document that is its
     // own owner stops the walk too.

@@ -268,7 +268,7 @@ public abstract class ElementGoo<T> : GH_GeometricGoo<T>, IGH_PreviewData, IGH_B
 
     // Any type not matched here, or no geometry at all, goes to the base cast.
     if (cast == null)
-      return base.CastTo(out target);
+      return base.CastTo(ref target);
     target = (Q)cast;
     return true;
   }

@@ -179,7 +179,7 @@ internal static class FirstInstallPrompt
         _last = state.Stage;
     }
 
-    private static FirstInstallStage _last = FirstInstallStage.Unchecked;
+    private static FirstInstallStage _last = FirstInstallStage.NotInstalled;
 
     /// <summary>
     /// Tells every component of this plugin that reported the engine as missing that it is

@@ -36,7 +36,7 @@ public sealed class LineMemberGoo : ElementGoo<MemberSpec>
         if (Geometry is Curve axis) batch.AddAxis(Value.Kind, axis);
         batch.AddReleases(Value);
         if (Pieces(batch.NextSolid(Value.Key)) is { } pieces)
-            batch.SolidsOf(new PreviewBatch.Look(Value.Section?.Material?.Kind ?? MaterialKind.Other,
+            batch.SolidsOf(new PreviewBatch.Look(Value.Section?.Material?.Kind ?? MaterialKind.Unspecified,
                                                   PreviewBatch.SectionPlace(Value.Section))).AddRange(pieces);
     }
 

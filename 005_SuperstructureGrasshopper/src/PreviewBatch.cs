@@ -160,7 +160,7 @@ public sealed class PreviewBatch
 		Vector3d Y, Vector3d Z, bool Turned)
 	{
 		public static SupportAt Plain(Point3d at) =>
-			new(at, SupportGlyph.Pin, -1, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis, false);
+			new(at, SupportGlyph.Pinned, -1, Vector3d.XAxis, Vector3d.YAxis, Vector3d.ZAxis, false);
 	}
 
 	public sealed class Builder
@@ -276,7 +276,7 @@ public sealed class PreviewBatch
 			for (var i = 0; i < Supports.Length; i++)
 			{
 				var at = Supports[i].At;
-				if (Supports[i].Glyph == SupportGlyph.Column
+				if (Supports[i].Glyph == SupportGlyph.Fixed
 					&& MemberEnds.Single(args.Document,
 						new(at.X * Scale, at.Y * Scale, at.Z * Scale), out var along))
 					SupportWalls[i] = new(along.X, along.Y, along.Z);
@@ -309,8 +309,8 @@ public sealed class PreviewBatch
 		if (_marks.Length == 0)
 		{
 			_marks = new Line[Supports.Sum(s => SupportMark.StrokeCount(s.Glyph))];
-			_wheels = new Point3d[Supports.Count(s => s.Glyph == SupportGlyph.Wheel)];
-			_fills = new Point3d[6 * Supports.Count(s => s.Glyph == SupportGlyph.Column)];
+			_wheels = new Point3d[Supports.Count(s => s.Glyph == SupportGlyph.Roller)];
+			_fills = new Point3d[6 * Supports.Count(s => s.Glyph == SupportGlyph.Fixed)];
 		}
 		var mark = 0;
 		var wheel = 0;
@@ -340,7 +340,7 @@ public sealed class PreviewBatch
 					side = Vector3d.CrossProduct(upward, toViewer);
 				}
 			}
-			if (support.Glyph == SupportGlyph.Wheel)
+			if (support.Glyph == SupportGlyph.Roller)
 			{
 				_wheels[wheel++] = support.At;
 				var axis = support.Axis == 0 ? support.X : support.Axis == 1 ? support.Y : support.Z;
@@ -369,7 +369,7 @@ public sealed class PreviewBatch
 			}
 			// A column against a wall is drawn facing away from the wall in screen space. It falls
 			// back to the ordinary column when the wall points at the viewer.
-			if (support.Glyph == SupportGlyph.Column && i < SupportWalls.Length && SupportWalls[i].Length > 1e-9)
+			if (support.Glyph == SupportGlyph.Fixed && i < SupportWalls.Length && SupportWalls[i].Length > 1e-9)
 			{
 				var wall = SupportWalls[i];
 				wall.Unitize();
@@ -385,7 +385,7 @@ public sealed class PreviewBatch
 						_marks[mark++] = new Line(support.At + along * (x0 * size) + away * (y0 * size),
 							support.At + along * (x1 * size) + away * (y1 * size));
 					}
-					for (var s = strokes.Count; s < SupportMark.StrokeCount(SupportGlyph.Column); s++)
+					for (var s = strokes.Count; s < SupportMark.StrokeCount(SupportGlyph.Fixed); s++)
 						_marks[mark++] = new Line(support.At, support.At);
 					var bar = SupportMark.WallBar;
 					// The bar's quad is split into two triangles, corners 0-1-2 and 0-2-3, which
@@ -403,7 +403,7 @@ public sealed class PreviewBatch
 				_marks[mark++] = new Line(support.At + side * (x0 * size) - upward * (y0 * size),
 					support.At + side * (x1 * size) - upward * (y1 * size));
 			}
-			if (support.Glyph == SupportGlyph.Column)
+			if (support.Glyph == SupportGlyph.Fixed)
 			{
 				_fills[fill++] = support.At;
 				_fills[fill++] = support.At + side * (UnitCorners.Item1 * size) - upward * size;

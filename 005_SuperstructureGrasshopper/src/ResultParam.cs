@@ -139,7 +139,7 @@ public sealed class SurfaceResultGoo : GH_GeometricGoo<SurfaceResult>, IGH_Previ
         {
             // Each tinted solid takes a fresh member id from the batch, so two contours on the
             // same member do not share one.
-            batch.SolidsOf(new PreviewBatch.Look(MaterialKind.ResultTint, 0)).Add(tint with { MemberId = batch.NextSolid(tint.MemberId) });
+            batch.SolidsOf(new PreviewBatch.Look(MaterialKind.Unspecified, 0)).Add(tint with { MemberId = batch.NextSolid(tint.MemberId) });
             return;
         }
         if (Value.Picked != null) batch.AddBrep(Value.Picked, true);

@@ -216,11 +216,11 @@ internal static class SurfaceResults
                     var view = session.Results(version, askerId);
                     // A view whose results are not current is skipped in favour of the next asker.
                     if (!view.Current) continue;
-                    var plot = SurfaceFields.Read(view, reference.ArraysKey, reference.Quantity, out _);
+                    var plot = SurfaceFields.Read(view, reference.ArraysKey, reference.Quantity, ResultUnits.Default, out _);
                     var block = plot?.Mesh.Surfaces.FirstOrDefault(b => b.Owner == reference.MemberId);
                     if (plot is null || block is null) continue;
 
-                    var field = SurfaceFields.Field(reference, plot.Mesh, block, plot.Field, RhinoGeometry.ActiveMetresPerUnit());
+                    var field = SurfaceFields.Field(reference, plot.Mesh, block, plot.Field, plot.Unit, RhinoGeometry.ActiveMetresPerUnit());
                     var map = SurfaceFields.Colours(plot, null, null);
                     var result = new SurfaceResult(reference)
                     {

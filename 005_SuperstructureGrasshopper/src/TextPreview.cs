@@ -56,8 +56,8 @@ sealed class TextPreview
             // holds them once the new set is swapped in.
             foreach (Text3d t in _texts) t.Dispose();
 
-            var baked = _building.Where(b => b.Style == TextStyle.Document).ToList();
-            var floating = _building.Where(b => b.Style == TextStyle.Floating).ToList();
+            var baked = _building.Where(b => b.Style == TextStyle.Text3d).ToList();
+            var floating = _building.Where(b => b.Style == TextStyle.Dot).ToList();
 
             _textPlanes = baked.Select(t => t.Plane).ToArray();
             _planes = _textPlanes.Select(ToPlane).ToArray();

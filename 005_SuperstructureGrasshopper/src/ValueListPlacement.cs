@@ -1,5 +1,6 @@
 using Grasshopper;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Undo;
 using Rhino;
 using Superstructure.Contracts;
 using Superstructure.Grasshopper.Components;

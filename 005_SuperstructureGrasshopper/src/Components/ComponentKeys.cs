@@ -9,7 +9,7 @@ namespace Superstructure.Grasshopper.Components;
 internal static class ComponentKeys
 {
     /// <summary>The key for an output: its name where one is given, otherwise its place among the outputs of its component and where it is wired.</summary>
-    public static string For(GH_Component c, IGH_DataAccess da, int output, string kind, string? name)
+    public static string For(GH_Component c, IGH_DataAccess da, int output, string kind, string? name = null)
     {
         // The component's id is traced through owning documents, so copies inside clusters get
         // distinct keys.

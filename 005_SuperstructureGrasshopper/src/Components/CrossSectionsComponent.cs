@@ -29,7 +29,7 @@ public sealed class CrossSectionsComponent : AskingComponent
 
     protected override void RegisterInputParams(GH_InputParamManager p)
     {
-        p.AddParameter(ModelParam.Named("Model to read.").Param);
+        p.AddParameter(ModelParam.Named("Model to read."));
         p.AddGenericParameter("Members", "Mem", "Only these line members and surface members, from the model or Filter. Default: all.", GH_ParamAccess.list);
         p[1].Optional = true;
     }
@@ -66,7 +66,7 @@ public sealed class CrossSectionsComponent : AskingComponent
 
         var given = new List<IGH_Goo?>();
         da.GetDataList(1, given);
-        Want(views, ResultWant.Solids, null, ResultsInput.MemberIds(this, da, 1, views), null);
+        Want(views, ResultWant.CrossSections, null, ResultsInput.MemberIds(this, da, 1, views), null);
         var computed = AppWait.Results(this, views);
         if (computed is null) return;
         // A null here means the cross-sections are not ready yet, not that there are none.
@@ -215,7 +215,7 @@ public sealed class CrossSectionsComponent : AskingComponent
         var legal = name.Replace("::", " ").Trim();
         // A name that still fails validation after this cleanup is given the fixed name "section",
         // so unrelated sections can share that layer.
-        if (!ModelComponent.IsValidComponentName(legal)) legal = "section";
+        if (!global::Rhino.DocObjects.ModelComponent.IsValidComponentName(legal)) legal = "section";
         // An existing, undeleted layer with the same parent and an exactly matching name is
         // reused, so repeated bakes do not pile up duplicate layers.
         foreach (var existing in doc.Layers)

@@ -23,7 +23,7 @@ public sealed class DeflectionsComponent : AskingComponent
     protected override void RegisterInputParams(GH_InputParamManager p)
     {
         p.AddParameter(ModelParam.Named("Model to read."));
-        p.AddParameter(ResultsInput.CaseParam(ResultKind.Envelope));
+        p.AddParameter(ResultsInput.CaseParam(ResultKind.Sls));
     }
 
     protected override void RegisterOutputParams(GH_OutputParamManager p)
@@ -43,8 +43,8 @@ public sealed class DeflectionsComponent : AskingComponent
         // below can stand in when the mesh deflections are not available.
         var results = AskAndWait(model.Value, da, 1, chosen =>
         {
-            Want(model.Value, ResultWant.MeshDeflections, chosen: chosen);
-            Want(model.Value, ResultWant.Displacements, "displacements,umag", chosen: chosen);
+            Want(model.Value, ResultWant.Deflections, chosen: chosen);
+            Want(model.Value, ResultWant.MeshArrays, "displacements,umag", chosen: chosen);
         });
         if (results is null) return;
 
@@ -58,7 +58,7 @@ public sealed class DeflectionsComponent : AskingComponent
 
         var choice = ResultsInput.Select(this, da, 1, results);
         if (choice is null) return;
-        ResultsInput.Show(this, choice, ResultKind.Envelope);
+        ResultsInput.Show(this, choice, ResultKind.Sls);
 
         var bundle = results;
         var caseId = choice.Case?.Id;

@@ -261,8 +261,8 @@ public sealed class DeformedShapeComponent : AskingComponent
             chosen =>
             {
                 Want(handle, ResultWant.Deflections, "displacements,rotations", null, chosen);
-                Want(handle, ResultWant.Arrays, null, null, chosen);
-                Want(handle, ResultWant.Results, null, null, chosen);    // the envelope's governing case, by name
+                Want(handle, ResultWant.MeshArrays, null, null, chosen);
+                Want(handle, ResultWant.SpanEnvelope, null, null, chosen);    // the envelope's governing case, by name
                 if (showSections)
                 {
                     Want(handle, ResultWant.CrossSections);
@@ -309,7 +309,7 @@ public sealed class DeformedShapeComponent : AskingComponent
             AddRuntimeMessage(GH_RuntimeMessageLevel.Warning,
                 $"An envelope has no one deformed shape; this is {governor.Name}, "
                 + "the combination governing the largest deflection.");
-            string? foldNote = Envelopes.FoldNote(selected, ResultKind.Deflections);
+            string? foldNote = Envelopes.FoldNote(selected, ResultKind.Sls);
             if (foldNote is not null)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, foldNote);
@@ -317,7 +317,7 @@ public sealed class DeformedShapeComponent : AskingComponent
         }
         else
         {
-            ResultsInput.Show(this, selected, ResultKind.Deflections);
+            ResultsInput.Show(this, selected, ResultKind.Sls);
         }
         if (governor is null)
         {
@@ -473,10 +473,9 @@ public sealed class DeformedShapeComponent : AskingComponent
                         // A Scale of zero is the undeformed shape, swept with the undeformed
                         // sections.
                         swept = new(undeformed
-                            ? SectionSweep.Undeformed(xs.Pieces, units, true, reject: false)
+                            ? SectionSweep.Undeformed(xs.Pieces, units, true)
                             : SectionSweep.Build(xs.Pieces,
-                                mesh, _chains, units, saveRatio: SweepsKept, model,
-                                clampVoid: true, reject: false));
+                                mesh, _chains, units, model: model));
                         // Only a newly built sweep is added, so a hit does not change the order. A
                         // sweep used often can still be dropped once four newer ones are added
                         // after it.

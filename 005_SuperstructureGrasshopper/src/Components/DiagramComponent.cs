@@ -34,7 +34,7 @@ public class DiagramComponent : DrawingComponent
     protected override void RegisterInputParams(GH_InputParamManager p)
     {
         p.AddParameter(ModelParam.Named("Model to read."));
-        p.AddParameter(ResultsInput.CaseParam(ResultKind.Diagram));
+        p.AddParameter(ResultsInput.CaseParam(ResultKind.Uls));
         if (Fixed is null)
             p.AddParameter(ChoiceInput.Make<DiagramQuantity>("Quantity", "Q",
                 "Quantity to draw", ResultQuantities.DiagramChoice, DiagramQuantity.My));
@@ -44,7 +44,7 @@ public class DiagramComponent : DrawingComponent
             ". Default: automatic, the largest value drawn 2 m long.", GH_ParamAccess.item);
         p[scale].Optional = true;
 
-        if (Fixed is null) ResultsInput.AddMembers(this);
+        if (Fixed is null) ResultsInput.AddMembers(this, "Line members", "line members");
     }
 
     protected override void RegisterOutputParams(GH_OutputParamManager p)
@@ -89,11 +89,11 @@ public class DiagramComponent : DrawingComponent
         {
             if (reactions)
             {
-                Want(handle, ResultWant.Reactions, shown: shown);
+                Want(handle, ResultWant.Reactions, chosen: shown);
                 return;
             }
-            Want(handle, ResultWant.CrossSections, ids: ids);
-            Want(handle, ResultWant.SpanFields, info.Key, ids, shown: shown);
+            Want(handle, ResultWant.CrossSections, members: ids);
+            Want(handle, ResultWant.SpanFields, info.Key, ids, chosen: shown);
         });
 
         if (results is null) return;
@@ -148,7 +148,7 @@ public class DiagramComponent : DrawingComponent
                 return;
             }
             // The arrows recompute with the scale; the rows they come from are the cache key.
-            draw = () => ResultDiagrams.Reactions(results.Nodes, rows, scaleInput);
+            draw = () => ResultDiagrams.Reactions(results.Nodes, rows, scaleInput, ResultUnits.Default);
         }
         else
         {
@@ -182,7 +182,7 @@ public class DiagramComponent : DrawingComponent
             }
 
             key = (solids, spans);
-            draw = () => ResultDiagrams.Actions(solids.Pieces, spans, quantity, side, scaleInput);
+            draw = () => ResultDiagrams.Actions(solids.Pieces, spans, quantity, side, scaleInput, ResultUnits.Default);
         }
 
         // The document's unit is part of the key, so changing units rebuilds the curves rather
@@ -448,7 +448,7 @@ public sealed class DiagramLineGoo : GH_GeometricGoo<DiagramLine>, IGH_PreviewDa
             else if (typeof(Q).IsAssignableFrom(typeof(Curve)))
                 goo = Value.Curve.DuplicateCurve();
         }
-        if (goo is null) return base.CastTo(out target);
+        if (goo is null) return base.CastTo(ref target);
         target = (Q)goo;
         return true;
     }

@@ -23,13 +23,13 @@ public sealed class FilterComponent : GH_Component
     protected override void RegisterInputParams(GH_InputParamManager p)
     {
         var inputs = Filters.Inputs;
-        p.AddGenericParameter(inputs[0].Name, inputs[0].NickName, "Objects to select from, or a model for all its members and nodes.", GH_ParamAccess.list);
-        p.AddParameter(DisplayInput.ChoiceList(inputs[1].Name, inputs[1].NickName, "Objects of any of these kinds", Filters.Kinds));
-        p.AddGenericParameter(inputs[2].Name, inputs[2].NickName, "Members on any of these sections: a section, its mark or its name. Default: any.", GH_ParamAccess.list);
-        p.AddGenericParameter(inputs[3].Name, inputs[3].NickName, "Members of any of these materials: a material, its name or its grade. Default: any.", GH_ParamAccess.list);
-        p.AddParameter(DisplayInput.ChoiceList(inputs[4].Name, inputs[4].NickName, "Members of any of these types", Filters.Types));
-        p.AddGenericParameter(inputs[5].Name, inputs[5].NickName, "Objects on any of these levels: a level or its label. An object is on every level its height crosses. Default: any.", GH_ParamAccess.list);
-        p.AddGenericParameter(inputs[6].Name, inputs[6].NickName, "Objects loaded by any of these load cases, and the loads themselves: a load case or its name. Default: any.", GH_ParamAccess.list);
+        p.AddGenericParameter(inputs[0].Name, inputs[0].Nickname, "Objects to select from, or a model for all its members and nodes.", GH_ParamAccess.list);
+        p.AddParameter(DisplayInput.ChoiceList(inputs[1].Name, inputs[1].Nickname, "Objects of any of these kinds", Filters.Kinds));
+        p.AddGenericParameter(inputs[2].Name, inputs[2].Nickname, "Members on any of these sections: a section, its mark or its name. Default: any.", GH_ParamAccess.list);
+        p.AddGenericParameter(inputs[3].Name, inputs[3].Nickname, "Members of any of these materials: a material, its name or its grade. Default: any.", GH_ParamAccess.list);
+        p.AddParameter(DisplayInput.ChoiceList(inputs[4].Name, inputs[4].Nickname, "Members of any of these types", Filters.Types));
+        p.AddGenericParameter(inputs[5].Name, inputs[5].Nickname, "Objects on any of these levels: a level or its label. An object is on every level its height crosses. Default: any.", GH_ParamAccess.list);
+        p.AddGenericParameter(inputs[6].Name, inputs[6].Nickname, "Objects loaded by any of these load cases, and the loads themselves: a load case or its name. Default: any.", GH_ParamAccess.list);
         // Every criterion is optional; an empty criterion places no limit.
         for (var i = 1; i < p.ParamCount; i++) p[i].Optional = true;
     }
@@ -37,8 +37,8 @@ public sealed class FilterComponent : GH_Component
     /// <inheritdoc/>
     protected override void RegisterOutputParams(GH_OutputParamManager p)
     {
-        p.AddGenericParameter(Filters.Outputs[0].Name, Filters.Outputs[0].NickName, "Objects that meet every criterion, in their order.", GH_ParamAccess.list);
-        p.AddGenericParameter(Filters.Outputs[1].Name, Filters.Outputs[1].NickName, "Other objects, in their order.", GH_ParamAccess.list);
+        p.AddGenericParameter(Filters.Outputs[0].Name, Filters.Outputs[0].Nickname, "Objects that meet every criterion, in their order.", GH_ParamAccess.list);
+        p.AddGenericParameter(Filters.Outputs[1].Name, Filters.Outputs[1].Nickname, "Other objects, in their order.", GH_ParamAccess.list);
     }
 
     /// <inheritdoc/>

@@ -37,7 +37,7 @@ public sealed class IsolinesComponent : DrawingComponent
         p.AddNumberParameter("Spacing", "Sp",
             "Step between lines, in the unit of the results. Default: a round step, about one line per colour of the gradient.",
             GH_ParamAccess.item);
-        p.Param(1).Optional = true;
+        p[1].Optional = true;
     }
 
     protected override void RegisterOutputParams(GH_OutputParamManager p)
@@ -56,7 +56,8 @@ public sealed class IsolinesComponent : DrawingComponent
         var results = ResultParam.Contours(this, da, 0);
         if (results.Count == 0) return;
 
-        var typed = da.GetData(1, out double giveSpacing) ? (double?)giveSpacing : null;
+        double giveSpacing = 0;
+        var typed = da.GetData(1, ref giveSpacing) ? (double?)giveSpacing : null;
 
         Message = null;
         var carries = results

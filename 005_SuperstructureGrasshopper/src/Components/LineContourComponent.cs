@@ -73,7 +73,7 @@ public sealed class LineContourComponent : DrawingComponent
             "the SLS envelope for a deflection, the ULS envelope for the rest, worst magnitude"));
         p.AddParameter(ChoiceInput.Make("Quantity", "Q",
             "Quantity to plot; σx is the axial plus bending stress", ResultQuantities.LineChoice,
-            LineQuantity.BendingStress));
+            LineQuantity.Sigma));
         p.AddIntervalParameter("Range", "D", "Fixed range, in the unit of the Unit output. Default: automatic.",
             GH_ParamAccess.item);
         // Index 3 is Range, which is the only optional input here.
@@ -143,7 +143,7 @@ public sealed class LineContourComponent : DrawingComponent
 
         // The reduction applies only to an envelope. For a single case it is null, and the range
         // reads with the default reduction.
-        var reduce = chosen.Envelope ? chosen.Side : null;
+        var reduce = chosen.Envelope ? (EnvelopeReduction?)chosen.Side : null;
         var caseKey = chosen.Envelope ? "envelope" : chosen.Case.Id;
         if (!results.SpanFields.TryGetValue(caseKey, out var byQuantity) ||
             !byQuantity.TryGetValue(quantityKey, out var spans))
@@ -157,7 +157,7 @@ public sealed class LineContourComponent : DrawingComponent
 
         var shownScale = Envelopes.FoldedOver(spans.Purpose, info.Own);
         ResultsInput.Show(this, chosen, shownScale);
-        var shown = ResultUnits.For(quantityKey, spans.Unit);
+        var shown = ResultUnits.Default.For(quantityKey, spans.Unit);
         var scale = RhinoGeometry.ActiveMetresPerUnit();
         var label = Envelopes.Label(chosen, shownScale);
         var (lowShown, highShown) = spans.Range(reduce.GetValueOrDefault());
@@ -268,7 +268,7 @@ public sealed class LineContourComponent : DrawingComponent
         clock?.Mark("the output");
         clock?.Say(this);
         // A quantity on the Name axis has no unit, so its legend tags carry none.
-        var (colors, tags) = ColoursInput.Legend(map, LegendCount, axis == ColourAxis.Name ? "" : shown.Unit);
+        var (colors, tags) = ColoursInput.Legend(map, LegendCount, axis == ColourAxis.Utilisation ? "" : shown.Unit);
         Outputs.List(da, 1, colors.Select(c => new GH_Colour(c)));
         Outputs.List(da, 2, tags.Select(t => new GH_String(t)));
         da.SetData(3, shown.Unit);

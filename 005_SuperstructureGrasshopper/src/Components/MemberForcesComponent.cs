@@ -24,7 +24,7 @@ public sealed class MemberForcesComponent : AskingComponent
     {
         p.AddParameter(ModelParam.Named("Model to read."));
 
-        p.AddParameter(ResultsInput.CaseParam(ResultKind.Spans));
+        p.AddParameter(ResultsInput.CaseParam(ResultKind.Uls));
         p.AddParameter(new LineMemberParam(), "Line members", Nicknames.Of("Line member"),
             "Only these line members, one branch each. Default: all.", GH_ParamAccess.list);
 
@@ -98,7 +98,7 @@ public sealed class MemberForcesComponent : AskingComponent
 
         var sel = ResultsInput.Select(this, da, 1, results);
         if (sel is null) return;
-        ResultsInput.Show(this, sel, ResultKind.Spans);
+        ResultsInput.Show(this, sel, ResultKind.Uls);
 
         var mode = sel.Envelope ? "envelope" : sel.Case.Id;
         if (!results.SpanFields.TryGetValue(mode, out var byQuantity)
@@ -155,7 +155,7 @@ public sealed class MemberForcesComponent : AskingComponent
         if (missing.Count > 0)
         {
             // Members without forces along their length fall back to their end forces.
-            Want(handle, ResultWant.DrawnLengths, ids: missing, pick: ResultCaseAsk.Of(sel));
+            Want(handle, ResultWant.MemberEnds, members: missing, chosen: ResultCaseAsk.Of(sel));
             // If no newer reply comes back, the earlier results are used for the end forces.
             var reply = AppWait.Results(this, handle) ?? results;
             foreach (var id in missing)

@@ -39,9 +39,9 @@ public sealed class MemberFormulasComponent : AskingComponent
     protected override void RegisterInputParams(GH_Component.GH_InputParamManager p)
     {
         p.AddParameter(ModelParam.Named("Model to read."));
-        p.AddParameter(ResultsInput.CaseParam(ResultKind.Forces));
+        p.AddParameter(ResultsInput.CaseParam(ResultKind.Uls));
         p.AddParameter(ChoiceInput.Make("Quantity", "Q", "Force to give the formula of",
-            ResultQuantities.ForceChoice, DiagramQuantity.Moment));
+            ResultQuantities.ForceChoice, DiagramQuantity.My));
         p.AddParameter(new LineMemberParam(), "Line members",
             Nicknames.Of("Line member"), "Only these line members. Default: all.",
             GH_ParamAccess.list);
@@ -85,8 +85,8 @@ public sealed class MemberFormulasComponent : AskingComponent
         // lengths, and the member functions carry the diagram for the quantity picked.
         var view = AskAndWait(handle, da, 1, shown =>
         {
-            Want(handle, ResultWant.Members, null, ids, null);
-            Want(handle, ResultWant.MemberFunctions, info.Key, ids, shown);
+            Want(handle, ResultWant.CrossSections, null, ids, null);
+            Want(handle, ResultWant.SpanFields, info.Key, ids, shown);
         });
         if (view == null)
         {
@@ -132,7 +132,7 @@ public sealed class MemberFormulasComponent : AskingComponent
         // Only an envelope passes a side (max or min) on to the formulas; a single case passes
         // null.
         var minmax = chosen.Envelope ? chosen.Side : (EnvelopeReduction?)null;
-        var unit = ResultUnits.For(diagram.Quantity, diagram.Unit);
+        var unit = ResultUnits.Default.For(diagram.Quantity, diagram.Unit);
         // The scale is printed and parsed back with the invariant culture, so it becomes a double
         // whatever its own type, and a comma locale cannot change it.
         var factor = double.Parse(unit.Scale.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);

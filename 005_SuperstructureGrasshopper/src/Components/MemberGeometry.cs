@@ -21,12 +21,12 @@ internal static class MemberGeometry
         if (why is not null)
             notes.Add(path is null ? GH_RuntimeMessageLevel.Warning : GH_RuntimeMessageLevel.Remark, $"Curve: {why}");
         // A member axis needs at least two vertices; anything shorter yields null.
-        return path is { Count: >= 2 } ? new MemberPath(shape, path) : null;
+        return path is { Count: >= 2 } ? new MemberPath(path, shape) : null;
     }
 
     /// <summary>A member's vertices as the curve through them, in the member's shape.</summary>
     public static Curve Curve(MemberPath p, double scale) =>
-        RhinoGeometry.MemberCurve(new MemberSpec("", p.Vertices, p.Shape, MemberKind.Line), scale);
+        RhinoGeometry.MemberCurve(new MemberSpec("", p.Vertices, p.Shape, MemberKind.Beam, null), scale);
 
     /// <summary>
     /// A wired curve read as an opening: an ellipse's box where the curve is one,

@@ -433,7 +433,7 @@ public sealed class ModelComponent : GH_Component
                             // A path is opened as a file or a server model.
                             if (FileOf(g) is {} file)
                             {
-                                var fileTarget = ModelFile.Open(file, ref whyNot);
+                                var fileTarget = ModelFile.Open(file, out whyNot);
                                 // Only the first file problem is kept; it stops the solve before
                                 // anything reaches the app.
                                 if (whyNot != null) problem ??= whyNot;

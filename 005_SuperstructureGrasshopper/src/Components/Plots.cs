@@ -41,7 +41,7 @@ public sealed class MeshComponent : DrawingComponent
     protected override void RegisterInputParams(GH_Component.GH_InputParamManager p)
     {
         p.AddParameter(ModelParam.Named("Model to read."));
-        p.AddParameter(ResultsInput.CaseParam(ResultKind.Displacement));
+        p.AddParameter(ResultsInput.CaseParam(ResultKind.Sls));
         p.AddNumberParameter("Scale", "S", "Scale of the displacements in the deformed meshes. Default: 1.",
                              GH_ParamAccess.item, 1.0);
     }
@@ -86,7 +86,7 @@ public sealed class MeshComponent : DrawingComponent
         Outputs.List(da, 0, rest.Meshes);
         Outputs.List(da, 1, rest.Lines);
         ResultSelection? chosen = ResultsInput.Select(this, da, 1, results);
-        if (chosen is not null) ResultsInput.Show(this, chosen, ResultKind.Displacement);
+        if (chosen is not null) ResultsInput.Show(this, chosen, ResultKind.Sls);
         string? arraysKey = chosen is null ? null : ResultsInput.ArraysKey(chosen);
         if (arraysKey is not null
             && results.Arrays.TryGetValue(arraysKey, out MeshArraysView? arrays)
@@ -209,7 +209,7 @@ public sealed class ContourComponent : DrawingComponent
         p.AddParameter(ModelParam.Named("Model to read."));
         p.AddParameter(ResultsInput.CaseParam("the SLS envelope for a deflection, the ULS envelope for the rest, worst magnitude"));
         p.AddParameter(ChoiceInput.Make("Quantity", "Q", "Quantity to plot",
-                                        ResultQuantities.SurfaceChoice, SurfaceQuantity.SigmaTop));
+                                        ResultQuantities.SurfaceChoice, SurfaceQuantity.Sigma1Top));
         p.AddIntervalParameter("Range", "D", "Fixed range, in the unit of the Unit output. Default: automatic.", GH_ParamAccess.item);
         p[3]!.Optional = true;
         ColoursInput.Add(this);
@@ -251,7 +251,7 @@ public sealed class ContourComponent : DrawingComponent
         bool fixedRange = da.GetData(3, ref interval) && interval.IsValid && interval.Length > 0;
         IReadOnlyList<PaletteStop>? colours = ColoursInput.Read(this, da, 4);
         List<string>? ids = ResultsInput.MemberIds(this, da, 5, handle);
-        ResultsView? results = AskAndWait(handle, da, 1, chosen => Want(handle, ResultWant.Plot, quantity, ids, chosen));
+        ResultsView? results = AskAndWait(handle, da, 1, chosen => Want(handle, ResultWant.SurfaceArrays, quantity, ids, chosen));
         if (results is null) return;
         ResultSelection? chosen = ResultsInput.Select(this, da, 1, results);
         if (chosen is null)
@@ -262,7 +262,7 @@ public sealed class ContourComponent : DrawingComponent
         string arraysKey = ResultsInput.ArraysKey(chosen);
         string caseId = chosen.Case?.Id ?? "";
 
-        PlotSource? source = SurfaceFields.Read(results, arraysKey, quantity, out PlotMissing missing);
+        PlotSource? source = SurfaceFields.Read(results, arraysKey, quantity, ResultUnits.Default, out PlotMissing missing);
         if (source is null)
         {
             ResultsInput.Show(this, chosen, info.Own);
@@ -332,7 +332,7 @@ public sealed class ContourComponent : DrawingComponent
         Outputs.List(da, 0, fields);
 
         (List<System.Drawing.Color> stops, List<string> tags) = ColoursInput.Legend(
-            map, LegendCount, axis == ColourAxis.RedGreen ? "" : shown0.Unit);
+            map, LegendCount, axis == ColourAxis.Utilisation ? "" : shown0.Unit);
         Outputs.List(da, 1, stops.Select(c => new GH_Colour(c)));
         Outputs.List(da, 2, tags.Select(t => new GH_String(t)));
         da.SetData(3, shown0.Unit);

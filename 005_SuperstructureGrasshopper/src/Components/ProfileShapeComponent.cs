@@ -18,22 +18,22 @@ public abstract class ProfileShapeComponent : PassThroughComponent<ProfileSpec>
     {
         [typeof(RectangleProfileComponent)] = (ProfileShape.Rectangle, new System.Guid("355a7bdf-77b2-4db7-a296-a63e751b93fd")),
         [typeof(CircleProfileComponent)] = (ProfileShape.Circle, new System.Guid("29b0bcf0-183d-4297-bf8a-44129aa4bbf0")),
-        [typeof(IProfileComponent)] = (ProfileShape.I, new System.Guid("2d207747-47e1-42a2-99e2-8aeccd276cd0")),
-        [typeof(ChsProfileComponent)] = (ProfileShape.Chs, new System.Guid("66ff94d1-bb76-4bca-a81d-da711531af69")),
-        [typeof(RhsProfileComponent)] = (ProfileShape.Rhs, new System.Guid("ccd21024-f883-484a-8ed8-2d4f5f157112")),
+        [typeof(IProfileComponent)] = (ProfileShape.IShape, new System.Guid("2d207747-47e1-42a2-99e2-8aeccd276cd0")),
+        [typeof(ChsProfileComponent)] = (ProfileShape.CircularHollow, new System.Guid("66ff94d1-bb76-4bca-a81d-da711531af69")),
+        [typeof(RhsProfileComponent)] = (ProfileShape.RectangularHollow, new System.Guid("ccd21024-f883-484a-8ed8-2d4f5f157112")),
         [typeof(ChannelProfileComponent)] = (ProfileShape.Channel, new System.Guid("807cf9d9-766a-4fd1-8ff2-38291ec7c7b1")),
         [typeof(AngleProfileComponent)] = (ProfileShape.Angle, new System.Guid("c8d53a13-3375-4f5a-b0e2-a80d0a61aaf8")),
         [typeof(TeeProfileComponent)] = (ProfileShape.Tee, new System.Guid("013815b2-dfa2-4e58-bc4b-4af46eece326")),
         [typeof(DoubleAngleProfileComponent)] = (ProfileShape.DoubleAngle, new System.Guid("5b02b487-e934-4793-89f2-08bab1566812")),
         [typeof(DoubleChannelProfileComponent)] = (ProfileShape.DoubleChannel, new System.Guid("9869d148-80dc-424f-b738-546588368024")),
-        [typeof(CProfileComponent)] = (ProfileShape.C, new System.Guid("6f096af2-5a07-4fdf-9974-09fe7f45241f")),
-        [typeof(ZProfileComponent)] = (ProfileShape.Z, new System.Guid("b1a1aa16-bc16-43df-9348-626aef32a642")),
+        [typeof(CProfileComponent)] = (ProfileShape.CShape, new System.Guid("6f096af2-5a07-4fdf-9974-09fe7f45241f")),
+        [typeof(ZProfileComponent)] = (ProfileShape.ZShape, new System.Guid("b1a1aa16-bc16-43df-9348-626aef32a642")),
         [typeof(CruciformProfileComponent)] = (ProfileShape.Cruciform, new System.Guid("ca4b6f42-5afa-44f2-a86b-522c8099849d")),
         [typeof(TrapezoidProfileComponent)] = (ProfileShape.Trapezoid, new System.Guid("da9ae155-78d6-4e73-a0ea-a092c7768324")),
         [typeof(EllipseProfileComponent)] = (ProfileShape.Ellipse, new System.Guid("17a61928-2afa-4fbb-bfe1-3e9eabe39437")),
-        [typeof(EllipticalHollowProfileComponent)] = (ProfileShape.EllipticalHollow, new System.Guid("65691a74-0220-41b2-8841-57a128fcf3a8")),
+        [typeof(EllipticalHollowProfileComponent)] = (ProfileShape.EllipseHollow, new System.Guid("65691a74-0220-41b2-8841-57a128fcf3a8")),
         [typeof(RoundedRectangleProfileComponent)] = (ProfileShape.RoundedRectangle, new System.Guid("027b8720-7cf2-4436-b17a-9722ceeba7df")),
-        [typeof(RoundedRhsProfileComponent)] = (ProfileShape.RoundedRhs, new System.Guid("03dfaf75-312a-4683-8d9b-1902e1f2d831")),
+        [typeof(RoundedRhsProfileComponent)] = (ProfileShape.RoundedRectangularHollow, new System.Guid("03dfaf75-312a-4683-8d9b-1902e1f2d831")),
         [typeof(CustomIProfileComponent)] = (ProfileShape.CustomI, new System.Guid("3d9ff620-954e-4fa4-9c6c-ecce7c656a72")),
     };
 
@@ -52,22 +52,22 @@ public abstract class ProfileShapeComponent : PassThroughComponent<ProfileSpec>
     {
         [ProfileShape.Rectangle] = "rectangle",
         [ProfileShape.Circle] = "circle",
-        [ProfileShape.I] = "i",
-        [ProfileShape.Chs] = "chs",
-        [ProfileShape.Rhs] = "rhs",
+        [ProfileShape.IShape] = "i",
+        [ProfileShape.CircularHollow] = "chs",
+        [ProfileShape.RectangularHollow] = "rhs",
         [ProfileShape.Channel] = "c",
         [ProfileShape.Angle] = "angle",
         [ProfileShape.Tee] = "tee",
         [ProfileShape.DoubleAngle] = "double_angle",
         [ProfileShape.DoubleChannel] = "double_c",
-        [ProfileShape.C] = "c",
-        [ProfileShape.Z] = "z",
+        [ProfileShape.CShape] = "c",
+        [ProfileShape.ZShape] = "z",
         [ProfileShape.Cruciform] = "x",
         [ProfileShape.Trapezoid] = "trapez",
         [ProfileShape.Ellipse] = "ellipse",
-        [ProfileShape.EllipticalHollow] = "elliptical_hollow",
+        [ProfileShape.EllipseHollow] = "elliptical_hollow",
         [ProfileShape.RoundedRectangle] = "rounded_rect",
-        [ProfileShape.RoundedRhs] = "rounded_rhs",
+        [ProfileShape.RoundedRectangularHollow] = "rounded_rhs",
         [ProfileShape.CustomI] = "custom_i",
     };
 
@@ -86,7 +86,7 @@ public abstract class ProfileShapeComponent : PassThroughComponent<ProfileSpec>
     /// </summary>
     public sealed override Guid ComponentGuid => Shapes[GetType()].Guid;
     protected override Bitmap Icon => Icons.Profile(IconStems[Shape]);
-    public override GH_Exposure Exposure => Shape is ProfileShape.Rectangle or ProfileShape.Circle or ProfileShape.I
+    public override GH_Exposure Exposure => Shape is ProfileShape.Rectangle or ProfileShape.Circle or ProfileShape.IShape
         ? GH_Exposure.primary : GH_Exposure.secondary | GH_Exposure.obscure;
 
     protected override IGH_Param ObjectParam() => new ProfileParam();

@@ -31,7 +31,7 @@ public sealed class ReactionsValuesComponent : AskingComponent
     protected override void RegisterInputParams(GH_Component.GH_InputParamManager p)
     {
         p.AddParameter(ModelParam.Named("Model to read."));
-        p.AddParameter(ResultsInput.CaseParam(ResultKind.Forces));
+        p.AddParameter(ResultsInput.CaseParam(ResultKind.Uls));
     }
 
     protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager p)
@@ -73,7 +73,7 @@ public sealed class ReactionsValuesComponent : AskingComponent
             return;
         }
 
-        ResultsInput.Show(this, chosen, ResultKind.Forces);
+        ResultsInput.Show(this, chosen, ResultKind.Uls);
         // The max or min side is taken from each reaction's own force and moment envelopes. Those
         // may come from different cases, so the rows need not balance.
         var rows = chosen.Envelope

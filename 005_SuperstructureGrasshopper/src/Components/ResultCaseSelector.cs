@@ -34,7 +34,7 @@ public abstract class ResultCaseSelector : GH_Component
         // Only the combination selector has the Type input, which moves the pick to index 2 and
         // the side to 3.
         if (Combinations)
-            p.AddParameter(ChoiceInput.Make<ResultKind>("Type", Nicknames.Of("Type"), "Combinations to choose from", ResultSelection.Combinations, ResultKind.SLS));
+            p.AddParameter(ChoiceInput.Make<ResultKind>("Type", Nicknames.Of("Type"), "Combinations to choose from", ResultSelection.Combinations, ResultKind.Sls));
 
         var pick = Combinations
             ? new ChoiceParam(System.Array.Empty<string>()) { Name = "Combination", NickName = Nicknames.Of("Combination"), Access = GH_ParamAccess.item, Optional = true, Preferred = "Envelope", Description = "Combination by name or by its number in the app's list, or Envelope. Default: Envelope. Right-click for a value list." }
@@ -61,9 +61,8 @@ public abstract class ResultCaseSelector : GH_Component
         if (AppWait.Results(this, handle) is not { } results) return;
         var cases = results.Cases;
 
-        // A case selector reads load cases, and ULS here is only the kind passed to the names and
-        // pick.
-        var kind = Combinations ? ChoiceInput.Read(this, da, 1, ResultSelection.Combinations).GetValueOrDefault(ResultKind.SLS) : ResultKind.ULS;
+        // A case selector reads load cases: the kind passed to the names and pick is the case list.
+        var kind = Combinations ? ChoiceInput.Read(this, da, 1, ResultSelection.Combinations).GetValueOrDefault(ResultKind.Sls) : ResultKind.Case;
         // Value-list choices are rebuilt from the current model on every solve.
         _pick?.SetNames(ResultSelection.Names(cases, kind));
         string? given = null;

@@ -21,9 +21,9 @@ public sealed class SurfaceForcesComponent : AskingComponent
     /// </summary>
     private static readonly SurfaceQuantity[] Shown =
     [
-        SurfaceQuantity.MembraneXx, SurfaceQuantity.MembraneYy, SurfaceQuantity.MembraneXy,
-        SurfaceQuantity.ShearX, SurfaceQuantity.ShearY,
-        SurfaceQuantity.BendingX, SurfaceQuantity.BendingY, SurfaceQuantity.Torsion,
+        SurfaceQuantity.Nxx, SurfaceQuantity.Nyy, SurfaceQuantity.Nxy,
+        SurfaceQuantity.Qx, SurfaceQuantity.Qy,
+        SurfaceQuantity.Mxx, SurfaceQuantity.Myy, SurfaceQuantity.Mxy,
     ];
 
     public SurfaceForcesComponent() : base(
@@ -43,7 +43,7 @@ public sealed class SurfaceForcesComponent : AskingComponent
     protected override void RegisterInputParams(GH_Component.GH_InputParamManager p)
     {
         p.AddParameter(ModelParam.Named("Model to read."));
-        p.AddParameter(ResultsInput.CaseParam(ResultKind.Forces));
+        p.AddParameter(ResultsInput.CaseParam(ResultKind.Uls));
         ResultsInput.AddMembers(this, "Surface members", "surface members");
     }
 
@@ -54,7 +54,7 @@ public sealed class SurfaceForcesComponent : AskingComponent
             var info = ResultQuantities.Surfaces[quantity];
             var kind = info.Family == "n" ? "Membrane force" : info.Family == "q" ? "Shear force" : "Moment";
             p.AddNumberParameter(
-                ResultsInput.WithUnit(info.Name, ResultUnits.For(info.Key, "")), info.Name,
+                ResultsInput.WithUnit(info.Name, ResultUnits.Default.For(info.Key, "")), info.Name,
                 $"{kind} {info.Name} at each mesh node, a branch per surface member.",
                 GH_ParamAccess.tree);
         }
@@ -74,7 +74,7 @@ public sealed class SurfaceForcesComponent : AskingComponent
         var ids = ResultsInput.MemberIds(this, da, 2, handle);
         // One ask fetches every quantity shown, as comma-joined keys.
         var keys = string.Join(",", Shown.Select(q => ResultQuantities.Surfaces[q].Key));
-        var view = AskAndWait(handle, da, 1, shown => Want(handle, ResultWant.Surfaces, keys, ids, shown));
+        var view = AskAndWait(handle, da, 1, shown => Want(handle, ResultWant.SurfaceArrays, keys, ids, shown));
         if (view == null)
         {
             return;
@@ -92,7 +92,7 @@ public sealed class SurfaceForcesComponent : AskingComponent
             return;
         }
 
-        ResultsInput.Show(this, chosen, ResultKind.Forces);
+        ResultsInput.Show(this, chosen, ResultKind.Uls);
         // Only a mesh that has arrived and holds no surfaces is reported here. A null mesh goes
         // on, to be handled per quantity below.
         if (view.Mesh is { Surfaces.Count: 0 })
@@ -109,7 +109,7 @@ public sealed class SurfaceForcesComponent : AskingComponent
         for (var i = 0; i < Shown.Length; i++)
         {
             var info = ResultQuantities.Surfaces[Shown[i]];
-            var source = SurfaceFields.Read(view, poster, info.Key, out var missing);
+            var source = SurfaceFields.Read(view, poster, info.Key, ResultUnits.Default, out var missing);
             if (source == null)
             {
                 AddRuntimeMessage(missing.Warning ? GH_RuntimeMessageLevel.Warning : GH_RuntimeMessageLevel.Blank, missing.Why);

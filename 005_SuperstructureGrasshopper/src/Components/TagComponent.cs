@@ -46,11 +46,11 @@ public sealed class TagComponent : GH_Component
         var inputs = Tags.Inputs;
         // The first input has no default, so a solve without objects stops before any output is
         // set.
-        p.AddGenericParameter(inputs[0].Name, inputs[0].NickName, "Members, nodes, supports or loads, or a model for all its members and nodes. Values with their points are tagged in order.", GH_ParamAccess.list);
-        p.AddParameter(ChoiceInput.Make(inputs[1].Name, inputs[1].NickName, "What each tag shows. Label is the object's name, else its id", Tags.Show, TagShow.Label));
-        p.AddParameter(ChoiceInput.Make(inputs[2].Name, inputs[2].NickName, "3D text in the model, or a dot at screen size", TextStyles.Style, TextStyle.ThreeD));
-        p.AddNumberParameter(inputs[3].Name, inputs[3].NickName, "Height of 3D text, in the length unit, or font size of a dot, in points. Default: 0.1 m, or 12 points.", GH_ParamAccess.item);
-        p.AddColourParameter(inputs[4].Name, inputs[4].NickName, "Colour of the text. Default: the theme's text colour.", GH_ParamAccess.item);
+        p.AddGenericParameter(inputs[0].Name, inputs[0].Code, "Members, nodes, supports or loads, or a model for all its members and nodes. Values with their points are tagged in order.", GH_ParamAccess.list);
+        p.AddParameter(ChoiceInput.Make(inputs[1].Name, inputs[1].Code, "What each tag shows. Label is the object's name, else its id", Tags.Show, TagShow.Label));
+        p.AddParameter(ChoiceInput.Make(inputs[2].Name, inputs[2].Code, "3D text in the model, or a dot at screen size", TextStyles.Style, TextStyle.Text3d));
+        p.AddNumberParameter(inputs[3].Name, inputs[3].Code, "Height of 3D text, in the length unit, or font size of a dot, in points. Default: 0.1 m, or 12 points.", GH_ParamAccess.item);
+        p.AddColourParameter(inputs[4].Name, inputs[4].Code, "Colour of the text. Default: the theme's text colour.", GH_ParamAccess.item);
         // Size and colour fall back to style defaults when left unwired.
         p[3].Optional = true;
         p[4].Optional = true;
@@ -59,8 +59,8 @@ public sealed class TagComponent : GH_Component
     /// <inheritdoc/>
     protected override void RegisterOutputParams(GH_OutputParamManager p)
     {
-        p.AddTextParameter(Tags.Outputs[0].Name, Tags.Outputs[0].NickName, "Text of each tag.", GH_ParamAccess.list);
-        p.AddPlaneParameter(Tags.Outputs[1].Name, Tags.Outputs[1].NickName, "Plane of each tag's text, in the same order.", GH_ParamAccess.list);
+        p.AddTextParameter(Tags.Outputs[0].Name, Tags.Outputs[0].Code, "Text of each tag.", GH_ParamAccess.list);
+        p.AddPlaneParameter(Tags.Outputs[1].Name, Tags.Outputs[1].Code, "Plane of each tag's text, in the same order.", GH_ParamAccess.list);
     }
 
     /// <inheritdoc/>

@@ -1,0 +1,73 @@
+using System.Windows.Forms;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Special;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using Superstructure.Contracts;
+using Superstructure.Grasshopper.Components;
+
+namespace Superstructure.Grasshopper.Tests;
+
+/// <summary>Context menus, built with Mono's WinForms: run under an X display (xvfb-run -a).</summary>
+public class MenuTests
+{
+    static ToolStripMenuItem Item(IGH_DocumentObject obj, string text)
+    {
+        var menu = new ToolStripDropDown();
+        obj.AppendMenuItems(menu);
+        return menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
+    }
+
+    [Fact]
+    public void Add_value_list_on_a_choice_input_wires_a_list_of_its_choices()
+    {
+        var doc = Host.Document();
+        var node = doc.Place<NodeComponent>();
+        doc.Feed(node.In("N"), new Point3d(0, 0, 0));
+        doc.Feed(node.In("Lb"), "N7");
+        var tag = doc.Place<TagComponent>();
+        tag.In("O").AddSource(node.Out("Node"));
+        doc.Solve();
+
+        var add = Item(tag.In("Sh"), "Add value list");
+        Assert.True(add.Enabled);
+        add.PerformClick();
+
+        var list = Assert.IsType<GH_ValueList>(Assert.Single(tag.In("Sh").Sources));
+        Assert.Equal("Label", list.SelectedItems.Single().Name);
+        Assert.Equal("N7", tag.Out("Text").Items().Single().ToString());
+        Assert.False(Item(tag.In("Sh"), "Add value list").Enabled);
+    }
+
+    [Fact]
+    public void Add_value_list_on_a_restraint_lists_the_restraint_names()
+    {
+        var doc = Host.Document();
+        var support = doc.Place<SupportComponent>();
+        doc.Feed(support.In("Pt"), new Point3d(0, 0, 0));
+        var restraint = (RestraintReleaseParam)support.In("Re");
+        doc.Solve();
+
+        Item(restraint, "Add value list").PerformClick();
+
+        var list = Assert.IsType<GH_ValueList>(Assert.Single(restraint.Sources));
+        Assert.Contains("Fixed", list.ListItems.Select(i => i.Name));
+        Assert.Equal("Pinned", list.SelectedItems.Single().Name);
+        Assert.NotEmpty(support.Out("Support").Items());
+    }
+
+    [Fact]
+    public void The_model_menu_opens_no_file_when_the_dialog_is_cancelled()
+    {
+        var doc = Host.Document();
+        var model = doc.Place<ModelComponent>();
+
+        Item(model, "Open local file…").PerformClick();
+
+        Assert.Contains(global::Rhino.UI.Dialogs.Shown, s => s.StartsWith("open file"));
+        Assert.Equal(0, ((ModelParam)model.In("SSM")).PersistentData.DataCount);
+        var menu = new ToolStripDropDown();
+        model.AppendMenuItems(menu);
+        Assert.DoesNotContain(menu.Items.OfType<ToolStripMenuItem>(), i => i.Text == "Install Superstructure…");
+    }
+}

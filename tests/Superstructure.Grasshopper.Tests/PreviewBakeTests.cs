@@ -1,0 +1,49 @@
+using Grasshopper.Kernel;
+using Rhino;
+using Rhino.Display;
+using Rhino.FileIO;
+using Rhino.Geometry;
+using Superstructure.Grasshopper.Components;
+
+namespace Superstructure.Grasshopper.Tests;
+
+public class PreviewBakeTests
+{
+    [Fact]
+    public void Members_draw_into_the_display_pipeline_and_bake_into_the_rhino_document()
+    {
+        var doc = Host.Document();
+        var beam = doc.Place<LineMemberComponent>();
+        doc.Feed(beam.In("L"), new Line(new Point3d(0, 0, 0), new Point3d(6, 0, 0)));
+        var support = doc.Place<SupportComponent>();
+        doc.Feed(support.In("Pt"), new Point3d(0, 0, 0));
+        doc.Feed(support.In("Re"), "Pinned");
+        doc.Solve();
+
+        var pipeline = new DisplayPipeline();
+        var args = new GH_PreviewArgs(doc, pipeline, pipeline.Viewport);
+        foreach (var preview in new[] { beam.Out("Line member"), support.Out("Support") }.Cast<IGH_PreviewObject>())
+        {
+            preview.DrawViewportMeshes(args);
+            preview.DrawViewportWires(args);
+        }
+        // Without the app's section outlines a member draws as its axis; the support as its glyph.
+        Assert.Equal(2, pipeline.Drawn.Count(d => d.Call == "lines"));
+        Assert.Contains(((Line[])pipeline.Drawn[0].Geometry), l => l.To.X == 6);
+        Assert.True(((IGH_PreviewObject)beam.Out("Line member")).ClippingBox.Max.X >= 6);
+
+        var rhino = new RhinoDoc();
+        var baked = new List<Guid>();
+        ((IGH_BakeAwareObject)beam.Out("Line member")).BakeGeometry(rhino, baked);
+        Assert.Single(baked);
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".3dm");
+        try
+        {
+            Assert.True(rhino.Write3dmFile(path));
+            var back = File3dm.Read(path);
+            var curve = Assert.IsAssignableFrom<Curve>(back.Objects.FindId(baked[0]).Geometry);
+            Assert.Equal(6, curve.PointAtEnd.X, 9);
+        }
+        finally { File.Delete(path); }
+    }
+}
