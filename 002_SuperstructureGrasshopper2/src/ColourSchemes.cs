@@ -36,7 +36,7 @@ public abstract class SchemeGradient
         // Only this constructor fills the value; the reader constructor leaves the value to
         // whatever the base reconstructor restores from the archive.
         Set(new global::Grasshopper2.Types.Colour.Gradient[]
-            { ContourParts.Scheme(scheme) });
+            { Components.ContourParts.Scheme(scheme) });
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ internal static class FramingValues
         var curve = Components.Geometry.Curve(item)
             ?? (Components.Geometry.Brep(item) is { Faces: { Count: > 0 } faces } ? faces[0].OuterLoop?.To3dCurve() : null);
         // The warning and remark stay null unless the ring reader sets them.
-        return curve is null ? null : ShapeReading.Ring(curve, input, scale, toleranceM, ref warning, ref remark);
+        return curve is null ? null : ShapeReading.Ring(curve, input, scale, toleranceM, out warning, out remark);
     }
 
     /// <summary>The spec a framing object's carried fields describe, around the given corners.</summary>

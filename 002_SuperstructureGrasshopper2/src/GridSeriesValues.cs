@@ -26,12 +26,12 @@ internal static class GridSeriesValues
     {
         // Values the meta lacks fall back to empty or zero, not to what spec held. A missing name
         // comes back null.
-        GridSeriesSpec values = spec with { Name = ModellingValues.Text(meta, StructuralNames.GridSeriesName) };
-        values.Radial = ModellingValues.Boolean(meta, StructuralNames.GridSeriesRadial) ?? false;
-        values.ModuleXMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleX) ?? 0;
-        values.SubdivisionsX = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsX) ?? 0;
-        values.ModuleYMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleY) ?? 0;
-        values.SubdivisionsY = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsY) ?? 0;
+        GridSeriesSpec values = spec with { Name = ModellingValues.Text(meta, StructuralNames.GridSeriesName),
+        Radial = ModellingValues.Boolean(meta, StructuralNames.GridSeriesRadial) ?? false,
+        ModuleXMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleX) ?? 0,
+        SubdivisionsX = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsX) ?? 0,
+        ModuleYMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleY) ?? 0,
+        SubdivisionsY = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsY) ?? 0 };
         spec = values;
         // Bounds are taken only as a complete set of four finite numbers, so a partial set keeps
         // spec's own bounds.
@@ -87,7 +87,7 @@ internal static class GridSeriesValues
         // The rotation is in degrees, so 90 gives π/2 and the x axis becomes (0, 1, 0).
         double radians = s.RotationDeg * System.Math.PI / 180d;
         // The anchor's Z is dropped, so the datum always lies on the ground.
-        Vec3d anchor = s.Anchor; anchor.Z = 0;
+        Vec3d anchor = s.Anchor with { Z = 0 };
         return new Plane(RhinoGeometry.ToPoint(anchor, scale),
             new Vector3d(System.Math.Cos(radians), System.Math.Sin(radians), 0),
             new Vector3d(-System.Math.Sin(radians), System.Math.Cos(radians), 0));

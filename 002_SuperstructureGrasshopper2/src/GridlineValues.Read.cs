@@ -43,7 +43,7 @@ internal static partial class GridlineValues
         {
             // A circle's position is its radius in metres, e.g. radius 5000 at scale 0.001 gives 5
             // m.
-            return spec with { Axis = GridAxisKind.Circle, PositionM = radius * scale };
+            return spec with { Axis = GridAxisKind.Radius, PositionM = radius * scale };
         }
 
         // An unmarked circle falls through to here and gives null.
@@ -65,7 +65,7 @@ internal static partial class GridlineValues
             // The cross product of up with the normal gives the plane's horizontal in-plane
             // direction; its angle is measured from the series X axis.
             var radialN = Vector3d.CrossProduct(Vector3d.ZAxis, n); // within the plane, horizontal
-            return spec with { Axis = GridAxisKind.Radial, AngleRad = System.Math.Atan2(-s * radialN.X + c * radialN.Y, c * radialN.X + s * radialN.Y) };
+            return spec with { Axis = GridAxisKind.Angle, AngleRad = System.Math.Atan2(-s * radialN.X + c * radialN.Y, c * radialN.X + s * radialN.Y) };
         }
         // The origin is converted to metres before Local so that the positions match the series,
         // which works in metres.
@@ -77,9 +77,9 @@ internal static partial class GridlineValues
         // A normal with no series-X component reads as a sheet placed at its local x, even though
         // localY carries the normal here.
         if (System.Math.Abs(localX) <= 1e-6)
-            return spec with { Axis = GridAxisKind.Sheet, PositionM = gx };
+            return spec with { Axis = GridAxisKind.X, PositionM = gx };
         // A normal that is neither pure series X nor pure series Y is skewed to the series and is
         // not a gridline.
-        return System.Math.Abs(localY) <= 1e-6 ? spec with { Axis = GridAxisKind.Elevation, PositionM = gy } : null;
+        return System.Math.Abs(localY) <= 1e-6 ? spec with { Axis = GridAxisKind.Y, PositionM = gy } : null;
     }
 }

@@ -28,9 +28,9 @@ internal static partial class GridlineValues
         return g.Axis switch
         {
             GridAxisKind.Level => new Plane(new Point3d(0, 0, position / scale), Vector3d.XAxis, Vector3d.YAxis),
-            GridAxisKind.Sheet => new Plane(At(position, 0), axisY, Vector3d.ZAxis),
-            GridAxisKind.Elevation => new Plane(At(0, position), axisX, Vector3d.ZAxis),
-            GridAxisKind.Radial =>
+            GridAxisKind.X => new Plane(At(position, 0), axisY, Vector3d.ZAxis),
+            GridAxisKind.Y => new Plane(At(0, position), axisX, Vector3d.ZAxis),
+            GridAxisKind.Angle =>
                 // A vertical plane through the series origin along the gridline's angle.
                 new Plane(At(0, 0),
                     new Vector3d(global::System.Math.Cos(aligned + (g.AngleRad ?? 0)),

@@ -148,7 +148,7 @@ internal static class LoadDrawing
 
         // One size basis for every drawn glyph, taken from the longest of the marks actually
         // passed on, so thinned-out marks do not change it.
-        var glyphSizes = MarkSizes.Of(LoadMark.Longest(Glyphs(glyphs.Select(g => g.Mark))), 1 / metresPerUnit);
+        var glyphSizes = MarkSizes.Of(LoadMark.Longest(Glyphs(glyphs.Select(g => g.Mark)), 1 / metresPerUnit));
 
         // The look of a mark's parts, met onto the meta the marks are placed with.
         var look = new MarkLook(doc);

@@ -143,7 +143,7 @@ internal sealed class LoadPlacing
         /// </summary>
         public static Along[]? Of(IReadOnlyList<(MemberSpec Piece, bool Flip)> inOrder)
         {
-            if (inOrder.Any(p => p.Piece.Shape != MemberShape.Line || p.Piece.Vertices.Count < 2))
+            if (inOrder.Any(p => p.Piece.Shape != MemberShape.Straight || p.Piece.Vertices.Count < 2))
             {
                 return null;
             }

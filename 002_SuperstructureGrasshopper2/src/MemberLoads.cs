@@ -163,7 +163,7 @@ internal static class MemberLoads
         // A path needs two points to have a length to place along.
         if (path is null || path.Count < 2) return null;
         // The member is nameless and exists only to give the placing a path.
-        var stretched = new LoadPlacing(new MemberSpec("", path),
+        var stretched = new LoadPlacing(new MemberSpec("", path, MemberShape.Straight, MemberTypes.Line(path), null),
             meta, metresPerUnit, toleranceM).Of(LineLoadSpec.Of(load));
         if (stretched is null) return null;
         return load with
@@ -339,7 +339,7 @@ internal static class MemberLoads
             Polygon = [],
             Surface = null,
             Case = NoOrigin(load.Case),
-            Pattern = SurfacePattern.Fill,
+            Pattern = SurfacePattern.Uniform,
             InPlane = default,
             OffsetM = 0,
             Key = key,

@@ -87,7 +87,7 @@ internal static class MemberValues
         // With no structural values carried, the path is only placed, not shaped by any carried
         // setting.
         List<Vec3d>? path = RhinoGeometry.MemberPath(curve, scale, toleranceM,
-            out MemberShape shape, out why, placeOnly: !values);
+            out MemberShape shape, out why);
         if (path is null || path.Count < 2)
             return null;
         // Read is given empty meta when nothing structural is carried, so stray non-structural
@@ -117,7 +117,7 @@ internal static class MemberValues
     {
         // The name starts empty and the kind is inferred from the vertices; TypeAuto stays true
         // until a parsable Type is carried.
-        MemberSpec spec = new("", vertices, shape, MemberTypes.Line(vertices)) { TypeAuto = true };
+        MemberSpec spec = new("", vertices, shape, MemberTypes.Line(vertices), null) { TypeAuto = true };
 
         if (Carried(meta, StructuralNames.Type, "a text", unread, out string? kind)
             && Enum.TryParse(kind, out MemberKind parsed))
@@ -330,7 +330,7 @@ internal static class MemberValues
             into.Add((StructuralNames.MeshSize, Value(Mm(size))));
         if (spec.MeshMethod is { } meshMethod)
             into.Add((StructuralNames.MeshMethod, Value(MemberChoices.MeshMethods.NameOf(meshMethod))));
-        if (spec.Span != SlabSpan.OneWayAcross)
+        if (spec.Span != SlabSpan.NotSet)
             into.Add((StructuralNames.Span, Value(MemberChoices.SlabSpans.NameOf(spec.Span))));
         if (spec.SpanAngleRad != 0)
             into.Add((StructuralNames.SpanAngle, Value(spec.SpanAngleRad)));
@@ -387,7 +387,7 @@ internal static class MemberValues
         {
             if (material.Grade.Length > 0)
                 Put(StructuralNames.MaterialGrade, Value(material.Grade));
-            if (material.Kind != MaterialKind.Unknown)
+            if (material.Kind != MaterialKind.Unspecified)
                 Put(StructuralNames.MaterialType, Value(material.Kind.ToString()));
             if (Gh2Material(material) is { } grade)
                 Put(StandardNames.Physics.Material, Value(grade.ToString()));
@@ -472,7 +472,7 @@ internal static class MemberValues
     {
         (int r, int g, int b) = kind switch
         {
-            SurfaceKind.Roof => (170, 90, 200),
+            SurfaceKind.Plate => (170, 90, 200),
             SurfaceKind.Wall => (200, 130, 60),
             _ => (60, 130, 200),
         };

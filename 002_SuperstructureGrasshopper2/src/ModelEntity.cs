@@ -42,7 +42,7 @@ public sealed record ModelEntity(object Geometry, EntityKind Kind, string Id, st
         Point3d point = default;
         // Anything else becomes a bare point when Grasshopper can convert it; without that
         // conversion the item is dropped as null.
-        return ConversionServer.Convert(item, ref point) ? (object)point : null;
+        return ConversionServer.Convert(item, out point) ? (object)point : null;
     }
 
     /// <inheritdoc />

@@ -69,12 +69,12 @@ internal sealed class OwnRows(IDataAccess access)
             e => [.. e.Loads.OfType<LineLoadSpec>()], l => l.Key,
             (l, row) => l.Origin == row.Origin && l.Member is { } member && row.Member is { } rowMember &&
                         (member with { At = null }).Equals(rowMember) &&
-                        l with { Case = l.Case with { Origin = row.Case.Origin }, Member = rowMember }.Equals(row));
+                        (l with { Case = l.Case with { Origin = row.Case.Origin }, Member = rowMember }).Equals(row));
         Swap(def.MemberPointLoads, l => (l.Key, l.Origin),
             e => [.. e.Loads.OfType<MemberPointLoadSpec>()], l => l.Key,
             (l, row) => l.Origin == row.Origin && l.Member is { } member && row.Member is { } rowMember &&
                         (member with { At = null }).Equals(rowMember) &&
-                        l with { Case = l.Case with { Origin = row.Case.Origin }, Member = rowMember }.Equals(row));
+                        (l with { Case = l.Case with { Origin = row.Case.Origin }, Member = rowMember }).Equals(row));
         Swap(def.PointLoads, l => (l.Key, l.Origin),
             e => [.. e.Loads.OfType<PointLoadSpec>()], l => l.Key, null);
         Swap(def.AreaLoads, l => (l.Key, l.Origin),
@@ -124,7 +124,8 @@ internal sealed class OwnRows(IDataAccess access)
                 table.TryAdd(keyOf(row), row);
             }
         }
-        return _tables[(version, typeof(T))] = table;
+        _tables[(version, typeof(T))] = table;
+        return table;
     }
 
     /// <summary>Two specs are near when their JSON, written without placement, is the same apart from numbers

@@ -175,8 +175,8 @@ internal static class PinnedUnits
                     pins.Add(ForceUnitPin.Id);
                     break;
                 case Quantity.Moment:
-                // Energy is read through the moment unit, since both are force times length.
-                case Quantity.Energy:
+                // Moment per angle is read through the moment unit, as its angle carries no unit.
+                case Quantity.MomentPerAngle:
                     pins.Add(MomentUnitPin.Id);
                     break;
                 case Quantity.Stress:
@@ -188,13 +188,13 @@ internal static class PinnedUnits
                 case Quantity.SectionLength:
                     pins.Add(SectionLengthUnitPin.Id);
                     break;
-                // Mass and density are derived from force and length, so both pins are needed.
-                case Quantity.Mass or Quantity.Density:
+                // Force per length and density are derived from force and length, so both pins are needed.
+                case Quantity.ForcePerLength or Quantity.Density:
                     pins.Add(ForceUnitPin.Id);
                     pins.Add(UnitSystemPin.Id);
                     break;
-                // Area mass uses the moment unit together with length.
-                case Quantity.AreaMass:
+                // Moment per length uses the moment unit together with length.
+                case Quantity.MomentPerLength:
                     pins.Add(MomentUnitPin.Id);
                     pins.Add(UnitSystemPin.Id);
                     break;

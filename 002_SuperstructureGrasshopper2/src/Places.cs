@@ -17,7 +17,7 @@ internal static class Places
         var place = Shared.Of(group, twin ?? name);
         return new Nomen(name, info, "Superstructure", Contracts.Ribbon.Group(group),
             place.Section,
-            place.Dropdown ? (Rank)10 : (Rank)21,
+            place.Large ? (Rank)10 : (Rank)21,
             Shared.SortKey(name));
     }
 

@@ -30,7 +30,7 @@ internal static class SolidValues
         // With no connected components reported, the brep is read as one piece.
         foreach (var piece in components is { Length: > 0 } ? components : new[] { brep })
         {
-            if (ShapeReading.Solid(piece, input, scale, toleranceM, ref warning) is not { } p) return null;
+            if (ShapeReading.Solid(piece, input, scale, toleranceM, out warning) is not { } p) return null;
             pieces.Add(p);
         }
         return pieces;
@@ -42,7 +42,7 @@ internal static class SolidValues
         // Unlike Pieces, this reads the brep as a single solid without splitting it.
         warning = null;
         return Components.Geometry.Brep(item) is not { } brep ? null :
-            ShapeReading.Solid(brep, input, scale, toleranceM, ref warning);
+            ShapeReading.Solid(brep, input, scale, toleranceM, out warning);
     }
 
     /// <summary>A drawn item's prism ids: one id per prism, in order, stored as comma-separated user text on the

@@ -131,8 +131,8 @@ public sealed class VoidCutterAssistant : PrismsAssistant<VoidCutterSpec>
     protected override bool Shaded => false;
     protected override IReadOnlyList<Prism> Prisms(VoidCutterSpec value) => value.Prisms;
     protected override IEnumerable<SolidMesh>? Meshes(VoidCutterSpec value) => value.Mesh is { } mesh ? [mesh] : null;
-    protected override VoidCutterSpec Transformed(VoidCutterSpec value, Affine map) => value.Apply(map);
-    protected override VoidCutterSpec Morphed(VoidCutterSpec value, Func<Vec3d, Vec3d> map) => value.Morph(map);
+    protected override VoidCutterSpec Transformed(VoidCutterSpec value, Affine map) => SpecTransform.Apply(value, map);
+    protected override VoidCutterSpec Morphed(VoidCutterSpec value, Func<Vec3d, Vec3d> map) => SpecTransform.Morph(value, map);
 }
 
 public sealed class MassAssistant : PrismsAssistant<MassSpec>
@@ -141,6 +141,6 @@ public sealed class MassAssistant : PrismsAssistant<MassSpec>
 
     protected override IReadOnlyList<Prism> Prisms(MassSpec value) => value.Prisms;
     protected override IEnumerable<SolidMesh>? Meshes(MassSpec value) => value.Solids;
-    protected override MassSpec Transformed(MassSpec value, Affine map) => value.Apply(map);
-    protected override MassSpec Morphed(MassSpec value, Func<Vec3d, Vec3d> map) => value.Morph(map);
+    protected override MassSpec Transformed(MassSpec value, Affine map) => SpecTransform.Apply(value, map);
+    protected override MassSpec Morphed(MassSpec value, Func<Vec3d, Vec3d> map) => SpecTransform.Morph(value, map);
 }

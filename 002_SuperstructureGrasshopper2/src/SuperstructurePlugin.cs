@@ -37,7 +37,8 @@ public sealed class SuperstructurePlugin : Plugin
                 new PointLoadAssistant(), new LineLoadAssistant(), new SurfaceLoadAssistant(),
                 new SurfaceLineLoadAssistant(), new AreaLoadAssistant(), new VoidCutterAssistant(),
                 new MassAssistant(), new SurfaceResultAssistant(), new CarriedLoadsAssistant(),
-                new DiagramLineAssistant(),
+                new DiagramLineAssistant(), new ModelEntityAssistant(), new DeformedSectionsAssistant(),
+                new DeformedSurfaceAssistant(),
             })
             {
                 // Registering only unknown types avoids a second registration when another plug-in

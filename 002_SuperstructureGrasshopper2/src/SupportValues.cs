@@ -118,9 +118,9 @@ internal static class SupportValues
 	public static PointStyle Symbol(SupportFixity fixity, RestraintRelease six) =>
 		SupportMark.Of(fixity, six).Item1 switch
 		{
-			SupportGlyph.None => PointStyle.Pin,
-			SupportGlyph.Triangle => PointStyle.Simple,
-			SupportGlyph.Tetra => PointStyle.RoundSimple,
+			SupportGlyph.Roller => PointStyle.Pin,
+			SupportGlyph.Pinned => PointStyle.Simple,
+			SupportGlyph.Fixed => PointStyle.RoundSimple,
 			_ => PointStyle.X,
 		};
 

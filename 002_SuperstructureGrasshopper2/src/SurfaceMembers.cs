@@ -62,7 +62,7 @@ internal static class SurfaceMembers
             note = "it is neither a planar surface nor a closed planar curve";
             return null;
         }
-        SurfaceOutline? outline = RhinoGeometry.Outline(brep, scale, toleranceM, ref note);
+        SurfaceOutline? outline = RhinoGeometry.Outline(brep, scale, toleranceM, out note);
         // Fewer than three vertices cannot bound an area, so the item is refused; the reason is
         // whatever Outline left in note.
         if (outline is null || outline.Vertices.Count < 3) { return null; }
@@ -84,7 +84,7 @@ internal static class SurfaceMembers
         SurfaceOutline outline, MetaData? meta, ICollection<(string Key, string Value)>? unread = null,
         bool turn = false)
     {
-        SurfaceSpec spec = new("", outline.Vertices, SurfaceKind.Shell, null, outline.Openings)
+        SurfaceSpec spec = new("", outline.Vertices, SurfaceKind.Slab, null, outline.Openings)
         {
             TypeAuto = true, Ellipse = outline.Ellipse, EllipseOpenings = outline.EllipseOpenings,
         };

@@ -49,7 +49,7 @@ public sealed class SurfaceResultAssistant : TypeAssistant<SurfaceResult>
     public override BoundingBox BoundingBox(SurfaceResult instance) => instance.Box;
 
     public override IEnumerable<GeometryBase> ToGeometry(Pear<SurfaceResult> pear) =>
-        pear.Item is { } result && result.Surface() is { } brep ? [brep.DuplicateBrep()] : [];
+        pear.Item is { } result && SurfaceResultCasts.Surface(result) is { } brep ? [brep.DuplicateBrep()] : [];
 
     /// <summary>A baked result records its reference so it can be read back.</summary>
     public override ObjectAttributes ModifyBakeAttributes(Pear<SurfaceResult> pear, RhinoDoc document, ObjectAttributes initial)

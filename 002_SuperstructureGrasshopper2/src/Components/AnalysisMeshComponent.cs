@@ -28,7 +28,7 @@ public sealed class AnalysisMeshComponent : ResultComponent
     private readonly SolveCache<
         (ulong Fingerprint, double Scale, float[] Displacements, double Amplification),
         List<Mesh>> _moved = new();
-    private readonly PlainMetas _metas = new(includeCutAway: false);
+    private readonly PlainMetas _metas = new(supports: false);
 
     private sealed record Rest(
         List<Mesh> Meshes, List<(string Line, PolylineCurve Curve)> Lines);
@@ -96,7 +96,7 @@ public sealed class AnalysisMeshComponent : ResultComponent
         Rest rest = _rest.Get((mesh.Fingerprint, scale), () => new Rest(
             AnalysisMeshes.Surfaces(mesh, scale),
             AnalysisMeshes.Lines(mesh, scale)
-                .Select(l => (l.Line, new PolylineCurve(l.Polyline))).ToList()));
+                .Select(l => (l.Tag, new PolylineCurve(l.Line))).ToList()));
         // Each mesh is paired with the drawing of the surface owning it, so the order of the
         // meshes must follow mesh.Surfaces.
         access.SetTwig(
@@ -106,7 +106,7 @@ public sealed class AnalysisMeshComponent : ResultComponent
             1, rest.Lines.Select(l => l.Curve).ToArray(),
             rest.Lines.Select(l => ContourDrawing.Of(metas, l.Line)).ToArray());
         ResultSelection? selection = Select(access, view, caseText);
-        if (selection is not null) { Show(access, selection, ResultKind.Stress); }
+        if (selection is not null) { Show(access, selection, ResultKind.Uls); }
         string? key = selection is null ? null : ResultCaseInput.ArraysKey(selection);
         // The arrays must come from the same mesh as the fingerprint check shows; displacements
         // from an older mesh would not line up with its nodes.

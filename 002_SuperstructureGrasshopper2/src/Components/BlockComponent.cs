@@ -44,14 +44,14 @@ public sealed class BlockComponent : PassThroughComponent<BlockSpec>
             // A SubD's pieces, each a member or a surface.
             if (ModelEntity.Plain(value) is SubD)
                 return new PassMany(MemberShapes.Many(value, meta, units.MetresPerUnit, units.ToleranceM)
-                    .Where(s => s.Kind is ShapeKind.Line or ShapeKind.Surface && s.Spec != null)
+                    .Where(s => s.Kind is ShapeKind.LineMember or ShapeKind.SurfaceMember && s.Spec != null)
                     .Select(s => s.Spec).ToList());
 
             // A member or surface shape, with its loads.
             var shape = MemberShapes.Of(value, meta, units.MetresPerUnit, units.ToleranceM);
             // Shapes that are neither a line nor a surface, or have no spec, fall through to the
             // base conversion.
-            if (shape.Kind is ShapeKind.Line or ShapeKind.Surface && shape.Spec is { } spec)
+            if (shape.Kind is ShapeKind.LineMember or ShapeKind.SurfaceMember && shape.Spec is { } spec)
                 return WithLoads(spec, value, meta, units);
         }
 
@@ -78,7 +78,7 @@ public sealed class BlockComponent : PassThroughComponent<BlockSpec>
         if (member is SurfaceSpec s)
         {
             var surfaces = carried.Surfaces.ToList();
-            return new BlockMember(surface: s) { SurfaceLoads = surfaces.Count > 0 ? surfaces : null };
+            return new BlockMember(Surface: s) { SurfaceLoads = surfaces.Count > 0 ? surfaces : null };
         }
         return member;
     }

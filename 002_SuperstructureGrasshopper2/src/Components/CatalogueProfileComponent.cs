@@ -26,10 +26,10 @@ public sealed class CatalogueProfileComponent : Component
 
     public CatalogueProfileComponent()
         : base(Places.Nomen(
-            nickname: "Catalogue",
-            description: "Create a profile from the app's catalogue: a family, then a size.",
-            category: "Profiles",
-            subCategory: null)) =>
+            name: "Catalogue",
+            info: "Create a profile from the app's catalogue: a family, then a size.",
+            group: "Profiles",
+            twin: null)) =>
         Threading = ThreadingState.InsideSolution;
 
     // Presets are not read back with the document, so offer the kept names again, and the sizes

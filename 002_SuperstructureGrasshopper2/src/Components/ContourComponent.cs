@@ -34,7 +34,7 @@ public sealed class ContourComponent : DrawingResultComponent
     {
         ResultComponent.AddModel(inputs);
         ResultComponent.AddCase(inputs, T.Inputs[1]);
-        ChoiceText.Add(inputs, T.Inputs[2], ResultQuantities.SurfaceChoice, SurfaceQuantity.Stress);
+        ChoiceText.Add(inputs, T.Inputs[2], ResultQuantities.SurfaceChoice, SurfaceQuantity.UMag);
         ContourParts.AddRest(inputs, T);
     }
 
@@ -53,7 +53,7 @@ public sealed class ContourComponent : DrawingResultComponent
         // Each early return below leaves the outputs empty for this solve.
         if (ResultComponent.Handle(access) is not { } handle) return;
         var caseText = ResultComponent.CaseText(access, 1);
-        if (ChoiceText.Read(access, 2, T.Inputs[2].Name, ResultQuantities.SurfaceChoice, SurfaceQuantity.Stress) is not { } quantity)
+        if (ChoiceText.Read(access, 2, T.Inputs[2].Name, ResultQuantities.SurfaceChoice, SurfaceQuantity.UMag) is not { } quantity)
             return;
         var info = ResultQuantities.Surfaces[quantity];
         var clamp = ContourParts.Range(access);

@@ -26,7 +26,7 @@ internal static class ContourParts
     /// <summary>The pins the components offer: points, displacements, forces, stresses, and the
     /// legend gradient.</summary>
     public static readonly Guid[] Pins = PinnedUnits
-        .PinsFor([Quantity.Point, Quantity.Displacement, Quantity.Force, Quantity.Stress], plot: true)
+        .PinsFor([Quantity.Length, Quantity.Displacement, Quantity.Force, Quantity.Stress], geometry: true)
         .Append(DisplayGradientPin.Id)
         .ToArray();
 
@@ -112,27 +112,27 @@ internal static class ContourParts
         // components, and a MemberSpec is never treated as a curve.
         if (items.Any(x => x != null && (SurfaceMembers.IsSurface(x) || (x is SubD) || (lines && x is not MemberSpec && MemberValues.AsCurve(x) != null))))
         {
-            var arrivals = SourceTrees.Arrived(input).ToList();
+            var arrivals = SourceTrees.Arrived(input, access.GetITree(index, out var merged) ? merged : null).ToList();
             if (arrivals is { Count: > 0 }) items = arrivals.SelectMany(a =>
             {
                 // each item becomes one member per part; a spec without a key takes the arrival's.
-                var shapes = MemberShapes.Many(a.Value, a.Meta, units.MetresPerUnit, units.ToleranceM);
+                var shapes = MemberShapes.Many(a.Item, a.Meta, units.MetresPerUnit, units.ToleranceM);
                 var found = new List<object>();
                 foreach (var shape in shapes)
                 {
                     // Part 0 keeps the arrival as it is; any other part has its own key, so
                     // several parts of one item never share a key.
-                    var arrived = shape.Part > 0 ? a.Arrival with { Part = shape.Part } : a.Arrival;
+                    var arrived = shape.Part > 0 ? a.At with { Part = shape.Part } : a.At;
                     if (shape.Spec is SurfaceSpec surface) found.Add(surface with { Key = surface.Key.Length > 0 ? surface.Key : arrived.Key("surface") });
                     else if (lines && shape.Spec is MemberSpec member) found.Add(member with { Key = member.Key.Length > 0 ? member.Key : arrived.Key("member") });
                 }
                 // When an arrival yields no usable shape, its raw value passes on, so
                 // ResultMembers can report it as not being a member.
-                return found.Count > 0 ? found : [a.Value];
+                return found.Count > 0 ? found : [a.Item];
             });
         }
         // Distinct, because one member can arrive through several wired values.
-        return ResultMembers.Ids(items, handle.Session.Namespace, ref others).Distinct().ToList();
+        return ResultMembers.Ids(items, handle.Session.Namespace, out others).Distinct().ToList();
     }
 
     /// <summary>The built surfaces, the legend's colours and labels, and its unit, on the four outputs.</summary>

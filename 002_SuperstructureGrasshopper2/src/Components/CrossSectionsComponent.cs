@@ -24,7 +24,7 @@ public sealed class CrossSectionsComponent : DrawingResultComponent
 
     /// <summary>The last laid solids, kept until the sections, the scale or the order change.</summary>
     private Laid? _laid;
-    private readonly PlainMetas _metas = new(roots: false);
+    private readonly PlainMetas _metas = new(supports: false);
 
     /// <summary>For a new component.</summary>
     public CrossSectionsComponent() : base(T, "Display") { }
@@ -62,12 +62,12 @@ public sealed class CrossSectionsComponent : DrawingResultComponent
 
         var pinned = PinnedUnits.Read(access, Document, this, handle);
         var order = ContourParts.MemberIds(access, MembersIn, handle,
-            Parameters.Input(MembersIn), pinned, porches: true, out var missed);
+            Parameters.Input(MembersIn), pinned, lines: true, out var missed);
         foreach (var value in missed)
         {
             access.AddWarning("Not a member", DrawnResultTexts.NotAMember(ValueNames.Of(value)));
         }
-        Want(handle, ResultWant.Region | ResultWant.Members, memberIds: order);
+        Want(handle, ResultWant.CrossSections, members: order);
 
         if (AppWait.Results(access, handle, InstanceId) is not { } view)
         {
@@ -133,7 +133,7 @@ public sealed class CrossSectionsComponent : DrawingResultComponent
             var byMember = pieces.ToLookup(p => p.MemberId);
             // Pieces follow the named order, and an id that appears twice yields its pieces twice;
             // ids with no pieces add nothing.
-            pieces = order.SelectMany(id => byMember[id]);
+            pieces = order.SelectMany(id => byMember[id]).ToList();
         }
         var list = pieces.ToList();
         // A piece is kept only if it has a frame and its outer outline has at least three points;

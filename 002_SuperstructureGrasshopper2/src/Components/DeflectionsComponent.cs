@@ -18,7 +18,7 @@ namespace Superstructure.Grasshopper2.Components;
     public DeflectionsComponent(GrasshopperIO.IReader reader) : base(reader) { }
 
     protected override string IconName => "deflections";
-    protected override IEnumerable<Quantity> Shown => [Quantity.Deflection];
+    protected override IEnumerable<Quantity> Shown => [Quantity.Displacement];
     protected override ComponentText? NamedOutputs => T;
 
     protected override void AddInputs(InputAdder inputs)
@@ -55,7 +55,7 @@ namespace Superstructure.Grasshopper2.Components;
         if (Select(access, results, item) is not { } chosen) return;
         // The label and fold note are set before reading, so they show even when the values are
         // not in yet.
-        Show(access, chosen, ResultKind.Deflect);
+        Show(access, chosen, ResultKind.Sls);
 
         string? why;
         if (DeflectionValues.Read(results, chosen, u, handle.Lines, out why) is not { } shape)

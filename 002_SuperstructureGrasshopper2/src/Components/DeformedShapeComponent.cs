@@ -65,7 +65,7 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
     private ModelVersion? _rowsVersion;
     private Dictionary<string, MemberRow>? _rows;
 
-    private readonly PlainMetas _metas = new(valuesShown: false);
+    private readonly PlainMetas _metas = new(supports: false);
 
     /// <inheritdoc/>
     protected override void Process(IDataAccess access)
@@ -101,13 +101,13 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
         }, chosen =>
         {
             // What the drawing needs of the chosen case, and the cross-sections when they are shown.
-            Want(handle, ResultWant.Arrays, "displacements,rotations", null, chosen);
-            Want(handle, ResultWant.Curves, null, null, chosen);
-            Want(handle, ResultWant.Solids, null, null, chosen);
+            Want(handle, ResultWant.MeshArrays, "displacements,rotations", null, chosen);
+            Want(handle, ResultWant.BeamShapes, null, null, chosen);
+            Want(handle, ResultWant.CrossSections, null, null, chosen);
             if (showSections)
             {
                 // The cross-section pieces belong to the model, not a case, so no case is passed.
-                Want(handle, ResultWant.Pieces, null, null, null);
+                Want(handle, ResultWant.CrossSections, null, null, null);
             }
         }) is not { } view)
         {
@@ -140,14 +140,14 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
             // The drawn combination is named on the component itself.
             Label = chosenCase.Name;
             access.AddRemark("Envelope", DrawnResultTexts.Governing(chosenCase.Name));
-            if (ResultCaseInput.FoldNote(selection, ResultKind.DeformedShape) is { } foldedNote)
+            if (ResultCaseInput.FoldNote(selection, ResultKind.Sls) is { } foldedNote)
             {
                 access.AddRemark(foldedNote.Title, foldedNote.Text);
             }
         }
         else
         {
-            Show(access, selection, ResultKind.DeformedShape);
+            Show(access, selection, ResultKind.Sls);
         }
         // A non-envelope selection can still have no case; nothing is drawn then.
         if (chosenCase is null)

@@ -59,8 +59,8 @@ public class DiagramComponent : DrawingResultComponent
     protected override string IconName => "diagram";
 
     protected override IEnumerable<Quantity> Shown => Fixed is null
-        ? [Quantity.Results, Quantity.Members]
-        : [Quantity.Results];
+        ? [Quantity.Force, Quantity.Moment, Quantity.Length]
+        : [Quantity.Force, Quantity.Moment];
 
     public override IEnumerable<Guid> SupportedPins => [.. base.SupportedPins, DisplayGradientPin.Id];
 
@@ -72,7 +72,7 @@ public class DiagramComponent : DrawingResultComponent
         var i = 2;
         // Without the choice input the scale sits at index 2; with it, at 3, and the member list
         // follows it.
-        if (Fixed is null) ChoiceText.Add(inputs, p[i++], ResultQuantities.DiagramChoice, DiagramQuantity.Envelope);
+        if (Fixed is null) ChoiceText.Add(inputs, p[i++], ResultQuantities.DiagramChoice, DiagramQuantity.My);
         inputs.AddNumber(p[i].Name, p[i].Nickname, p[i].Text, global::Grasshopper2.Parameters.Access.Item, global::Grasshopper2.Parameters.Requirement.Optional);
         if (Fixed is null) inputs.AddGeneric(p[i + 1].Name, p[i + 1].Nickname, p[i + 1].Text, global::Grasshopper2.Parameters.Access.Twig, global::Grasshopper2.Parameters.Requirement.Optional);
     }
@@ -96,7 +96,7 @@ public class DiagramComponent : DrawingResultComponent
         {
             quantity = fixedValue;
         }
-        else if (ChoiceText.Read(access, i++, T.Inputs[2].Name, ResultQuantities.DiagramChoice, DiagramQuantity.Envelope) is { } typed)
+        else if (ChoiceText.Read(access, i++, T.Inputs[2].Name, ResultQuantities.DiagramChoice, DiagramQuantity.My) is { } typed)
         {
             quantity = typed;
         }
@@ -118,7 +118,7 @@ public class DiagramComponent : DrawingResultComponent
             else
             {
                 Want(handle, ResultWant.SpanFields, null, ids, null);
-                Want(handle, ResultWant.Diagram, info.Key, ids, shown);
+                Want(handle, ResultWant.MemberForces, info.Key, ids, shown);
             }
         });
         if (results is null) return;
@@ -208,7 +208,7 @@ public class DiagramComponent : DrawingResultComponent
         if (gradient is not null && drawing.Polylines.Any(p => p.Values.Length != 0))
         {
             var values = drawing.Polylines.SelectMany(p => p.Values).ToList();
-            var map = ColourMap.For(gradient, values.Min(), values.Max(), ColourAxis.Eta);
+            var map = ColourMap.For(gradient, values.Min(), values.Max(), ColourAxis.Signed);
             colour = v => map.Colour((float)v);
         }
         var n = drawing.Polylines.Count;
@@ -226,7 +226,7 @@ public class DiagramComponent : DrawingResultComponent
             lines[i] = new(drawing, i, curves[i]);
             var tint = new DiagramTints();
             // Bounds of all lines build up across the loop through the shared ref.
-            tint.Add(row, polyline, units, quantity, ref all, drawNeutral: false, drawSigns: true, colour);
+            tint.Add(row, polyline, units, quantity, ref all, curve: false, ticks: true, colour);
             tints[i] = tint.Tints();
         }
         return new() { Drawing = drawing, Curves = curves, Lines = lines, Tints = tints, Colour = colour };

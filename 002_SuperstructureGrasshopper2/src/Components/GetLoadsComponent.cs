@@ -65,7 +65,7 @@ public sealed class GetLoadsComponent : GetComponent
 
         // A load, or an item that carries loads, is read as loads.
         if (Loads.IsLoad(item) ||
-            MemberLoads.CarriedBy(item, meta, out _) != CarriedLoads.None)
+            MemberLoads.CarriedBy(item, meta, out _) != LoadedKind.None)
             return 2;
         // An item that is no load and carries none goes to no output.
         return -1;

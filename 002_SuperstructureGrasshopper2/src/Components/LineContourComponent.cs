@@ -30,7 +30,7 @@ public sealed class LineContourComponent : DrawingResultComponent
     {
         ResultComponent.AddModel(inputs);
         ResultComponent.AddCase(inputs, T.Inputs[1]);
-        ChoiceText.Add(inputs, T.Inputs[2], ResultQuantities.LineChoice, LineQuantity.ForceZ);
+        ChoiceText.Add(inputs, T.Inputs[2], ResultQuantities.LineChoice, LineQuantity.My);
         ContourParts.AddRest(inputs, T);
     }
 
@@ -45,7 +45,7 @@ public sealed class LineContourComponent : DrawingResultComponent
     {
         if (ResultComponent.Handle(access) is not { } handle) return;
         var caseText = ResultComponent.CaseText(access, 1);
-        if (ChoiceText.Read(access, 2, T.Inputs[2].Name, ResultQuantities.LineChoice, LineQuantity.ForceZ) is not { } quantity)
+        if (ChoiceText.Read(access, 2, T.Inputs[2].Name, ResultQuantities.LineChoice, LineQuantity.My) is not { } quantity)
             return;
         var info = ResultQuantities.Lines[quantity];
         var clamp = ContourParts.Range(access);

@@ -210,7 +210,7 @@ public sealed class LineMemberValuesComponent : Component, IPinCushion
         {
             string reason = null;
             var pts = Superstructure.Rhino.RhinoGeometry.MemberPath(curve, metresPerUnit,
-                tolerance, ref shape, ref reason);
+                tolerance, out shape, out reason);
             if (reason is not null)
             {
                 // A reason with no points is a warning; with points it is only a remark.
@@ -236,7 +236,7 @@ public sealed class LineMemberValuesComponent : Component, IPinCushion
         // A non-curve item is read as a straight line between its two end points.
         Point3d first = default, second = default;
         assistant.GetEndPoints(item, ref first, ref second);
-        return [ToMetres(first, metresPerUnit), ToMetres(second, metresPerUnit)];
+        return [first.ToMetres(metresPerUnit), second.ToMetres(metresPerUnit)];
     }
 
     private static MemberSpec Apply(IDataAccess access, PassField<MemberSpec> field, MemberSpec spec, object givenObject)

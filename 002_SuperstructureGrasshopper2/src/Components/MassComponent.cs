@@ -120,7 +120,7 @@ public sealed class MassComponent : PassThroughComponent<MassSpec>
         // absent so the carried record's shape stands rather than being read again from the wire.
         if (f.Name == "Solid") return MassValues.Carries(meta) ? null : ModellingGeometry.Solids(value, f.Name, units, access);
         return f.Name == "Framing details" && FramingValues.Carries(meta)
-            ? FramingValues.Read(meta).Details : base.In(f, value, meta, units, access);
+            ? FramingValues.Read(meta, []).Details : base.In(f, value, meta, units, access);
     }
 
     protected override object? Out(PassField<MassSpec> f, object? value, double scale) =>
@@ -135,7 +135,7 @@ public sealed class MassComponent : PassThroughComponent<MassSpec>
         // True only when the shape slot itself holds items, as distinct from a solid reaching the
         // component through its first input; the solid slot then wins and a Brep is rebuilt from
         // the record.
-        var wiredShape = access.GetTwig<object>(Table.Places()[0], out var read) && read is { ItemCount: > 0 };
+        var wiredShape = access.GetTwig<object>(Table.Places(true)[0], out var read) && read is { ItemCount: > 0 };
         // A Brep is built when no solid is wired or when the solid slot is filled; otherwise the
         // wired solid passes on untouched.
         var brep = solid is null || wiredShape ? MassValues.Brep(mass, PinnedUnits.MetresPerUnit(access)) : null;
@@ -326,7 +326,7 @@ public sealed class GridlineComponent : PassThroughComponent<GridlineSpec>
     private GridSeriesSpec? Series(IDataAccess access, Units units, object? shape, MetaData? meta)
     {
         // The series slot's wire takes precedence over the series name in the shape's metadata.
-        var place = Table.Places()[SeriesAt];
+        var place = Table.Places(true)[SeriesAt];
 
         if (access.GetItem<object?>(place, out var wired) && wired is not null)
         {
@@ -385,7 +385,7 @@ public sealed class FramingComponent : PassThroughComponent<FramingSpec>
         FramingValues.IsOutline(value) ? value : null;
 
     protected override FramingSpec? Carried(IDataAccess access, Units units) =>
-        FramingValues.Read(ModellingGeometry.Meta(access));
+        FramingValues.Read(ModellingGeometry.Meta(access), []);
 
     protected override object? In(PassField<FramingSpec> f, object? value, MetaData? meta, Units units,
         IDataAccess access)
@@ -396,7 +396,7 @@ public sealed class FramingComponent : PassThroughComponent<FramingSpec>
             return ModellingGeometry.Ring(value, f.Name, units, access);
 
         return f.Name == "Framing details" && FramingValues.Carries(meta)
-            ? FramingValues.Read(meta).Details : base.In(f, value, meta, units, access);
+            ? FramingValues.Read(meta, []).Details : base.In(f, value, meta, units, access);
     }
 
     /// <summary>A ring of corners as a closed polyline; any other value as the parameter would draw it.</summary>
@@ -409,7 +409,7 @@ public sealed class FramingComponent : PassThroughComponent<FramingSpec>
         var shape = wired is not null && FramingValues.IsOutline(wired) ? wired : null;
         var meta = shape is null ? MetaData.Empty : ModellingGeometry.Meta(access) ?? MetaData.Empty;
 
-        var place = Table.Places()[0];
+        var place = Table.Places(true)[0];
         // A filled outline slot means the outline is redrawn from the record; otherwise a wired
         // outline passes on unchanged.
         var wiredShape = access.GetTwig<object>(place, out var read) && read is { ItemCount: > 0 };
@@ -463,7 +463,7 @@ public sealed class FramingDetailsComponent : PassThroughComponent<FramingDetail
         // Tested after the typed records so a record passed directly wins over whatever outline is
         // wired.
         if (Outline(access, out _, out var outline))
-            return FramingValues.Read(outline).Details;
+            return FramingValues.Read(outline, []).Details;
         // A solid only yields details when its metadata carries a mass record.
         if (SolidValues.IsSolid(value) && ModellingGeometry.Meta(access) is { } solid && MassValues.Carries(solid))
             return MassValues.Read(solid).Framing;
@@ -482,7 +482,7 @@ public sealed class FramingDetailsComponent : PassThroughComponent<FramingDetail
             return;
         }
 
-        var framing = FramingValues.Read(record);
+        var framing = FramingValues.Read(record, []);
         var slot = FramingObject.Table.Fields.First(f => f.Name == "Framing details");
         // A failing set may still leave a partly updated framing; that is kept and the failure is
         // reported as a warning, so the outline still passes on.

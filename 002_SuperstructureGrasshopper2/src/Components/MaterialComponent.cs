@@ -16,10 +16,10 @@ public abstract class GradeComponent : Component
 {
     protected GradeComponent(string name, string description)
         : base(Places.Nomen(
-            nickname: name,
-            description: description,
-            category: "Properties",
-            subCategory: null)) =>
+            name: name,
+            info: description,
+            group: "Properties",
+            twin: null)) =>
         Threading = ThreadingState.InsideSolution;
 
     /// <summary>The kind this component builds.</summary>

@@ -71,7 +71,7 @@ public sealed class MemberForcesComponent : ResultComponent
 		inputs.AddGeneric(inputText[2].Name, inputText[2].Nickname, inputText[2].Text,
 			Access.Twig, Requirement.MayBeMissing);
 		// Value: whether to show member forces, moments, or both.
-		ChoiceText.Add(inputs, inputText[3], ResultValues.Show, ValueShow.Both);
+		ChoiceText.Add(inputs, inputText[3], ResultValues.Show, ValueShow.All);
 		// Scale: an optional factor for the units, 1 when it is missing.
 		inputs.AddNumber(inputText[4].Name, inputText[4].Nickname, inputText[4].Text,
 			Access.Item, Requirement.MayBeMissing);
@@ -101,7 +101,7 @@ public sealed class MemberForcesComponent : ResultComponent
 		var expression = CaseText(access, 1); // Get the expression of the load case
 		var (members, ids) = LineMembers(access, 2, handle, T.Inputs[2].Name); // Get the members that are lines
 		var showText = ChoiceText.Read(access, 3, T.Inputs[3].Name, ResultValues.Show,
-			ValueShow.Both); // Get if the Value is Forces, Moments or Both
+			ValueShow.All); // Get if the Value is Forces, Moments or Both
 		if (showText is not { } show)
 			return;
 
@@ -119,7 +119,7 @@ public sealed class MemberForcesComponent : ResultComponent
 		}
 		double scale = Scale(access, pinned); // Read the factor once before any warnings
 		var results = AskAndWait(access, handle, expression, // Ask file and wait for results
-			chosen => Want(handle, ResultWant.Forces, bare: ids, ask: chosen));
+			chosen => Want(handle, ResultWant.MemberForces, members: ids, chosen: chosen));
 		if (results is null)
 			return;
 
@@ -137,13 +137,13 @@ public sealed class MemberForcesComponent : ResultComponent
 
 		// The borders are drawn before the values are read, so they still show even when the table
 		// gives back only a note.
-		Show(access, result, ResultKind.Forces); // Show the borders based on Case
+		Show(access, result, ResultKind.Uls); // Show the borders based on Case
 
 		var values = MemberForceTable.Read(results, result, show, scale, ids,
 			out var note); // Read the member values
 		if (values is null)
 		{
-			Say(access, note); // Say a note when values is null
+			Say(access, [note]); // Say a note when values is null
 			return;
 		}
 
@@ -153,7 +153,7 @@ public sealed class MemberForcesComponent : ResultComponent
 		{
 			// Members that share a node with the chosen ones are asked for separately, and their
 			// results are needed before the member ends can be found.
-			Want(handle, ResultWant.MemberEnds, bare: values.Bare, ask: ResultCaseAsk.Of(result));
+			Want(handle, ResultWant.MemberEnds, members: values.Bare, chosen: ResultCaseAsk.Of(result));
 			// If the second wait gives nothing, the first results are used, so the ends are worked
 			// out from whatever is already there.
 			var more = AppWait.Results(access, handle, InstanceId) ?? results;

@@ -71,7 +71,7 @@ public sealed class MemberFormulasComponent : ResultComponent
 		AddCase(inputs, inputText[1]);
 		// Quantity: the quantity whose formula to show.
 		ChoiceText.Add(inputs, inputText[2], ResultQuantities.ForceChoice,
-			DiagramQuantity.Uniform);
+			DiagramQuantity.My);
 		// Member: the members whose formulas to show.
 		inputs.AddGeneric(inputText[3].Name, inputText[3].Nickname, inputText[3].Text,
 			Access.Twig, Requirement.MayBeMissing);
@@ -96,7 +96,7 @@ public sealed class MemberFormulasComponent : ResultComponent
 
 		var expression = CaseText(access, 1); // Get the expression of the load case
 		var quantityText = ChoiceText.Read(access, 2, T.Inputs[2].Name,
-			ResultQuantities.ForceChoice, DiagramQuantity.Uniform); // Get the chosen quantity
+			ResultQuantities.ForceChoice, DiagramQuantity.My); // Get the chosen quantity
 		if (quantityText is not { } quantity)
 			return;
 
@@ -125,13 +125,13 @@ public sealed class MemberFormulasComponent : ResultComponent
 		ResultKind show = default;
 		ResultNote note = default;
 		var values = MemberFormulaValues.Read(result, shown, force, handle, members, ids, units,
-			pinned.MetresPerUnit, ref show, ref note); // Read the formulas and the end forces
+			pinned.MetresPerUnit, out show, out note); // Read the formulas and the end forces
 		// The borders follow the kind that Read reported, and they are drawn even when no values
 		// come back.
 		Show(access, shown, show); // Show the borders based on the formulas' values
 		if (values is null)
 		{
-			Say(access, note); // Say a note when values is null
+			Say(access, [note]); // Say a note when values is null
 			return;
 		}
 

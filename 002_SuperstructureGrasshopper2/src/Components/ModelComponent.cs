@@ -97,7 +97,7 @@ public sealed class ModelComponent : Component, IPinCushion
 
     /// <summary>This component's settings reach it only through input pins, and show here.</summary>
     public IEnumerable<Guid> SupportedPins => PinnedUnits.PinsFor(
-        [Quantity.Length, Quantity.Mass, Quantity.Temperature, Quantity.Time, Quantity.Acceleration], true);
+        [Quantity.Length, Quantity.Density], true);
 
     protected override void AddInputs(InputAdder inputs)
     {
@@ -307,7 +307,7 @@ public sealed class ModelComponent : Component, IPinCushion
             Task.Run(() => session.Recompute(
                 InstanceId,
                 requests,
-                new RecomputeOptions(CalculateLoads: true),
+                new RecomputeOptions(MayLaunch: true),
                 Timeout.InfiniteTimeSpan)),
             "sending the model",
             session);

@@ -26,7 +26,7 @@ public abstract class PassThroughComponent<T> : Component, IPinCushion where T :
     /// The unit pins offered are those the fields' units call for.
     /// </summary>
     public IEnumerable<Guid> SupportedPins =>
-        PinnedUnits.PinsFor(Table.Fields.Select(f => f.Unit));
+        PinnedUnits.PinsFor(Table.Fields.Select(f => f.Unit), false);
 
     // The settings read at the last solve, used to name the unit fields.
     private SettingsSpec _fromPins;
@@ -96,20 +96,19 @@ public abstract class PassThroughComponent<T> : Component, IPinCushion where T :
                 return text;
             }
             case FieldKind.Number:
-            case FieldKind.Length:
                 return inputs.AddNumber(name, f.Nickname, f.InputText, access);
             case FieldKind.Integer:
                 return inputs.AddInteger(name, f.Nickname, f.InputText, access);
-            case FieldKind.Switch:
+            case FieldKind.Boolean:
                 return inputs.AddBoolean(name, f.Nickname, f.InputText, access);
-            case FieldKind.Direction:
+            case FieldKind.Vector:
                 return inputs.AddVector(name, f.Nickname, f.InputText, access);
             case FieldKind.Point:
                 // The supports' first point input takes any value, not only points.
                 return f.Name == Supports.PointInputs[0]
                     ? inputs.AddGeneric(name, f.Nickname, f.InputText, access)
                     : inputs.AddPoint(name, f.Nickname, f.InputText, access);
-            case FieldKind.Frame:
+            case FieldKind.Plane:
                 return inputs.AddPlane(name, f.Nickname, f.InputText, access);
             default:
                 return inputs.AddGeneric(name, f.Nickname, f.InputText, access);
@@ -126,17 +125,16 @@ public abstract class PassThroughComponent<T> : Component, IPinCushion where T :
             case FieldKind.Choice:
                 return outputs.AddText(name, f.Nickname, f.OutputText, access);
             case FieldKind.Number:
-            case FieldKind.Length:
                 return outputs.AddNumber(name, f.Nickname, f.OutputText, access);
             case FieldKind.Integer:
                 return outputs.AddInteger(name, f.Nickname, f.OutputText, access);
-            case FieldKind.Switch:
+            case FieldKind.Boolean:
                 return outputs.AddBoolean(name, f.Nickname, f.OutputText, access);
-            case FieldKind.Direction:
+            case FieldKind.Vector:
                 return outputs.AddVector(name, f.Nickname, f.OutputText, access);
             case FieldKind.Point:
                 return outputs.AddPoint(name, f.Nickname, f.OutputText, access);
-            case FieldKind.Frame:
+            case FieldKind.Plane:
                 return outputs.AddPlane(name, f.Nickname, f.OutputText, access);
             default:
                 return outputs.AddGeneric(name, f.Nickname, f.OutputText, access);
@@ -191,7 +189,7 @@ public abstract class PassThroughComponent<T> : Component, IPinCushion where T :
     // bounds, or a valid point.
     protected static object Shape(FieldKind kind, object value, Units units) => kind switch
     {
-        FieldKind.Brep => Geometry.Brep(value)
+        FieldKind.Surface => Geometry.Brep(value)
             ?? (Geometry.Curve(value) is { } curve ? ShapeReading.Face(curve, units.MetresPerUnit, units.ToleranceM) : null),
         FieldKind.Point => ModelEntity.Plain(value) is global::Rhino.Geometry.Point3d p && p.IsValid ? p : null,
         _ => null,

@@ -39,10 +39,10 @@ public sealed class PreviewComponent : Component, IPinCushion
 
     public PreviewComponent()
         : base(Places.Nomen(
-            nickname: "Preview",
-            description: Description,
-            category: "Display",
-            subCategory: "Cross-sections")) { }
+            name: "Preview",
+            info: Description,
+            group: "Display",
+            twin: "Cross-sections")) { }
 
     public PreviewComponent(IReader reader)
         : base(reader) { }

@@ -23,11 +23,11 @@ public abstract class ProfileShapeComponent : PassThroughComponent<ProfileSpec>
     /// </summary>
     private static readonly Dictionary<ProfileShape, string> IconStems = new()
     {
-        [ProfileShape.Rectangle] = "rectangle", [ProfileShape.Circle] = "circle", [ProfileShape.I] = "i", [ProfileShape.Chs] = "chs",
-        [ProfileShape.Rhs] = "rhs", [ProfileShape.Channel] = "c", [ProfileShape.Angle] = "angle", [ProfileShape.Tee] = "tee",
-        [ProfileShape.DoubleAngle] = "double_angle", [ProfileShape.DoubleChannel] = "double_c", [ProfileShape.C] = "c", [ProfileShape.Z] = "z",
-        [ProfileShape.Cruciform] = "x", [ProfileShape.Trapezoid] = "trapez", [ProfileShape.Ellipse] = "ellipse", [ProfileShape.EllipticalHollow] = "elliptical_hollow",
-        [ProfileShape.RoundedRect] = "rounded_rect", [ProfileShape.RoundedRhs] = "rounded_rhs", [ProfileShape.CustomI] = "custom_i",
+        [ProfileShape.Rectangle] = "rectangle", [ProfileShape.Circle] = "circle", [ProfileShape.IShape] = "i", [ProfileShape.CircularHollow] = "chs",
+        [ProfileShape.RectangularHollow] = "rhs", [ProfileShape.Channel] = "c", [ProfileShape.Angle] = "angle", [ProfileShape.Tee] = "tee",
+        [ProfileShape.DoubleAngle] = "double_angle", [ProfileShape.DoubleChannel] = "double_c", [ProfileShape.CShape] = "c", [ProfileShape.ZShape] = "z",
+        [ProfileShape.Cruciform] = "x", [ProfileShape.Trapezoid] = "trapez", [ProfileShape.Ellipse] = "ellipse", [ProfileShape.EllipseHollow] = "elliptical_hollow",
+        [ProfileShape.RoundedRectangle] = "rounded_rect", [ProfileShape.RoundedRectangularHollow] = "rounded_rhs", [ProfileShape.CustomI] = "custom_i",
     };
 
     /// <summary>
@@ -79,27 +79,27 @@ public sealed class CircleProfileComponent : ProfileShapeComponent
 [IoId("2d207747-47e1-42a2-99e2-8aeccd276cd0")]
 public sealed class IProfileComponent : ProfileShapeComponent
 {
-    public IProfileComponent() : base(ProfileShape.I) { }
+    public IProfileComponent() : base(ProfileShape.IShape) { }
     public IProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.I;
+    protected override ProfileShape Kind => ProfileShape.IShape;
 }
 
 /// <summary>A CHS profile.</summary>
 [IoId("66ff94d1-bb76-4bca-a81d-da711531af69")]
 public sealed class ChsProfileComponent : ProfileShapeComponent
 {
-    public ChsProfileComponent() : base(ProfileShape.Chs) { }
+    public ChsProfileComponent() : base(ProfileShape.CircularHollow) { }
     public ChsProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.Chs;
+    protected override ProfileShape Kind => ProfileShape.CircularHollow;
 }
 
 /// <summary>An RHS profile.</summary>
 [IoId("ccd21024-f883-484a-8ed8-2d4f5f157112")]
 public sealed class RhsProfileComponent : ProfileShapeComponent
 {
-    public RhsProfileComponent() : base(ProfileShape.Rhs) { }
+    public RhsProfileComponent() : base(ProfileShape.RectangularHollow) { }
     public RhsProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.Rhs;
+    protected override ProfileShape Kind => ProfileShape.RectangularHollow;
 }
 
 /// <summary>A channel profile.</summary>
@@ -151,18 +151,18 @@ public sealed class DoubleChannelProfileComponent : ProfileShapeComponent
 [IoId("6f096af2-5a07-4fdf-9974-09fe7f45241f")]
 public sealed class CProfileComponent : ProfileShapeComponent
 {
-    public CProfileComponent() : base(ProfileShape.C) { }
+    public CProfileComponent() : base(ProfileShape.CShape) { }
     public CProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.C;
+    protected override ProfileShape Kind => ProfileShape.CShape;
 }
 
 /// <summary>A Z profile.</summary>
 [IoId("b1a1aa16-bc16-43df-9348-626aef32a642")]
 public sealed class ZProfileComponent : ProfileShapeComponent
 {
-    public ZProfileComponent() : base(ProfileShape.Z) { }
+    public ZProfileComponent() : base(ProfileShape.ZShape) { }
     public ZProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.Z;
+    protected override ProfileShape Kind => ProfileShape.ZShape;
 }
 
 /// <summary>A cruciform profile.</summary>
@@ -196,27 +196,27 @@ public sealed class EllipseProfileComponent : ProfileShapeComponent
 [IoId("65691a74-0220-41b2-8841-57a128fcf3a8")]
 public sealed class EllipticalHollowProfileComponent : ProfileShapeComponent
 {
-    public EllipticalHollowProfileComponent() : base(ProfileShape.EllipticalHollow) { }
+    public EllipticalHollowProfileComponent() : base(ProfileShape.EllipseHollow) { }
     public EllipticalHollowProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.EllipticalHollow;
+    protected override ProfileShape Kind => ProfileShape.EllipseHollow;
 }
 
 /// <summary>A rounded-rectangle profile.</summary>
 [IoId("027b8720-7cf2-4436-b17a-9722ceeba7df")]
 public sealed class RoundedRectangleProfileComponent : ProfileShapeComponent
 {
-    public RoundedRectangleProfileComponent() : base(ProfileShape.RoundedRect) { }
+    public RoundedRectangleProfileComponent() : base(ProfileShape.RoundedRectangle) { }
     public RoundedRectangleProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.RoundedRect;
+    protected override ProfileShape Kind => ProfileShape.RoundedRectangle;
 }
 
 /// <summary>A rounded-RHS profile.</summary>
 [IoId("03dfaf75-312a-4683-8d9b-1902e1f2d831")]
 public sealed class RoundedRhsProfileComponent : ProfileShapeComponent
 {
-    public RoundedRhsProfileComponent() : base(ProfileShape.RoundedRhs) { }
+    public RoundedRhsProfileComponent() : base(ProfileShape.RoundedRectangularHollow) { }
     public RoundedRhsProfileComponent(IReader reader) : base(reader) { }
-    protected override ProfileShape Kind => ProfileShape.RoundedRhs;
+    protected override ProfileShape Kind => ProfileShape.RoundedRectangularHollow;
 }
 
 /// <summary>A custom I profile.</summary>

@@ -92,7 +92,7 @@ public sealed class ReactionsValuesComponent : ResultComponent
 		var pinned = PinnedUnits.Read(access, Document, this, handle); // Read the pins before any warnings
 		var units = Units(access, pinned); // Get the selected units
 		var results = AskAndWait(access, handle, expression, // Ask file and wait for results
-			chosen => Want(handle, ResultWant.Reactions, ask: chosen));
+			chosen => Want(handle, ResultWant.Reactions, chosen: chosen));
 		if (results is null)
 			return;
 
@@ -106,7 +106,7 @@ public sealed class ReactionsValuesComponent : ResultComponent
 		if (result is null)
 			return;
 
-		Show(access, result, ResultKind.Forces); // Show the borders based on Case
+		Show(access, result, ResultKind.Uls); // Show the borders based on Case
 		var values = ReactionValues.Read(results, result, units, out var note); // Get the Forces and Moments
 		if (values is null)
 		{

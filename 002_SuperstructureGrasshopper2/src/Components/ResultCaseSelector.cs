@@ -43,10 +43,10 @@ public abstract class ResultCaseSelector : Component
 	{
 		var pins = T.Inputs;
 		inputs.AddGeneric(pins[0].Name, pins[0].Nickname, pins[0].Text, Access.Item);
-		if (Combinations) ChoiceText.Add<ResultKind>(inputs, pins[1], ResultSelection.Combinations, ResultKind.Strength);
+		if (Combinations) ChoiceText.Add<ResultKind>(inputs, pins[1], ResultSelection.Combinations, ResultKind.Uls);
 		var pick = pins[PickIn];
 		inputs.AddText(pick.Name, pick.Nickname, pick.Text, Access.Item, Requirement.MustExist);
-		if (Combinations) ChoiceText.Add<EnvelopeReduction>(inputs, pins[3], ResultSelection.Sides, EnvelopeReduction.Both);
+		if (Combinations) ChoiceText.Add<EnvelopeReduction>(inputs, pins[3], ResultSelection.Sides, EnvelopeReduction.Worst);
 	}
 
 	protected override void AddOutputs(OutputAdder outputs)
@@ -68,7 +68,7 @@ public abstract class ResultCaseSelector : Component
 		var kind = ResultKind.Case;
 		if (Combinations)
 		{
-			var kindRead = ChoiceText.Read<ResultKind>(access, 1, T.Inputs[1].Name, ResultSelection.Combinations, ResultKind.Strength);
+			var kindRead = ChoiceText.Read<ResultKind>(access, 1, T.Inputs[1].Name, ResultSelection.Combinations, ResultKind.Uls);
 			// A null read means the kind text was not understood and was already reported, so the
 			// solution stops.
 			if (kindRead is not { } readKind) return;
@@ -81,10 +81,10 @@ public abstract class ResultCaseSelector : Component
 		// A missing name is passed on as null, leaving Pick to decide what that means and to warn
 		// or note.
 		var name = access.GetItem(PickIn, out string donated) ? donated : null;
-		var reduction = EnvelopeReduction.Both;
+		var reduction = EnvelopeReduction.Worst;
 		if (Combinations)
 		{
-			if (ChoiceText.Read<EnvelopeReduction>(access, 3, T.Inputs[3].Name, ResultSelection.Sides, EnvelopeReduction.Both) is not { } reductionRead) return;
+			if (ChoiceText.Read<EnvelopeReduction>(access, 3, T.Inputs[3].Name, ResultSelection.Sides, EnvelopeReduction.Worst) is not { } reductionRead) return;
 			reduction = reductionRead;
 		}
 		var picked = ResultSelection.Pick(cases, kind, name, reduction);

@@ -133,7 +133,7 @@ public abstract class ResultComponent : Component, IPinCushion
         // Source lookup and unit reading are paid for only when some item is a curve or subd;
         // otherwise items are split by type alone.
         if (twig.Items.Any(x => x is not null && (MemberValues.AsCurve(x) is not null || x is global::Rhino.Geometry.SubD)))
-            if (SourceTrees.Arrived(Parameters!.Input(index)).ToList() is { Count: > 0 } reads)
+            if (SourceTrees.Arrived(Parameters!.Input(index), access.GetITree(index, out var merged) ? merged : null).ToList() is { Count: > 0 } reads)
             {
                 // Geometry is read in the canvas's units, so lengths and tolerance are converted
                 // to metres here.

@@ -59,7 +59,7 @@ namespace Superstructure.Grasshopper2.Components
         Access.Twig,
         Requirement.MustExist);
 
-      ChoiceText.Add(inputs, inputList[1], ResultValues.Show, ValueShow.Both);
+      ChoiceText.Add(inputs, inputList[1], ResultValues.Show, ValueShow.Peaks);
       inputs.AddNumber(
         inputList[2].Name,
         inputList[2].Nickname,
@@ -74,7 +74,7 @@ namespace Superstructure.Grasshopper2.Components
         Access.Item,
         Requirement.MayBeMissing);
 
-      ChoiceText.Add(inputs, inputList[4], TextStyles.Style, TextStyle.Free);
+      ChoiceText.Add(inputs, inputList[4], TextStyles.Style, TextStyle.Text3d);
       inputs.AddNumber(
         inputList[5].Name,
         inputList[5].Nickname,
@@ -103,7 +103,7 @@ namespace Superstructure.Grasshopper2.Components
       if (!access.GetTwig<object?>(0, out var back) || back is null || back.ItemCount <= 0)
         return;
 
-      var show = ChoiceText.Read(access, 1, T.Inputs[1].Name, ResultValues.Show, ValueShow.Both).GetValueOrDefault();
+      var show = ChoiceText.Read(access, 1, T.Inputs[1].Name, ResultValues.Show, ValueShow.Peaks).GetValueOrDefault();
 
       Superstructure.Contracts.ModelVersion? version = null;
       // The first non-null item fixes the version, and the loop stops once it has one. Baked
@@ -128,7 +128,7 @@ namespace Superstructure.Grasshopper2.Components
       var digits = ValueOutputs.Digits(requestedDigits, out var digitsNote);
       if (digitsNote is not null) access.AddWarning("Digits", digitsNote);
 
-      var style = ChoiceText.Read(access, 4, T.Inputs[4].Name, TextStyles.Style, TextStyle.Free).GetValueOrDefault();
+      var style = ChoiceText.Read(access, 4, T.Inputs[4].Name, TextStyles.Style, TextStyle.Text3d).GetValueOrDefault();
       // The default size depends on the style and the model units, and it then goes through the
       // same range check as a size that was given.
       if (!access.GetItem<double>(5, out var size)) size = TextStyles.DefaultSize(style, metres);
@@ -186,7 +186,7 @@ namespace Superstructure.Grasshopper2.Components
 
       // Free style draws 3D text hanging below each plane's origin. Size style draws screen dots
       // instead. Any other style draws nothing but still sets the outputs.
-      var texts = style is TextStyle.Free
+      var texts = style is TextStyle.Text3d
         ? planes.Select((plane, k) => new TextEntity(TextStyles.Hanging(values.Texts[k]), plane, size)
         {
           HorizontalAlignment = TextHorizontalAlignment.Center,
@@ -194,7 +194,7 @@ namespace Superstructure.Grasshopper2.Components
         }).ToArray()
         : [];
 
-      var dots = style is TextStyle.Size
+      var dots = style is TextStyle.Dot
         ? planes.Select((plane, k) => new TextDot(values.Texts[k], plane.Origin)
           { FontHeight = Math.Max(1, (int)Math.Round(size)) }).ToArray()
         : [];

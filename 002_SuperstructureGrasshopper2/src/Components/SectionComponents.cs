@@ -142,7 +142,7 @@ public sealed class SectionPropertiesComponent : Component, IPinCushion
 			// Waiting for the app is only needed on a cache miss; a held answer is used even when
 			// the app is not reached.
 			if (!AppWait.ReachApp(access, factory, identity)) return;
-			answer = AppWait.Value(access, Task.Run(() => SectionPropertyOutputs.Ask(factory, identity, section)), "calculating the section's properties");
+			answer = AppWait.Value(access, Task.Run(() => SectionPropertyOutputs.Ask(factory, identity, section)), "calculating the section's properties", session: null);
 			// A null answer means the wait gave up and already reported why, so nothing more is
 			// added here.
 			if (answer == null) return;

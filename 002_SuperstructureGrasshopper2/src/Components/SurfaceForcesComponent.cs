@@ -35,7 +35,7 @@ public sealed class SurfaceForcesComponent : ResultComponent
 
   /// <summary>The Bending moment and the Sigma xx.</summary>
   protected override IEnumerable<Quantity> Shown
-    => [Quantity.BendingMoment, Quantity.SigmaXx];
+    => [Quantity.Moment, Quantity.Stress];
 
   /// <summary>The outputs, from the contract.</summary>
   protected override ComponentText NamedOutputs => T;
@@ -106,7 +106,7 @@ public sealed class SurfaceForcesComponent : ResultComponent
 
     var selected = Select(access, view, branch);
     if (selected is null) return;
-    Show(access, selected, ResultKind.Contour);
+    Show(access, selected, ResultKind.Uls);
 
     var notes = new List<ResultNote>();
     var read = SurfaceForceValues.Read(view, selected, pinned.MetresPerUnit, units, notes);
