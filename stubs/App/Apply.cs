@@ -15,6 +15,19 @@ public static class Apply
 
     static string Hex(Uuid? u) => u == null ? "" : AppState.Hex(u.Value);
 
+    static DofConstraint D(bool fix) => new() { Kind = fix ? DofConstraint.Types.Kind.Fixed : DofConstraint.Types.Kind.Free };
+    static DofConstraints6 Six(bool u, bool v, bool w, bool rx, bool ry, bool rz) => new() { U = D(u), V = D(v), W = D(w), Rx = D(rx), Ry = D(ry), Rz = D(rz) };
+
+    /// <summary>The app's named supports and the six directions each holds.</summary>
+    public static readonly IReadOnlyList<(SupportPreset Preset, DofConstraints6 Six)> Presets =
+    [
+        (SupportPreset.Fixed, Six(true, true, true, true, true, true)),
+        (SupportPreset.Pinned, Six(true, true, true, false, false, false)),
+        (SupportPreset.RollerX, Six(false, true, true, false, false, false)),
+        (SupportPreset.RollerY, Six(true, false, true, false, false, false)),
+        (SupportPreset.RollerZ, Six(true, true, false, false, false, false)),
+    ];
+
     /// <summary>The repeated table of a state whose rows are of a message type.</summary>
     static FieldDescriptor? TableOf(string typeName) => Tier1State.Descriptor.Fields.InFieldNumberOrder()
         .FirstOrDefault(f => f.IsRepeated && f.FieldType == FieldType.Message && f.MessageType.Name == typeName);
@@ -48,6 +61,13 @@ public static class Apply
             var why = One(s, payload);
             if (why != null) notes.Add(why);
             if (payload is AddLineMember or UpdateLineMember) touchedMembers.Add(IdOf(payload));
+        }
+        // A support sent by its preset name holds that preset's six directions.
+        foreach (var ps in rules?.SupportPresets ?? new Google.Protobuf.Collections.RepeatedField<PresetSupport>())
+        {
+            var six = Presets.FirstOrDefault(x => x.Preset == ps.Preset).Six ?? Presets[1].Six;
+            foreach (var row in s.NodeSupports.Where(x => Hex(x.Id) == Hex(ps.Support))) row.Constraints = six.Clone();
+            foreach (var row in s.SurfaceEdgeSupports.Where(x => Hex(x.Id) == Hex(ps.Support))) row.Constraints = six.Clone();
         }
         // A member whose ends came to one node is left out.
         var leftOut = new List<Uuid>();

@@ -122,13 +122,8 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
                 SourcePath = app.SourcePath, PulledTick = app.PulledTick,
                 DisplayUnits = new DisplayUnits { Length = "m", Force = "kN", Moment = "kN·m", Stress = "MPa", Displacement = "mm", SectionLength = "mm" },
             };
-            DofConstraint D(bool fix) => new() { Kind = fix ? DofConstraint.Types.Kind.Fixed : DofConstraint.Types.Kind.Free };
-            DofConstraints6 Six(bool u, bool v, bool ww, bool rx, bool ry, bool rz) => new() { U = D(u), V = D(v), W = D(ww), Rx = D(rx), Ry = D(ry), Rz = D(rz) };
-            w.SupportPresets.Add(new SupportPresetPattern { Preset = SupportPreset.Fixed, Constraints = Six(true, true, true, true, true, true) });
-            w.SupportPresets.Add(new SupportPresetPattern { Preset = SupportPreset.Pinned, Constraints = Six(true, true, true, false, false, false) });
-            w.SupportPresets.Add(new SupportPresetPattern { Preset = SupportPreset.RollerX, Constraints = Six(false, true, true, false, false, false) });
-            w.SupportPresets.Add(new SupportPresetPattern { Preset = SupportPreset.RollerY, Constraints = Six(true, false, true, false, false, false) });
-            w.SupportPresets.Add(new SupportPresetPattern { Preset = SupportPreset.RollerZ, Constraints = Six(true, true, false, false, false, false) });
+            foreach (var (preset, six) in Apply.Presets)
+                w.SupportPresets.Add(new SupportPresetPattern { Preset = preset, Constraints = six.Clone() });
             return w;
         }
 
@@ -302,15 +297,20 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
             }
         }
 
+        /// <summary>A branch's version by the saved revisions so far and its changes since it began: v1.3.</summary>
+        string VersionOf(int changes) => $"v{app.Revisions.Count}.{changes}";
+
         RetrieveDone Retrieve(Retrieve q)
         {
             lock (app.Lock)
             {
                 var done = new RetrieveDone { RequestId = q.RequestId };
-                if (q.Option.Length > 0)
+                // An ask that names no option, steps or revision is for the working copy, main.
+                if (q.Option.Length > 0 || (!q.BySteps && q.Revision.Trim().Length == 0))
                 {
-                    if (app.BranchOf(q.Option) is not { } ob) { done.Error = $"there is no option \"{q.Option}\""; return done; }
-                    done.Branch = ob.Name; done.Tick = ob.Head.Head; done.Label = ob.Name;
+                    var option = q.Option.Length > 0 ? q.Option : AppState.Main;
+                    if (app.BranchOf(option) is not { } ob) { done.Error = $"there is no option \"{option}\""; return done; }
+                    done.Branch = ob.Name; done.Tick = ob.Head.Head; done.Label = ob.Name; done.Version = VersionOf(ob.History.Count - 1);
                     return done;
                 }
                 if (q.BySteps)
@@ -320,7 +320,7 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
                     if (at < 0) { done.Error = $"branch \"{q.Branch}\" has no version {AppState.Hex(q.Tick)}"; return done; }
                     var back = at - (int)q.StepsBack;
                     if (back < 0 || b.History[back].Head.IsEmpty) { done.Error = $"\"{q.Branch}\" has only {at} changes before this version"; return done; }
-                    done.Branch = b.Name; done.Tick = b.History[back].Head; done.Label = $"{q.StepsBack} back";
+                    done.Branch = b.Name; done.Tick = b.History[back].Head; done.Label = $"{q.StepsBack} back"; done.Version = VersionOf(back);
                     return done;
                 }
                 var text = q.Revision.Trim();
@@ -333,7 +333,7 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
         }
 
         /// <summary>Each branch's subscriptions at their tick get their pushes; the last push of a
-        /// branch's solve says so. A branch whose model holds no line member is not solved.</summary>
+        /// branch's solve says so. A branch whose model holds no member is not solved.</summary>
         async Task Publish(ulong generation, IEnumerable<Subscription> subscriptions, ulong requestId)
         {
             foreach (var group in subscriptions.GroupBy(s => (s.Branch, Tick: AppState.Hex(s.Tick))))
@@ -350,8 +350,8 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
                         a = new Analysis(state, app.Tables);
                         if (tickHex.Length > 0) Solved[tickHex] = a;
                     }
-                    if (a != null && a.Members.Count == 0)
-                        why = a.Skipped.Count > 0 ? string.Join("; ", a.Skipped) : "the model has no line members to solve";
+                    if (a != null && a.Members.Count == 0 && a.Surfaces.Count == 0)
+                        why = a.Skipped.Count > 0 ? string.Join("; ", a.Skipped) : "the model has no members to solve";
                 }
                 if (requestId == 0 && a != null)
                 {

@@ -44,6 +44,14 @@ public static class Pushes
         return a.Members.Where(m => asked.Contains(m.Hex));
     }
 
+    /// <summary>The surface members a subscription asks: those it names, else all.</summary>
+    static IEnumerable<SurfaceDef> SurfacesOf(Subscription s, Analysis a)
+    {
+        if (s.Entities.Count == 0) return a.Surfaces;
+        var asked = s.Entities.Select(Hex).ToHashSet(StringComparer.Ordinal);
+        return a.Surfaces.Where(x => asked.Contains(x.Hex));
+    }
+
     static IEnumerable<string> NodesOf(Subscription s, Analysis a, CaseResult r)
     {
         if (s.Entities.Count == 0) return r.Reactions.Keys;
@@ -106,20 +114,32 @@ public static class Pushes
                 }
                 break;
             case ResultFamily.Mesh:
-                P(ResultFamily.Mesh).Mesh = Mesh(a, s.PerMember);
+                P(ResultFamily.Mesh).Mesh = Mesh(a, s);
+                // The whole mesh comes with its nodes' displacements under every case, combination
+                // and envelope side, for the deformed mesh drawn on it.
+                if (!s.PerMember)
+                    list.AddRange(For(new Subscription { Family = ResultFamily.MeshArrays, IncludeCombinations = true, Envelope = true }, a));
                 break;
             case ResultFamily.MeshArrays:
-                var mesh = Mesh(a, false);
+                var mesh = Mesh(a, s);
                 foreach (var c in CasesOf(s, a))
                 {
-                    var arr = Arrays(a, s, mesh, r => r[c.Hex], c.Combination && c.ComboKind.ToString().Contains("Sls") ? CasePurpose.Deflection : CasePurpose.Unspecified);
+                    var r = a.Results[c.Hex];
+                    var arr = Arrays(a, s, mesh, m => r.Members[m.Hex], sd => r.Pressures[sd.Hex], c.Combination && c.ComboKind.ToString().Contains("Sls") ? CasePurpose.Deflection : CasePurpose.Unspecified);
                     arr.LoadCase = c.Id.Clone();
                     P(ResultFamily.MeshArrays).Arrays = arr;
                 }
                 if (s.Envelope && s.Cases.Count == 0)
                     foreach (var side in new[] { EnvelopeSide.Max, EnvelopeSide.Min })
                     {
-                        var arr = Arrays(a, s, mesh, r => Extreme(a, side), CasePurpose.Deflection);
+                        var extreme = Extreme(a, side);
+                        // A slab's side is the case that loads it most (Max) or least (Min).
+                        double Pressure(SurfaceDef sd)
+                        {
+                            var qs = a.Cases.Select(c => a.Results[c.Hex].Pressures[sd.Hex]).OrderBy(Math.Abs).DefaultIfEmpty().ToList();
+                            return side == EnvelopeSide.Max ? qs[^1] : qs[0];
+                        }
+                        var arr = Arrays(a, s, mesh, m => extreme[m.Hex], Pressure, CasePurpose.Deflection);
                         arr.Side = side;
                         P(ResultFamily.MeshArrays).Arrays = arr;
                     }
@@ -199,54 +219,74 @@ public static class Pushes
         return map;
     }
 
-    static MeshArrays Arrays(Analysis a, Subscription s, AnalysisMesh mesh, Func<Dictionary<string, CaseResult>, object> pick, CasePurpose purpose)
+    /// <summary>The unit each mesh quantity is sent in, by its key's start.</summary>
+    static string UnitOf(string key) => key[0] switch
     {
-        var picked = pick(a.Results);
+        'u' => "m", 'r' => "rad", 'N' or 'Q' => "N/m", 'M' or 'w' => "N·m/m", _ => "Pa",
+    };
+
+    static MeshArrays Arrays(Analysis a, Subscription s, AnalysisMesh mesh, Func<MemberDef, MemberResult> member, Func<SurfaceDef, double> pressure, CasePurpose purpose)
+    {
         var arr = new MeshArrays { Fingerprint = mesh.Fingerprint };
-        var ux = new List<float>(); var uy = new List<float>(); var uz = new List<float>();
-        var rx = new List<float>(); var ry = new List<float>(); var rz = new List<float>();
-        foreach (var m in a.Members)
+        var fields = new Dictionary<string, List<float>>(StringComparer.OrdinalIgnoreCase);
+        var count = 0;
+        void Put(V3 d, V3 rot, IReadOnlyDictionary<string, double>? values)
         {
-            var mr = picked is CaseResult cr ? cr.Members[m.Hex] : ((Dictionary<string, MemberResult>)picked)[m.Hex];
+            arr.DisplacementsM.AddRange([(float)d.X, (float)d.Y, (float)d.Z]);
+            arr.RotationsRad.AddRange([(float)rot.X, (float)rot.Y, (float)rot.Z]);
+            var own = values ?? new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase)
+            {
+                ["ux"] = d.X, ["uy"] = d.Y, ["uz"] = d.Z, ["umag"] = d.Length, ["rx"] = rot.X, ["ry"] = rot.Y, ["rz"] = rot.Z, ["rmag"] = rot.Length,
+            };
+            foreach (var q in s.Quantities)
+            {
+                // A quantity a vertex does not carry (a slab's force on a line member) is zero there.
+                if (!fields.TryGetValue(q, out var list)) fields[q] = list = Enumerable.Repeat(0f, count).ToList();
+                list.Add((float)own.GetValueOrDefault(q));
+            }
+            count++;
+        }
+        foreach (var m in s.PerMember ? [] : a.Members)
+        {
+            var mr = member(m);
             for (var k = 0; k <= MeshSegments; k++)
             {
                 var t = (double)k / MeshSegments;
                 var i = Array.FindIndex(m.Stations, x => Math.Abs(x - t) < 1e-9);
-                var d = i >= 0 ? Analysis.Displacement(m, mr, i) : default;
-                var rot = i >= 0 ? Analysis.Rotation(m, mr, i) : default;
-                arr.DisplacementsM.AddRange([(float)d.X, (float)d.Y, (float)d.Z]);
-                arr.RotationsRad.AddRange([(float)rot.X, (float)rot.Y, (float)rot.Z]);
-                ux.Add((float)d.X); uy.Add((float)d.Y); uz.Add((float)d.Z); rx.Add((float)rot.X); ry.Add((float)rot.Y); rz.Add((float)rot.Z);
+                Put(i >= 0 ? Analysis.Displacement(m, mr, i) : default, i >= 0 ? Analysis.Rotation(m, mr, i) : default, null);
             }
         }
-        // Surface vertices have no displacement under the line-member rule.
-        var rest = mesh.PositionsM.Count / 3 - ux.Count;
-        for (var k = 0; k < rest; k++) { arr.DisplacementsM.AddRange([0f, 0f, 0f]); arr.RotationsRad.AddRange([0f, 0f, 0f]); foreach (var l in new[] { ux, uy, uz, rx, ry, rz }) l.Add(0); }
-        var fields = new Dictionary<string, (List<float> Values, string Unit)>(StringComparer.OrdinalIgnoreCase)
+        foreach (var sd in SurfacesOf(s, a))
         {
-            ["ux"] = (ux, "m"), ["uy"] = (uy, "m"), ["uz"] = (uz, "m"),
-            ["umag"] = (ux.Select((x, k) => (float)Math.Sqrt(x * x + uy[k] * uy[k] + uz[k] * uz[k])).ToList(), "m"),
-            ["rx"] = (rx, "rad"), ["ry"] = (ry, "rad"), ["rz"] = (rz, "rad"),
-            ["rmag"] = (rx.Select((x, k) => (float)Math.Sqrt(x * x + ry[k] * ry[k] + rz[k] * rz[k])).ToList(), "rad"),
-        };
-        foreach (var q in s.Quantities)
-            if (fields.TryGetValue(q, out var f))
-            {
-                var sc = new MeshScalar { Key = q, Unit = f.Unit, RangeMin = f.Values.DefaultIfEmpty().Min(), RangeMax = f.Values.DefaultIfEmpty().Max(), EnvelopePurpose = purpose };
-                sc.Values.AddRange(f.Values);
-                arr.Scalars.Add(sc);
-            }
+            var q = pressure(sd);
+            foreach (var p in sd.Grid().Points) { var (u, r, values) = sd.At(p, q); Put(u, r, values); }
+        }
+        while (count < (s.PerMember ? mesh.Surfaces.Sum(x => (int)x.VertexCount) : mesh.PositionsM.Count / 3)) Put(default, default, null);
+        foreach (var q in s.Quantities.Distinct(StringComparer.OrdinalIgnoreCase))
+        {
+            // Only the quantities the app knows: a key it has never heard of is left out.
+            var known = new[] { "ux", "uy", "uz", "umag", "rx", "ry", "rz", "rmag" }.Contains(q, StringComparer.OrdinalIgnoreCase)
+                || (a.Surfaces.FirstOrDefault() is { } any && any.At(any.Origin, 0).Values.ContainsKey(q));
+            if (!known || !fields.TryGetValue(q, out var values)) continue;
+            var sc = new MeshScalar { Key = q, Unit = UnitOf(q), RangeMin = values.DefaultIfEmpty().Min(), RangeMax = values.DefaultIfEmpty().Max(), EnvelopePurpose = purpose };
+            sc.Values.AddRange(values);
+            arr.Scalars.Add(sc);
+        }
         arr.EnvelopeDisplacementPurpose = purpose;
+        // The app's own colours for a plot: blue at the low end, through green, to red.
+        arr.Palette.AddRange([new PaletteStop { T = 0, R = 0.12f, G = 0.28f, B = 0.82f }, new PaletteStop { T = 0.5f, R = 0.2f, G = 0.75f, B = 0.35f },
+            new PaletteStop { T = 1, R = 0.83f, G = 0.13f, B = 0.12f }]);
         return arr;
     }
 
     /// <summary>The members' own geometry: each line member cut into even edges, and each surface
-    /// member's outline fanned into triangles.</summary>
-    public static AnalysisMesh Mesh(Analysis a, bool perMember)
+    /// member's grid (SurfaceDef.Grid). Per member: the asked surface members alone, each a piece of its own.</summary>
+    public static AnalysisMesh Mesh(Analysis a, Subscription s)
     {
+        var perMember = s.PerMember;
         var mesh = new AnalysisMesh();
         var nodeIndex = new Dictionary<string, uint>(StringComparer.Ordinal);
-        foreach (var m in a.Members)
+        foreach (var m in perMember ? [] : a.Members)
         {
             var owner = new MeshOwner { Entity = m.Row.Id.Clone() };
             var first = (uint)(mesh.PositionsM.Count / 3);
@@ -264,31 +304,35 @@ public static class Pushes
             }
             mesh.EdgeOwners.Add(owner);
         }
-        foreach (var s in a.State.SurfaceMembers)
+        foreach (var sd in SurfacesOf(s, a))
         {
-            var pts = s.Vertices.Select(v => a.Nodes.TryGetValue(Hex(v), out var n) ? V3.Mm(n.Position) : (V3?)null).ToList();
-            if (pts.Count < 3 || pts.Any(p => p == null)) continue;
+            var (pts, tris) = sd.Grid();
             if (perMember)
             {
-                var piece = new MeshSurface { Member = s.Id.Clone(), VertexCount = (uint)pts.Count };
-                foreach (var p in pts) piece.PositionsM.AddRange([(float)p!.Value.X, (float)p.Value.Y, (float)p.Value.Z]);
-                for (var k = 1; k + 1 < pts.Count; k++) piece.Triangles.AddRange([0u, (uint)k, (uint)k + 1]);
-                piece.Fingerprint = Fingerprint(piece.PositionsM.Select(v => (double)v), [Hex(s.Id)]);
+                var piece = new MeshSurface { Member = sd.Row.Id.Clone(), VertexCount = (uint)pts.Count };
+                foreach (var p in pts) piece.PositionsM.AddRange([(float)p.X, (float)p.Y, (float)p.Z]);
+                piece.Triangles.AddRange(tris.Select(i => (uint)i));
+                piece.Fingerprint = Fingerprint(piece.PositionsM.Select(v => (double)v), [sd.Hex]);
                 mesh.Surfaces.Add(piece);
                 continue;
             }
             var first = (uint)(mesh.PositionsM.Count / 3);
-            foreach (var p in pts) mesh.PositionsM.AddRange([(float)p!.Value.X, (float)p.Value.Y, (float)p.Value.Z]);
-            var owner = new MeshOwner { Entity = s.Id.Clone() };
-            for (var k = 1; k + 1 < pts.Count; k++)
+            foreach (var p in pts) mesh.PositionsM.AddRange([(float)p.X, (float)p.Y, (float)p.Z]);
+            // Each corner node is the mesh point at its place.
+            foreach (var v in sd.Row.Vertices)
+                if (a.Nodes.TryGetValue(Hex(v), out var n) && pts.FindIndex(p => (p - V3.Mm(n.Position)).Length < 1e-6) is var k and >= 0)
+                    nodeIndex.TryAdd(Hex(v), first + (uint)k);
+            var owner = new MeshOwner { Entity = sd.Row.Id.Clone() };
+            for (var k = 0; k + 2 < tris.Count; k += 3)
             {
                 owner.Elements.Add((uint)(mesh.Triangles.Count / 3));
-                mesh.Triangles.AddRange([first, first + (uint)k, first + (uint)k + 1]);
+                mesh.Triangles.AddRange([first + (uint)tris[k], first + (uint)tris[k + 1], first + (uint)tris[k + 2]]);
             }
             mesh.TriangleOwners.Add(owner);
         }
         foreach (var (node, i) in nodeIndex) mesh.Tier1Nodes.Add(new MeshNode { Node = Id(node), MeshIndex = i });
-        mesh.Fingerprint = Fingerprint(mesh.PositionsM.Select(v => (double)v), a.Members.Select(m => m.Hex));
+        mesh.Fingerprint = perMember ? Fingerprint([], mesh.Surfaces.Select(x => x.Fingerprint.ToString()))
+            : Fingerprint(mesh.PositionsM.Select(v => (double)v), a.Members.Select(m => m.Hex).Concat(a.Surfaces.Select(x => x.Hex)));
         return mesh;
     }
 
@@ -416,8 +460,26 @@ public static class Pushes
         return so;
     }
 
-    /// <summary>One quantity along the members, piecewise linear between the stations: per case one
-    /// curve, for the envelope a max and a min curve.</summary>
+    /// <summary>The cubic through four values at the start, thirds and end of [t0, t1], as its
+    /// coefficients in powers of t, lowest first.</summary>
+    static float[] Cubic(double t0, double t1, double[] y)
+    {
+        var x = new[] { t0, t0 + (t1 - t0) / 3, t0 + 2 * (t1 - t0) / 3, t1 };
+        // Newton's divided differences, then the Newton form multiplied out.
+        var d = (double[])y.Clone();
+        for (var j = 1; j < 4; j++) for (var i = 3; i >= j; i--) d[i] = (d[i] - d[i - 1]) / (x[i] - x[i - j]);
+        var c = new[] { d[3], 0, 0, 0 };
+        for (var i = 2; i >= 0; i--)
+        {
+            for (var k = 3; k > 0; k--) c[k] = c[k - 1] - x[i] * c[k];
+            c[0] = -x[i] * c[0] + d[i];
+        }
+        return c.Select(v => (float)v).ToArray();
+    }
+
+    /// <summary>One quantity along the members, a cubic between each two stations (the forces and
+    /// stresses exact, the displacements straight between stations): per case one curve, for the
+    /// envelope a max and a min curve.</summary>
     static SpanFields? Span(Subscription s, Analysis a, string quantity, List<CaseDef> cases)
     {
         var action = Array.IndexOf(Actions, quantity);
@@ -430,20 +492,22 @@ public static class Pushes
         float lo = float.MaxValue, hi = float.MinValue;
         foreach (var m in MembersOf(s, a))
         {
-            double Value(CaseDef c, int i, out double b, out double cz)
+            // The value at point k (start, thirds, end) of span i.
+            double Value(CaseDef c, int i, int k, out double b, out double cz)
             {
                 var r = a.Results[c.Hex].Members[m.Hex];
                 b = 0; cz = 0;
-                if (action >= 0) return r.Actions[action][i];
+                if (action >= 0) return r.Spans[action][4 * i + k];
                 if (sigma)
                 {
                     if (m.Props is not { } p) return 0;
                     // Bending stress varies across the section: My on z, Mz on y.
-                    b = -r.Actions[5][i] / (p.Iz * 1e-12); cz = r.Actions[4][i] / (p.Iy * 1e-12);
-                    return r.Actions[0][i] / (p.Area * 1e-6);
+                    b = -r.Spans[5][4 * i + k] / (p.Iz * 1e-12); cz = r.Spans[4][4 * i + k] / (p.Iy * 1e-12);
+                    // Read about the centroid: the outline's own axes may sit elsewhere.
+                    return r.Spans[0][4 * i + k] / (p.Area * 1e-6) - b * p.Cy / 1000 - cz * p.Cz / 1000;
                 }
-                var d = Analysis.Displacement(m, r, i);
-                return disp switch { 0 => d.X, 1 => d.Y, 2 => d.Z, _ => d.Length };
+                double D(int j) { var d = Analysis.Displacement(m, r, j); return disp switch { 0 => d.X, 1 => d.Y, 2 => d.Z, _ => d.Length }; }
+                return D(i) + (D(i + 1) - D(i)) * k / 3;
             }
             var piece = new Belnoto.Loopback.V1.SpanPiece();
             var st = m.Stations;
@@ -455,19 +519,23 @@ public static class Pushes
                     // One curve: the case's own value, or the envelope's max or min side.
                     (double V, double B, double C) At(int k)
                     {
-                        var vals = cases.Select(c => { var v = Value(c, k, out var b, out var cz); return (v, b, cz); }).ToList();
+                        var vals = cases.Select(c => { var v = Value(c, i, k, out var b, out var cz); return (v, b, cz); }).ToList();
                         return envelope ? (curve ? vals.MaxBy(x => x.v) : vals.MinBy(x => x.v)) : vals[0];
                     }
-                    var (v0, b0, c0) = At(i); var (v1, b1, c1) = At(i + 1);
-                    var h = st[i + 1] - st[i];
-                    void Line(Google.Protobuf.Collections.RepeatedField<float> f, double y0, double y1)
+                    var at = Enumerable.Range(0, 4).Select(At).ToArray();
+                    piece.A.AddRange(Cubic(st[i], st[i + 1], at.Select(x => x.V).ToArray()));
+                    if (sigma)
                     {
-                        var slope = (y1 - y0) / h;
-                        f.AddRange([(float)(y0 - slope * st[i]), (float)slope, 0f, 0f]);
+                        piece.B.AddRange(Cubic(st[i], st[i + 1], at.Select(x => x.B).ToArray()));
+                        piece.C.AddRange(Cubic(st[i], st[i + 1], at.Select(x => x.C).ToArray()));
                     }
-                    Line(piece.A, v0, v1);
-                    if (sigma) { Line(piece.B, b0, b1); Line(piece.C, c0, c1); }
-                    lo = Math.Min(lo, (float)Math.Min(v0, v1)); hi = Math.Max(hi, (float)Math.Max(v0, v1));
+                    // A stress ranges over the section's fibres; the rest is one value.
+                    foreach (var (y, z) in sigma && m.Fibres.Count > 0 ? m.Fibres : [(0d, 0d)])
+                        foreach (var (v, b, c) in at)
+                        {
+                            var f = v + b * y + c * z;
+                            lo = Math.Min(lo, (float)f); hi = Math.Max(hi, (float)f);
+                        }
                 }
             }
             var sm = new SpanMember { Member = m.Row.Id.Clone() };

@@ -1,8 +1,10 @@
 // Stands in for the Superstructure app's solver, by the simplest rule: each line member is simply
 // supported at its two end nodes and carries only its own loads (member loads, member point loads and
-// its self-weight); node loads go straight to the supports at their nodes. Combinations add their
-// cases' results by their factors. Forces need no stiffness; deflections use the material's E and
-// the section's second moments computed from its profile.
+// its self-weight); node loads go straight to the supports at their nodes. Each surface member is a
+// one-way slab across its shorter extent bent as a cylinder, simply supported along its two long sides, under the normal
+// part of its own loads (surface loads, area loads whose middle lies on it, and its self-weight).
+// Combinations add their cases' results by their factors. Forces need no stiffness; deflections use
+// the material's E and the section's second moments computed from its profile, or the slab's thickness.
 using Belnoto.Model.V1;
 
 namespace Superstructure.App;
@@ -32,16 +34,98 @@ public sealed class MemberDef
     public required V3 Pa, Pb, Ex, Ey, Ez;
     public double L => (Pb - Pa).Length;
     public Props? Props;
+    /// <summary>The outline's corners, m, in the outline's own axes: the fibres a stress is read at.</summary>
+    public List<(double Y, double Z)> Fibres = [];
     public double E, Density;
     public string SectionHex = "", Designation = "";
     public double[] Stations = [];
 }
 
+/// <summary>A surface member laid out in its own plane: local x along its first edge (or its own
+/// local x), z its normal; the strip spans x when the x extent is the shorter one.</summary>
+public sealed class SurfaceDef
+{
+    public required SurfaceMember Row;
+    public required string Hex;
+    public required List<V3> Corners;
+    public required V3 Origin, Ex, Ey, Ez;
+    public double X0, X1, Y0, Y1;
+    public bool SpansX => X1 - X0 <= Y1 - Y0;
+    public double Span => SpansX ? X1 - X0 : Y1 - Y0;
+    public double Thickness, E, Nu, Density;
+    public double D => E * Math.Pow(Thickness, 3) / (12 * (1 - Nu * Nu));
+    public double Area => Math.Abs(Corners.Select((p, k) => (p - Corners[0]).Cross(Corners[(k + 1) % Corners.Count] - Corners[0])).Aggregate(default(V3), (a, b) => a + b).Dot(Ez)) / 2;
+
+    /// <summary>The mesh of the surface: a fan from its middle to its corners, each triangle cut
+    /// into a grid of smaller ones; points shared between triangles are kept once.</summary>
+    public (List<V3> Points, List<int> Triangles) Grid(int n = 4)
+    {
+        var points = new List<V3>(); var index = new Dictionary<(long, long, long), int>();
+        int At(V3 p)
+        {
+            var key = ((long)Math.Round(p.X * 1e6), (long)Math.Round(p.Y * 1e6), (long)Math.Round(p.Z * 1e6));
+            if (!index.TryGetValue(key, out var i)) { i = points.Count; points.Add(p); index[key] = i; }
+            return i;
+        }
+        var c = Corners.Aggregate(default(V3), (a, b) => a + b) * (1.0 / Corners.Count);
+        var tris = new List<int>();
+        for (var k = 0; k < Corners.Count; k++)
+        {
+            var (a, b) = (Corners[k], Corners[(k + 1) % Corners.Count]);
+            int P(int i, int j) => At(c + (a - c) * ((double)i / n) + (b - a) * ((double)j / n));
+            for (var i = 0; i < n; i++)
+                for (var j = 0; j <= i; j++)
+                {
+                    tris.AddRange([P(i, j), P(i + 1, j), P(i + 1, j + 1)]);
+                    if (j < i) tris.AddRange([P(i, j), P(i + 1, j + 1), P(i, j + 1)]);
+                }
+        }
+        return (points, tris);
+    }
+
+    /// <summary>The strip's values at a point under a normal load q (N/m², along local z): the
+    /// displacement (m) and rotation (rad) as vectors, and every surface quantity by its key.</summary>
+    public (V3 U, V3 R, Dictionary<string, double> Values) At(V3 p, double q)
+    {
+        var L = Span;
+        var s = Math.Clamp(SpansX ? (p - Origin).Dot(Ex) - X0 : (p - Origin).Dot(Ey) - Y0, 0, L);
+        // Sagging is positive: a load against the normal bends the slab's underside into tension.
+        // A strip bent into a cylinder: the other way round, the moment is ν times as large.
+        var m = -q * s * (L - s) / 2;
+        var mo = Nu * m;
+        var v = -q * (L / 2 - s);
+        var w = D > 0 ? q * s * (L * L * L - 2 * L * s * s + s * s * s) / (24 * D) : 0;
+        var slope = D > 0 ? q * (L * L * L - 6 * L * s * s + 4 * s * s * s) / (24 * D) : 0;
+        var u = Ez * w;
+        var r = SpansX ? Ey * -slope : Ex * slope;
+        var t = Thickness > 0 ? Thickness : 1;
+        // Stresses at the top face along the span and across it; the bottom face has them turned round.
+        var (sx, sy) = (-6 * m / (t * t), -6 * mo / (t * t));
+        var (s1, s2) = (Math.Max(sx, sy), Math.Min(sx, sy));
+        var mises = Math.Sqrt(sx * sx - sx * sy + sy * sy);
+        var values = new Dictionary<string, double>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["ux"] = u.X, ["uy"] = u.Y, ["uz"] = u.Z, ["umag"] = u.Length,
+            ["rx"] = r.X, ["ry"] = r.Y, ["rz"] = r.Z, ["rmag"] = r.Length,
+            ["Nxx"] = 0, ["Nyy"] = 0, ["Nxy"] = 0, ["Mxy"] = 0,
+            ["Mxx"] = SpansX ? m : mo, ["Myy"] = SpansX ? mo : m,
+            ["Qx"] = SpansX ? v : 0, ["Qy"] = SpansX ? 0 : v,
+            ["woodArmerX"] = SpansX ? m : mo, ["woodArmerY"] = SpansX ? mo : m,
+            ["sigma1Top"] = s1, ["sigma2Top"] = s2, ["sigma1Bot"] = -s2, ["sigma2Bot"] = -s1,
+            ["vonMisesTop"] = mises, ["vonMisesCentre"] = 0, ["vonMisesBot"] = mises,
+        };
+        return (u, r, values);
+    }
+}
+
 /// <summary>A member's results under one case: the six actions (N, Vy, Vz, T, My, Mz in N and N·m),
-/// the local displacements (m) and slopes at its stations, and its end reactions.</summary>
+/// the local displacements (m) and slopes at its stations, and its end reactions. Between two stations
+/// the actions are cubics at most: each span between stations also keeps them at its start (just past
+/// a point load there), its thirds and its end, which fix the cubic.</summary>
 public sealed class MemberResult
 {
     public required double[][] Actions;   // [6][stations]
+    public required double[][] Spans;     // [6][4 × (stations - 1)]
     public required double[][] Disp;      // [3][stations] local ux, uy, uz
     public required double[][] Slope;     // [3][stations] torsion 0, about y, about z
     public V3 ForceA, ForceB, MomentA;
@@ -49,6 +133,7 @@ public sealed class MemberResult
     public static MemberResult Zero(int n) => new()
     {
         Actions = Enumerable.Range(0, 6).Select(_ => new double[n]).ToArray(),
+        Spans = Enumerable.Range(0, 6).Select(_ => new double[4 * Math.Max(0, n - 1)]).ToArray(),
         Disp = Enumerable.Range(0, 3).Select(_ => new double[n]).ToArray(),
         Slope = Enumerable.Range(0, 3).Select(_ => new double[n]).ToArray(),
     };
@@ -56,6 +141,7 @@ public sealed class MemberResult
     public void Add(MemberResult o, double k)
     {
         for (var i = 0; i < 6; i++) for (var s = 0; s < Actions[i].Length; s++) Actions[i][s] += k * o.Actions[i][s];
+        for (var i = 0; i < 6; i++) for (var s = 0; s < Spans[i].Length; s++) Spans[i][s] += k * o.Spans[i][s];
         for (var i = 0; i < 3; i++) for (var s = 0; s < Disp[i].Length; s++) { Disp[i][s] += k * o.Disp[i][s]; Slope[i][s] += k * o.Slope[i][s]; }
         ForceA += o.ForceA * k; ForceB += o.ForceB * k; MomentA += o.MomentA * k;
     }
@@ -65,6 +151,8 @@ public sealed class CaseResult
 {
     public Dictionary<string, MemberResult> Members { get; } = new(StringComparer.Ordinal);
     public Dictionary<string, (V3 Force, V3 Moment)> Reactions { get; } = new(StringComparer.Ordinal);
+    /// <summary>Each surface member's normal load, N/m² along its local z.</summary>
+    public Dictionary<string, double> Pressures { get; } = new(StringComparer.Ordinal);
     public List<string> Notices { get; } = new();
 }
 
@@ -75,6 +163,7 @@ public sealed class Analysis
     public Tables Tables { get; }
     public Dictionary<string, Node> Nodes { get; } = new(StringComparer.Ordinal);
     public List<MemberDef> Members { get; } = new();
+    public List<SurfaceDef> Surfaces { get; } = new();
     public List<CaseDef> Cases { get; } = new();
     public Dictionary<string, CaseResult> Results { get; } = new(StringComparer.Ordinal);
     public List<string> Skipped { get; } = new();
@@ -104,22 +193,50 @@ public sealed class Analysis
             {
                 d.SectionHex = Hex(sec.Id);
                 d.Designation = sec.Designation.Length > 0 ? sec.Designation : sec.Name;
-                if (sec.Profile != null) d.Props = Sections.Of(sec.Profile, tables, out _);
+                if (sec.Profile != null)
+                {
+                    d.Props = Sections.Of(sec.Profile, tables, out _);
+                    d.Fibres = Sections.OutlineOf(sec.Profile, tables)?.Outer.Select(q => (q.Y / 1000, q.Z / 1000)).ToList() ?? [];
+                }
                 if (sec.Material != null && materials.TryGetValue(Hex(sec.Material), out var mat) && mat.Props != null)
                 { d.E = mat.Props.YoungModulus * 1e6; d.Density = mat.Props.Density; }
             }
             Members.Add(d);
+        }
+        foreach (var sm in s.SurfaceMembers)
+        {
+            var corners = sm.Vertices.Select(v => Nodes.TryGetValue(Hex(v), out var n) ? V3.Mm(n.Position) : (V3?)null).ToList();
+            if (corners.Count < 3 || corners.Any(p => p == null)) { Skipped.Add($"surface member {Hex(sm.Id)} has no three corner nodes; left out of the solve"); continue; }
+            var pts = corners.Select(p => p!.Value).ToList();
+            var normal = pts.Select((p, k) => p.Cross(pts[(k + 1) % pts.Count])).Aggregate(default(V3), (a, b) => a + b).Unit;
+            var ex = V3.Of(sm.LocalX);
+            if (ex.Length == 0) ex = pts[1] - pts[0];
+            ex = (ex - normal * ex.Dot(normal)).Unit;
+            if (normal.Length == 0 || ex.Length == 0) { Skipped.Add($"surface member {Hex(sm.Id)} has no area; left out of the solve"); continue; }
+            var sd = new SurfaceDef { Row = sm, Hex = Hex(sm.Id), Corners = pts, Origin = pts[0], Ex = ex, Ey = normal.Cross(ex), Ez = normal };
+            sd.X0 = pts.Min(p => (p - sd.Origin).Dot(sd.Ex)); sd.X1 = pts.Max(p => (p - sd.Origin).Dot(sd.Ex));
+            sd.Y0 = pts.Min(p => (p - sd.Origin).Dot(sd.Ey)); sd.Y1 = pts.Max(p => (p - sd.Origin).Dot(sd.Ey));
+            if (sm.Section != null && sections.TryGetValue(Hex(sm.Section), out var sec))
+            {
+                sd.Thickness = (sec.Props?.Thickness ?? 0) / 1000;
+                if (sec.Material != null && materials.TryGetValue(Hex(sec.Material), out var mat) && mat.Props != null)
+                { sd.E = mat.Props.YoungModulus * 1e6; sd.Nu = mat.Props.PoissonRatio; sd.Density = mat.Props.Density; }
+            }
+            Surfaces.Add(sd);
         }
         foreach (var c in s.LoadCases)
             Cases.Add(new CaseDef(c.Id, Hex(c.Id), c.Name, false, [], c.Kind, LoadCombinationKind.Unspecified));
         foreach (var c in s.LoadCombinations)
             Cases.Add(new CaseDef(c.Id, Hex(c.Id), c.Name, true, c.Terms.Select(t => (Hex(t.LoadCase), t.Factor)).ToList(), LoadCaseKind.Unspecified, c.Kind));
 
-        // Stations: even steps, and every point where a point load sits, so jumps fall on a station.
+        // Stations: even steps, every point where a point load sits and where a line load starts or
+        // ends, so jumps and kinks fall on a station.
         foreach (var d in Members)
         {
             var at = Enumerable.Range(0, Segments + 1).Select(i => (double)i / Segments)
-                .Concat(s.MemberPointLoads.Where(p => Hex(p.Member) == d.Hex).Select(p => Math.Clamp(p.Position, 0, 1)));
+                .Concat(s.MemberPointLoads.Where(p => Hex(p.Member) == d.Hex).Select(p => Math.Clamp(p.Position, 0, 1)))
+                .Concat(s.MemberLoads.Where(l => Hex(l.Member) == d.Hex && l.PositionRangeEnd > l.PositionRangeStart)
+                    .SelectMany(l => new[] { Math.Clamp(l.PositionRangeStart, 0, 1), Math.Clamp(l.PositionRangeEnd, 0, 1) }));
             d.Stations = at.Select(t => Math.Round(t, 9)).Distinct().OrderBy(t => t).ToArray();
         }
         foreach (var c in Cases.Where(c => !c.Combination)) Results[c.Hex] = SolveCase(c);
@@ -127,10 +244,12 @@ public sealed class Analysis
         {
             var r = new CaseResult();
             foreach (var d in Members) r.Members[d.Hex] = MemberResult.Zero(d.Stations.Length);
+            foreach (var sd in Surfaces) r.Pressures[sd.Hex] = 0;
             foreach (var (cs, k) in c.Terms)
             {
                 if (!Results.TryGetValue(cs, out var part)) { r.Notices.Add($"combination {c.Name} names a case the model does not hold"); continue; }
                 foreach (var (m, mr) in part.Members) r.Members[m].Add(mr, k);
+                foreach (var (sm, q) in part.Pressures) r.Pressures[sm] += k * q;
                 foreach (var (n, (f, mo)) in part.Reactions)
                 {
                     var (f0, m0) = r.Reactions.TryGetValue(n, out var was) ? was : (default, default);
@@ -176,6 +295,29 @@ public sealed class Analysis
             }
             r.Members[d.Hex] = SolveMember(d, lines, points);
         }
+        // Surfaces: the normal part of their own loads, and of area loads whose middle lies on them.
+        var carried = new HashSet<string>(StringComparer.Ordinal);
+        foreach (var sd in Surfaces)
+        {
+            var q = 0d;
+            // A surface load's pressure pushes onto the face its normal leaves, as an area load's pushes down.
+            foreach (var sl in State.SurfaceLoads.Where(x => Hex(x.Surface) == sd.Hex && Hex(x.LoadCase) == c.Hex))
+            { q -= V3.Of(sl.Values).Z * 1e6; carried.Add(Hex(sl.Id)); }
+            foreach (var al in State.AreaLoads.Where(x => Hex(x.LoadCase) == c.Hex && x.Polygon.Count >= 3))
+            {
+                var middle = al.Polygon.Select(V3.Mm).Aggregate(default(V3), (a, b) => a + b) * (1.0 / al.Polygon.Count);
+                if (!Inside(sd, middle)) continue;
+                var dir = V3.Of(al.Direction).Length == 0 ? new V3(0, 0, -1) : V3.Of(al.Direction).Unit;
+                q += dir.Dot(sd.Ez) * al.Pressure * 1e6;
+                carried.Add(Hex(al.Id));
+            }
+            if (row.SelfWeightFactor != 0)
+            {
+                if (sd.Thickness > 0 && sd.Density > 0) q += Gravity().Dot(sd.Ez) * row.SelfWeightFactor * sd.Density * sd.Thickness;
+                else r.Notices.Add($"surface member {sd.Hex} has no thickness or density, so it carries no self-weight");
+            }
+            r.Pressures[sd.Hex] = q;
+        }
         // Reactions: each member's end forces on its end nodes, and node loads straight to their nodes.
         void React(string node, V3 f, V3 m)
         {
@@ -188,14 +330,34 @@ public sealed class Analysis
             React(d.A, mr.ForceA, mr.MomentA);
             React(d.B, mr.ForceB, default);
         }
+        // A slab's load goes to its corners in equal parts.
+        foreach (var sd in Surfaces)
+            foreach (var v in sd.Row.Vertices)
+                React(Hex(v), sd.Ez * (-r.Pressures[sd.Hex] * sd.Area / sd.Row.Vertices.Count), default);
         foreach (var nl in State.NodeLoads.Where(x => Hex(x.LoadCase) == c.Hex))
             foreach (var n in nl.Nodes)
                 React(Hex(n), V3.Of(nl.Force) * -1, V3.Of(nl.Moment) * -0.001);
-        var ignored = State.SurfaceLoads.Count(x => Hex(x.LoadCase) == c.Hex) + State.AreaLoads.Count(x => Hex(x.LoadCase) == c.Hex)
+        var ignored = State.SurfaceLoads.Count(x => Hex(x.LoadCase) == c.Hex && !carried.Contains(Hex(x.Id)))
+            + State.AreaLoads.Count(x => Hex(x.LoadCase) == c.Hex && !carried.Contains(Hex(x.Id)))
             + State.FreePointLoads.Count(x => Hex(x.LoadCase) == c.Hex) + State.FreeLineLoads.Count(x => Hex(x.LoadCase) == c.Hex)
             + State.SurfaceLineLoads.Count(x => Hex(x.LoadCase) == c.Hex) + State.SettlementLoads.Count(x => Hex(x.LoadCase) == c.Hex);
-        if (ignored > 0) r.Notices.Add($"{ignored} loads of {c.Name} sit on no line member; the stand-in's simple rule does not carry them");
+        if (ignored > 0) r.Notices.Add($"{ignored} loads of {c.Name} sit on no member; the stand-in's simple rule does not carry them");
         return r;
+    }
+
+    /// <summary>Whether a point lies on the surface: near its plane and within its corners.</summary>
+    static bool Inside(SurfaceDef sd, V3 p)
+    {
+        if (Math.Abs((p - sd.Origin).Dot(sd.Ez)) > 0.01) return false;
+        var inside = false;
+        var (py, pz) = ((p - sd.Origin).Dot(sd.Ex), (p - sd.Origin).Dot(sd.Ey));
+        for (int i = 0, j = sd.Corners.Count - 1; i < sd.Corners.Count; j = i++)
+        {
+            var (ay, az) = ((sd.Corners[i] - sd.Origin).Dot(sd.Ex), (sd.Corners[i] - sd.Origin).Dot(sd.Ey));
+            var (by, bz) = ((sd.Corners[j] - sd.Origin).Dot(sd.Ex), (sd.Corners[j] - sd.Origin).Dot(sd.Ey));
+            if ((az > pz) != (bz > pz) && py < (by - ay) * (pz - az) / (bz - az) + ay) inside = !inside;
+        }
+        return inside;
     }
 
     // Three-point Gauss: exact for the quadratics integrated here.
@@ -210,12 +372,13 @@ public sealed class Analysis
         var r = MemberResult.Zero(n);
         static V3 Q((double S0, double S1, V3 Q0, V3 Q1) l, double s) => l.S1 <= l.S0 ? l.Q0 : l.Q0 + (l.Q1 - l.Q0) * ((s - l.S0) / (l.S1 - l.S0));
         // The load left of x, and its first moment about x, as global vectors.
-        V3 Left(double x) => lines.Aggregate(default(V3), (acc, l) => acc + new V3(
+        // With past, a point load at x counts as left of it.
+        V3 Left(double x, bool past = false) => lines.Aggregate(default(V3), (acc, l) => acc + new V3(
                 Integrate(l.S0, Math.Min(l.S1, x), s => Q(l, s).X), Integrate(l.S0, Math.Min(l.S1, x), s => Q(l, s).Y), Integrate(l.S0, Math.Min(l.S1, x), s => Q(l, s).Z)))
-            + points.Where(p => p.S < x - 1e-12).Aggregate(default(V3), (acc, p) => acc + p.F);
-        V3 LeftMoment(double x) => lines.Aggregate(default(V3), (acc, l) => acc + new V3(
+            + points.Where(p => past ? p.S < x + 1e-12 : p.S < x - 1e-12).Aggregate(default(V3), (acc, p) => acc + p.F);
+        V3 LeftMoment(double x, bool past = false) => lines.Aggregate(default(V3), (acc, l) => acc + new V3(
                 Integrate(l.S0, Math.Min(l.S1, x), s => Q(l, s).X * (x - s)), Integrate(l.S0, Math.Min(l.S1, x), s => Q(l, s).Y * (x - s)), Integrate(l.S0, Math.Min(l.S1, x), s => Q(l, s).Z * (x - s))))
-            + points.Where(p => p.S < x - 1e-12).Aggregate(default(V3), (acc, p) => acc + p.F * (x - p.S));
+            + points.Where(p => past ? p.S < x + 1e-12 : p.S < x - 1e-12).Aggregate(default(V3), (acc, p) => acc + p.F * (x - p.S));
         var total = Left(L + 1);
         var momentAboutA = lines.Aggregate(default(V3), (acc, l) => acc + new V3(Integrate(l.S0, l.S1, s => Q(l, s).X * s), Integrate(l.S0, l.S1, s => Q(l, s).Y * s), Integrate(l.S0, l.S1, s => Q(l, s).Z * s)))
             + points.Aggregate(default(V3), (acc, p) => acc + p.F * p.S);
@@ -228,18 +391,23 @@ public sealed class Analysis
         r.ForceB = d.Ey * fbY + d.Ez * fbZ;
         var torque = points.Aggregate(0d, (acc, p) => acc + p.M.Dot(d.Ex));
         r.MomentA = d.Ex * -torque;
-        for (var i = 0; i < n; i++)
+        void Put(double[][] into, int i, double x, bool past)
         {
-            var x = d.Stations[i] * L;
-            var left = Left(x); var lm = LeftMoment(x);
+            var left = Left(x, past); var lm = LeftMoment(x, past);
             var v = fa + left;                       // force of everything left of x
             var m = fa * x + lm;                      // its moment about x
-            r.Actions[0][i] = -(left.Dot(d.Ex) + faX);
-            r.Actions[1][i] = v.Dot(d.Ey);
-            r.Actions[2][i] = v.Dot(d.Ez);
-            r.Actions[3][i] = points.Where(p => p.S > x + 1e-12).Sum(p => p.M.Dot(d.Ex));
-            r.Actions[4][i] = m.Dot(d.Ez);
-            r.Actions[5][i] = m.Dot(d.Ey);
+            into[0][i] = -(left.Dot(d.Ex) + faX);
+            into[1][i] = v.Dot(d.Ey);
+            into[2][i] = v.Dot(d.Ez);
+            into[3][i] = points.Where(p => p.S > x + 1e-12).Sum(p => p.M.Dot(d.Ex));
+            into[4][i] = m.Dot(d.Ez);
+            into[5][i] = m.Dot(d.Ey);
+        }
+        for (var i = 0; i < n; i++) Put(r.Actions, i, d.Stations[i] * L, false);
+        for (var i = 0; i + 1 < n; i++)
+        {
+            var (x0, x1) = (d.Stations[i] * L, d.Stations[i + 1] * L);
+            for (var k = 0; k < 4; k++) Put(r.Spans, 4 * i + k, x0 + (x1 - x0) * k / 3, k == 0);
         }
         // Deflections: the curvature M/EI integrated twice between the two pinned ends; the axial
         // strain N/EA once from end A.

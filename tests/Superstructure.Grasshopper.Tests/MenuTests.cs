@@ -70,4 +70,30 @@ public class MenuTests
         model.AppendMenuItems(menu);
         Assert.DoesNotContain(menu.Items.OfType<ToolStripMenuItem>(), i => i.Text == "Install Superstructure…");
     }
+
+    /// <summary>Waits for a message shown from a worker, as the menu's actions show them.</summary>
+    static void ShownSoon(string text)
+    {
+        for (var waited = 0; waited < 300 && !global::Rhino.UI.Dialogs.Shown.ToArray().Contains(text); waited++) Thread.Sleep(100);
+        Assert.Contains(text, global::Rhino.UI.Dialogs.Shown.ToArray());
+    }
+
+    [Fact]
+    public void Show_in_app_and_open_from_server_tell_what_the_app_answers()
+    {
+        var doc = Host.AppDocument();
+        var beam = doc.Place<LineMemberComponent>();
+        doc.Feed(beam.In("L"), new Line(new Point3d(0, 0, 0), new Point3d(5, 0, 0)));
+        var model = doc.Place<ModelComponent>();
+        model.In("Mem").AddSource(beam.Out("Line member"));
+        doc.Solve();
+
+        Item(model, "Show in app").PerformClick();
+        ShownSoon("message: Show in app: Show in app: this app runs headless and has no window to show");
+
+        // The server's models are listed through the app, which reaches no server here.
+        Item(model, "Open from server…").PerformClick();
+        ShownSoon("message: Open from server: Could not list the models on the app's sync server: this app works on local files only; it reaches no model server");
+        Assert.Equal(0, ((ModelParam)model.In("SSM")).PersistentData.DataCount);
+    }
 }

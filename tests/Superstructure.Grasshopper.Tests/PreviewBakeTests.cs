@@ -15,6 +15,13 @@ public class PreviewBakeTests
         var doc = Host.Document();
         var beam = doc.Place<LineMemberComponent>();
         doc.Feed(beam.In("L"), new Line(new Point3d(0, 0, 0), new Point3d(6, 0, 0)));
+        // A section no test has had the app draw: its outline is not known in this process.
+        var profile = doc.Place<RectangleProfileComponent>();
+        doc.Feed(profile.In("b"), 123.0);
+        doc.Feed(profile.In("h"), 321.0);
+        var section = doc.Place<LineSectionComponent>();
+        section.In("Pf").AddSource(profile.Out("Profile"));
+        beam.In("LS").AddSource(section.Out("Line section"));
         var support = doc.Place<SupportComponent>();
         doc.Feed(support.In("Pt"), new Point3d(0, 0, 0));
         doc.Feed(support.In("Re"), "Pinned");

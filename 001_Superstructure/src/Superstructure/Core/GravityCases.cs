@@ -25,7 +25,7 @@ internal sealed class GravityCases
   // that kind as one—anything else leaves Gravity's create behind a
   // load that will not open.
   private static bool CarriesSelfWeight(LoadCaseKind kind) =>
-    kind is LoadCaseKind.Permanent;
+    kind is LoadCaseKind.SelfWeight or LoadCaseKind.Permanent;
 
   // The factor, left unset where it is the kind's own default.
   private static LoadCaseSpec WithFactor(LoadCaseSpec c, double factor) => c with
