@@ -151,6 +151,38 @@ public static class TypeAssistantServer
     public static ITypeAssistant? FindByValue(object value) => value is null ? null : FindByType(value.GetType());
 }
 
+/// <summary>What the host does with a parameter's items through their assistants: draws them in the viewport,
+/// and bakes them into a Rhino document with the attributes each assistant gives.</summary>
+public static class ParameterItems
+{
+    private static IEnumerable<(IPear Pear, ITypeAssistant Assistant)> Pears(Parameters.IParameter parameter)
+    {
+        if (parameter.State.Data?.Tree() is not { } tree) yield break;
+        foreach (var twig in tree.Twigs)
+            for (var i = 0; i < twig.LeafCount; i++)
+                if (!twig.NullAt(i) && twig.ItemAt(i) is { } item && TypeAssistantServer.FindByValue(item) is { } assistant)
+                    yield return (Garden.IPear(item, twig.MetaAt(i)), assistant);
+    }
+
+    /// <summary>The preview of the parameter's items.</summary>
+    public static DisplayBag Draw(Parameters.IParameter parameter)
+    {
+        var bag = new DisplayBag();
+        foreach (var (pear, assistant) in Pears(parameter)) assistant.Draw(pear, bag);
+        return bag;
+    }
+
+    /// <summary>Bakes the parameter's items; the ids of the Rhino objects added, in order.</summary>
+    public static List<Guid> Bake(Parameters.IParameter parameter, RhinoDoc document)
+    {
+        var ids = new List<Guid>();
+        foreach (var (pear, assistant) in Pears(parameter))
+            foreach (var geometry in assistant.ToGeometry(pear))
+                ids.Add(document.Objects.Add(geometry, assistant.ModifyBakeAttributes(pear, document, document.CreateDefaultAttributes())));
+        return ids;
+    }
+}
+
 internal static class Numbers
 {
     public static string Join(params double[] values) => string.Join(" ", values.Select(v => v.ToString("R", CultureInfo.InvariantCulture)));
@@ -321,6 +353,8 @@ internal sealed class CurveAssistant() : TypeAssistant<Curve>("curve"), ICurveAs
     public override void Draw(Pear<Curve> pear, DisplayBag bag) => bag.AddCurve(pear);
     public override IEnumerable<GeometryBase> ToGeometry(Pear<Curve> pear) => [pear.Item.DuplicateCurve()];
     public override BoundingBox BoundingBox(Curve instance) => instance.GetBoundingBox(true);
+    public override bool Write(IWriter writer, Name location, Curve instance) => Stored.Write(writer, location, instance);
+    public override bool Read(IReader reader, Name location, out Curve instance) => Stored.Read(reader, location, out instance);
 
     public override object Transform(Curve instance, Transform matrix)
     {
@@ -376,6 +410,8 @@ internal sealed class MeshAssistant() : TypeAssistant<Mesh>("mesh")
     public override void Draw(Pear<Mesh> pear, DisplayBag bag) => bag.AddMesh(pear);
     public override IEnumerable<GeometryBase> ToGeometry(Pear<Mesh> pear) => [pear.Item.DuplicateMesh()];
     public override BoundingBox BoundingBox(Mesh instance) => instance.GetBoundingBox(true);
+    public override bool Write(IWriter writer, Name location, Mesh instance) => Stored.Write(writer, location, instance);
+    public override bool Read(IReader reader, Name location, out Mesh instance) => Stored.Read(reader, location, out instance);
 }
 
 internal sealed class BrepAssistant() : TypeAssistant<Brep>("brep")
@@ -383,6 +419,24 @@ internal sealed class BrepAssistant() : TypeAssistant<Brep>("brep")
     public override void Draw(Pear<Brep> pear, DisplayBag bag) => bag.AddBrep(pear);
     public override IEnumerable<GeometryBase> ToGeometry(Pear<Brep> pear) => [pear.Item.DuplicateBrep()];
     public override BoundingBox BoundingBox(Brep instance) => instance.GetBoundingBox(true);
+    public override bool Write(IWriter writer, Name location, Brep instance) => Stored.Write(writer, location, instance);
+    public override bool Read(IReader reader, Name location, out Brep instance) => Stored.Read(reader, location, out instance);
+}
+
+/// <summary>Geometry kept in a file as openNURBS JSON, as Rhino3dm writes and reads it.</summary>
+internal static class Stored
+{
+    public static bool Write(IWriter writer, Name location, GeometryBase instance)
+    {
+        writer.String(location, instance.ToJSON(new Rhino.FileIO.SerializationOptions()));
+        return true;
+    }
+
+    public static bool Read<T>(IReader reader, Name location, out T instance) where T : GeometryBase
+    {
+        instance = (reader.HasItem(location) ? Rhino.Runtime.CommonObject.FromJSON(reader.String(location)) as T : null)!;
+        return instance is not null;
+    }
 }
 
 internal sealed class ColourAssistant() : TypeAssistant<Colour.Colour>("colour")

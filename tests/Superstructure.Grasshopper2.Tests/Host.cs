@@ -6,6 +6,9 @@ using Grasshopper2.Framework;
 using Grasshopper2.Parameters;
 using Superstructure.Grasshopper2;
 
+// The app tests point the process's BELNOTO_APP_EXE at the stand-in app, and the others clear it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Superstructure.Grasshopper2.Tests;
 
 /// <summary>The host's part, as the Grasshopper 2 stand-in plays it: the plug-in loaded once, components
@@ -16,8 +19,35 @@ internal static class Host
 
     public static Plugin Plugin => Loaded.Value;
 
-    /// <summary>A new document holding the components, in the order given.</summary>
+    /// <summary>A new document holding the components, in the order given; they find no app, as the Core is
+    /// pointed at none.</summary>
     public static Document Place(params Component[] components)
+    {
+        Environment.SetEnvironmentVariable("BELNOTO_APP_EXE", null);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ConfigHome.Value);
+        return NewDocument(components);
+    }
+
+    /// <summary>A new document whose components reach the built stand-in app, as the Core launches it.</summary>
+    public static Document PlaceWithApp(params Component[] components)
+    {
+        Environment.SetEnvironmentVariable("BELNOTO_APP_EXE", AppExe.Value);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ConfigHome.Value);
+        return NewDocument(components);
+    }
+
+    private static readonly Lazy<string> ConfigHome = new(() => System.IO.Directory.CreateTempSubdirectory("superstructure-gh2-").FullName);
+
+    // bin/<Configuration>/net10.0 of this project, and the same of the stand-in app.
+    private static readonly Lazy<string> AppExe = new(() =>
+    {
+        var output = new System.IO.DirectoryInfo(AppContext.BaseDirectory.TrimEnd(System.IO.Path.DirectorySeparatorChar));
+        var root = output;
+        while (!System.IO.Directory.Exists(System.IO.Path.Combine(root.FullName, "stubs"))) root = root.Parent!;
+        return System.IO.Path.Combine(root.FullName, "stubs", "App", "bin", output.Parent!.Name, output.Name, "Superstructure.App");
+    });
+
+    private static Document NewDocument(Component[] components)
     {
         _ = Plugin;
         var document = new Document();

@@ -101,6 +101,7 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
         }, chosen =>
         {
             // What the drawing needs of the chosen case, and the cross-sections when they are shown.
+            Want(handle, ResultWant.Deflections, null, null, chosen);
             Want(handle, ResultWant.MeshArrays, "displacements,rotations", null, chosen);
             Want(handle, ResultWant.BeamShapes, null, null, chosen);
             Want(handle, ResultWant.CrossSections, null, null, chosen);
