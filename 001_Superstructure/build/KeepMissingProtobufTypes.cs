@@ -64,7 +64,6 @@ public class KeepMissingProtobufTypes : Task
                 {
                     // Drop the type with the doc comments and attributes above it, through its
                     // closing brace.
-                    int start = output.Length;
                     RemoveLeadingLines(output);
                     while (i < lines.Length && lines[i] != "  }") i++;
                     dropped++;

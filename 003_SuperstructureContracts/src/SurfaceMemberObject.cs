@@ -26,9 +26,9 @@ public static class SurfaceMemberObject
         // An unset stability, span mode, span or span angle is written as its type's default
         // rather than left as it was, so each edit replaces all four.
         out2 = out2 with { Stability = d.Stability.GetValueOrDefault(),
-        SpanMode = d.SpanMode.GetValueOrDefault(),
-        Span = d.Span.GetValueOrDefault(),
-        SpanAngleRad = d.SpanAngleRad.GetValueOrDefault() };
+            SpanMode = d.SpanMode.GetValueOrDefault(),
+            Span = d.Span.GetValueOrDefault(),
+            SpanAngleRad = d.SpanAngleRad.GetValueOrDefault() };
         // Cantilever is replaced by Auto after the plain copy above, so the order of these two
         // steps matters.
         if (d.SpanMode == SpanModeChoice.Cantilever)

@@ -37,15 +37,6 @@ public class DiagramTests
     }
 
     [Fact]
-    public void A_member_without_a_field_is_counted_not_drawn()
-    {
-        var drawing = ResultDiagrams.Actions([Beam("m1"), Beam("m2")], Moments(), DiagramQuantity.My, null, 0, ResultUnits.Default)!;
-
-        Assert.Single(drawing.Polylines);
-        Assert.Equal(1, drawing.Unfielded);
-    }
-
-    [Fact]
     public void Peaks_label_the_members_largest_and_smallest()
     {
         var drawing = Drawing();
@@ -85,9 +76,10 @@ public class DiagramTests
     {
         var drawing = ResultDiagrams.Actions([Beam("m1"), Beam("m2")], Moments(), DiagramQuantity.My, null, 0, ResultUnits.Default)!;
 
-        var set = ResultValues.Diagram([(drawing, drawing.Polylines[0])], ValueShow.All, 1);
+        var line = Assert.Single(drawing.Polylines);
+        var set = ResultValues.Diagram([(drawing, line)], ValueShow.All, 1);
 
-        Assert.Equal(drawing.Polylines[0].Values.Length, set.Labels.Count);
+        Assert.Equal(line.Values.Length, set.Labels.Count);
         Assert.Equal("1 of the diagram's members or supports have no values; they get no numbers.", Assert.Single(set.Notes));
     }
 

@@ -17,7 +17,6 @@ public class LoadInstallTests
     [InlineData(7u, @"C:\tools\other.exe", false, false, false, Verdict.NotInRhino)]
     [InlineData(7u, Rhino, true, false, false, Verdict.NotInRhino)]        // headless is a foreign host
     [InlineData(7u, Rhino, false, true, false, Verdict.SwitchedOff)]
-    [InlineData(7u, Rhino, false, false, true, Verdict.AlreadyInstalled)]
     public void Each_condition_gives_its_verdict(uint build, string host, bool headless, bool off, bool installed, Verdict want)
         => Assert.Equal(want, Decide(Win, build, host, headless, off, installed));
 

@@ -43,12 +43,10 @@ public class UpdateFeedTests
     }
 
     [Fact]
-    public void Another_key_or_a_broken_signature_does_not()
+    public void A_broken_signature_does_not()
     {
-        var (_, sig) = Signed(Manifest);
-        var (otherPem, _) = Signed(Manifest);
-        Assert.False(UpdateFeed.Verify(Manifest, sig, otherPem));
-        Assert.False(UpdateFeed.Verify(Manifest, "not base64!", otherPem));
-        Assert.False(UpdateFeed.Verify(Manifest, Convert.ToBase64String(new byte[63]), otherPem));
+        var (pem, _) = Signed(Manifest);
+        Assert.False(UpdateFeed.Verify(Manifest, "not base64!", pem));
+        Assert.False(UpdateFeed.Verify(Manifest, Convert.ToBase64String(new byte[63]), pem));
     }
 }

@@ -11,19 +11,13 @@ internal sealed class AppInstall
 
     /// <summary>Where the install stands. Progress is -1 when unknown.</summary>
     public sealed record Status(bool Running, bool Installing, string Step, double Progress, bool Finished,
-        string? Error, bool Declined)
-    {
-        public static readonly Status Idle = new(false, false, "", -1, false, null, false);
-    }
+        string? Error, bool Declined);
 
-    public static AppInstall Shared { get; } = new(Session.InstallFromFeed);
+    public static AppInstall Shared { get; } = new();
 
-    private readonly Func<Report, string?> _install;
     private readonly object _gate = new();
     private Action? _watchers;
-    private Status _now = Status.Idle;
-
-    internal AppInstall(Func<Report, string?> install) => _install = install;
+    private Status _now = new(false, false, "", -1, false, null, false);
 
     public Status Now { get { lock (_gate) return _now; } }
 
@@ -60,7 +54,7 @@ internal sealed class AppInstall
     private void Run()
     {
         string? error;
-        try { error = _install((step, progress, installing) => Publish(s => s with { Step = step, Progress = progress, Installing = installing })); }
+        try { error = Session.InstallFromFeed((step, progress, installing) => Publish(s => s with { Step = step, Progress = progress, Installing = installing })); }
         catch (Exception ex) { error = ex.Message; }
         Publish(s => s with { Running = false, Installing = false, Progress = -1, Finished = error is null, Error = error });
     }

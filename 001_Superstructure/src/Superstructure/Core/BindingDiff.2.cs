@@ -1361,7 +1361,7 @@ internal static partial class BindingDiff
             var sec = framingSec[u];
             var byCount = f.Details.Count.HasValue;
             var rule = byCount ? FramingRule.Count : FramingRule.MaxSpacing;
-            // With no count, 0 is sent. With Spacing, 0.6 m is sent as 600 mm.
+            // With no count, 0 is sent. With MaxSpacing, 0.6 m is sent as 600 mm.
             var count = (uint)f.Details.Count.GetValueOrDefault();
             var spacing = byCount ? 0 : f.Details.MaxSpacingM * 1000;
             var type = Wire.MemberType(f.Details.Type);

@@ -209,7 +209,7 @@ internal static class VersionElementsOf
 		{
 			if (CaseOf(sl.LoadCase) is not { } cs || sl.Surface is not { } id || !surfaces.TryGetValue(Keys.Hex(id.Value), out var surface)) continue;
 			// Only the Z value gives the normal pressure. X and Y become the in-plane part.
-			// Pattern 1 is point, and any other value is line.
+			// Pattern 1 is hydrostatic, and any other value is uniform.
 			loads.Add(new SurfaceLoadSpec(EntityKey.Of(key), surface, cs, (sl.Values?.Z ?? 0) * 1e6)
 			{ Origin = origin, Pattern = sl.Pattern == 1 ? SurfacePattern.Hydrostatic : SurfacePattern.Uniform,
 			  InPlane = new Vec3d((sl.Values?.X ?? 0) * 1e6, (sl.Values?.Y ?? 0) * 1e6, 0), OffsetM = sl.Offset * 1e-3 });
@@ -308,7 +308,7 @@ internal static class VersionElementsOf
 		foreach (var (id, fd) in m.Framings.OrderBy(kv => kv.Key, StringComparer.Ordinal))
 		{
 			var corners = fd.Corners.Select(v => m.NodePositionM(Keys.Hex(v.Value))).ToList();
-			// A framing needs exactly four resolvable corners and a rule other than None. Anything
+			// A framing needs exactly four resolvable corners and a rule other than Unspecified. Anything
 			// else is left out of both framings and everyFraming.
 			if (corners.Count != 4 || corners.Any(c => c == null) || fd.Rule == FramingRule.Unspecified) continue;
 			var generated = generatedFramingIds.Contains(id);
