@@ -58,6 +58,7 @@ public sealed class AppState
     }
 
     public static string Hex(ByteString b) => Convert.ToHexString(b.ToByteArray()).ToLowerInvariant();
+    public static string Hex(Uuid? u) => u == null ? "" : Hex(u.Value);
 
     public Branch? BranchOf(string name) => _branches.TryGetValue(name, out var b) ? b : null;
     public IEnumerable<Branch> OptionBranches => _branches.Values.Where(b => b.Name != Main);

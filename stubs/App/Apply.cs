@@ -6,14 +6,13 @@ using Belnoto.Model.V1;
 using Belnoto.Sync.V1;
 using Google.Protobuf;
 using Google.Protobuf.Reflection;
+using static Superstructure.App.AppState;
 
 namespace Superstructure.App;
 
 public static class Apply
 {
     public sealed record Outcome(Tier1State State, List<(Uuid Place, Uuid Node)> Placed, List<Uuid> LeftOut, List<string> Notes);
-
-    static string Hex(Uuid? u) => u == null ? "" : AppState.Hex(u.Value);
 
     static DofConstraint D(bool fix) => new() { Kind = fix ? DofConstraint.Types.Kind.Fixed : DofConstraint.Types.Kind.Free };
     static DofConstraints6 Six(bool u, bool v, bool w, bool rx, bool ry, bool rz) => new() { U = D(u), V = D(v), W = D(w), Rx = D(rx), Ry = D(ry), Rz = D(rz) };

@@ -2,19 +2,19 @@
 // (--headless --grasshopper=<ns> --rhino-pid=<pid> [--gh-file=<path>]), and where its port file goes.
 namespace Superstructure.App;
 
-public sealed record LaunchOptions(bool Headless, Guid? Namespace, int? RhinoPid, string GhFile)
+public sealed record LaunchOptions(Guid? Namespace, int? RhinoPid, string GhFile)
 {
     public static LaunchOptions Parse(IEnumerable<string> args)
     {
-        bool headless = false; Guid? ns = null; int? rhino = null; var gh = "";
+        Guid? ns = null; int? rhino = null; var gh = "";
         foreach (var a in args)
         {
-            if (a == "--headless") headless = true;
-            else if (a.StartsWith("--grasshopper=", StringComparison.Ordinal) && Guid.TryParse(a["--grasshopper=".Length..], out var g)) ns = g;
+            // --headless asks for no window; this app never has one.
+            if (a.StartsWith("--grasshopper=", StringComparison.Ordinal) && Guid.TryParse(a["--grasshopper=".Length..], out var g)) ns = g;
             else if (a.StartsWith("--rhino-pid=", StringComparison.Ordinal) && int.TryParse(a["--rhino-pid=".Length..], out var p)) rhino = p;
             else if (a.StartsWith("--gh-file=", StringComparison.Ordinal)) gh = a["--gh-file=".Length..];
         }
-        return new LaunchOptions(headless, ns, rhino, gh);
+        return new LaunchOptions(ns, rhino, gh);
     }
 
     /// <summary>The config folder as the Core's UserConfigFolder finds it.</summary>

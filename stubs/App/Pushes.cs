@@ -5,6 +5,7 @@ using Belnoto.Loopback.V1;
 using Belnoto.Model.V1;
 using Belnoto.Sync.V1;
 using Google.Protobuf;
+using static Superstructure.App.AppState;
 
 namespace Superstructure.App;
 
@@ -13,7 +14,6 @@ public static class Pushes
     static readonly string[] Actions = ["N", "Vy", "Vz", "T", "My", "Mz"];
     const int MeshSegments = 8;
 
-    static string Hex(Uuid? u) => u == null ? "" : AppState.Hex(u.Value);
     static Uuid Id(string hex) => new() { Value = ByteString.CopyFrom(Convert.FromHexString(hex)) };
 
     static ulong Fingerprint(IEnumerable<double> values, IEnumerable<string> ids)
@@ -417,18 +417,14 @@ public static class Pushes
             line.Segments.Add(new LineSegment { StartM = m.Pa.Wire(), EndM = m.Pb.Wire(), LocalZ = m.Ez.Wire() });
             cs.Lines.Add(line);
         }
-        foreach (var sm in a.State.SurfaceMembers)
+        foreach (var sd in a.Surfaces)
         {
-            var pts = sm.Vertices.Select(v => a.Nodes.TryGetValue(Hex(v), out var n) ? V3.Mm(n.Position) : (V3?)null).ToList();
-            if (pts.Count < 3 || pts.Any(p => p == null)) continue;
-            var normal = default(V3);
-            for (var k = 0; k < pts.Count; k++) normal += pts[k]!.Value.Cross(pts[(k + 1) % pts.Count]!.Value);
+            var sm = sd.Row;
             var sec = sm.Section != null ? a.State.Sections.FirstOrDefault(x => Hex(x.Id) == Hex(sm.Section)) : null;
-            var solid = new SurfaceSolid { Member = sm.Id.Clone(), Normal = normal.Unit.Wire(),
-                ThicknessM = (sec?.Props?.Thickness ?? 0) / 1000 };
+            var solid = new SurfaceSolid { Member = sm.Id.Clone(), Normal = sd.Ez.Wire(), ThicknessM = sd.Thickness };
             if (sec != null) { solid.Section = sec.Id.Clone(); solid.Designation = sec.Designation.Length > 0 ? sec.Designation : sec.Name; }
             var loop = new MaterialLoop();
-            foreach (var p in pts) loop.PositionsM.AddRange([p!.Value.X, p.Value.Y, p.Value.Z]);
+            foreach (var p in sd.Corners) loop.PositionsM.AddRange([p.X, p.Y, p.Z]);
             solid.Loops.Add(loop);
             foreach (var op in sm.Openings)
             {

@@ -4,7 +4,7 @@ using Belnoto.Model.V1;
 
 namespace Superstructure.App;
 
-public sealed record Props(double Area, double Iy, double Iz, double J, double Asy, double Asz, double Depth, double Width)
+public sealed record Props(double Area, double Iy, double Iz, double J, double Asy, double Asz)
 {
     /// <summary>The centroid in the outline's own axes, mm.</summary>
     public double Cy { get; init; }
@@ -120,7 +120,7 @@ public static class Sections
         var ys = o.Outer.Select(q => q.Y).ToList(); var zs = o.Outer.Select(q => q.Z).ToList();
         var width = ys.Max() - ys.Min(); var depth = zs.Max() - zs.Min();
         var (j, asy, asz) = Torsion(p, tables, A, iy + iz, width, depth);
-        return new Props(A, iy, iz, j, asy, asz, depth, width) { Cy = cy, Cz = cz };
+        return new Props(A, iy, iz, j, asy, asz) { Cy = cy, Cz = cz };
     }
 
     /// <summary>The torsion constant and shear areas by the usual closed forms for the profile's family:

@@ -6,6 +6,7 @@
 // Combinations add their cases' results by their factors. Forces need no stiffness; deflections use
 // the material's E and the section's second moments computed from its profile, or the slab's thickness.
 using Belnoto.Model.V1;
+using static Superstructure.App.AppState;
 
 namespace Superstructure.App;
 
@@ -167,8 +168,6 @@ public sealed class Analysis
     public List<CaseDef> Cases { get; } = new();
     public Dictionary<string, CaseResult> Results { get; } = new(StringComparer.Ordinal);
     public List<string> Skipped { get; } = new();
-
-    static string Hex(Uuid? u) => u == null ? "" : AppState.Hex(u.Value);
 
     public Analysis(Tier1State s, Tables tables)
     {

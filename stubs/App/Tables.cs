@@ -36,12 +36,8 @@ public sealed class Tables
         JsonSerializer.Deserialize<Tables>(File.ReadAllText(path), new JsonSerializerOptions { PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip })
         ?? throw new InvalidDataException(path + " holds no tables");
 
-    public (Family Family, Size Size)? Find(ProfileCatalogue key) =>
-        Catalogue.Where(f => f.Catalog == key.Catalog)
-            .SelectMany(f => f.Sizes.Select(s => (f, s))).Where(x => x.s.Variant == key.Variant)
-            .Select(x => ((Family, Size)?)(x.f, x.s)).FirstOrDefault();
-
-    public Size? SizeOf(ProfileCatalogue key) => Find(key)?.Size;
+    public Size? SizeOf(ProfileCatalogue key) =>
+        Catalogue.Where(f => f.Catalog == key.Catalog).SelectMany(f => f.Sizes).FirstOrDefault(s => s.Variant == key.Variant);
 
     static GradeProperties Wire(Grade g) => new()
     {

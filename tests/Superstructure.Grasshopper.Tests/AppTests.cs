@@ -196,6 +196,9 @@ public class AppTests
         Assert.NotEmpty(saved.GetString("bindings"));
         Assert.Equal(saved.GetString("bindings"), again.GetString("bindings"));
         Assert.Equal(saved.GetString("line"), again.GetString("line"));
+        // The values fed into the definition come back with it, so it solves to the same members.
+        read.Solve();
+        Assert.Equal(beam.Model.Out("Mem").Items().Select(i => i.ToString()).Order(), model.Out("Mem").Items().Select(i => i.ToString()).Order());
     }
 
     /// <summary>A 4 m by 10 m slab under an area load alone: a one-way span of 4 m.</summary>

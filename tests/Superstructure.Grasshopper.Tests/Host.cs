@@ -83,6 +83,4 @@ static class Host
         doc.NewSolution(true);
         return doc;
     }
-
-    public static IList<string> Messages(this IGH_ActiveObject obj, GH_RuntimeMessageLevel level) => obj.RuntimeMessages(level);
 }

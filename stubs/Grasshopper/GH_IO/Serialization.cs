@@ -7,13 +7,11 @@ namespace GH_IO.Serialization;
 /// <summary>What a saved object writes into.</summary>
 public interface GH_IWriter
 {
-    string ArchiveLocation { get; }
     void SetString(string name, string value);
     void SetString(string name, int index, string value);
     void SetGuid(string name, Guid value);
     void SetGuid(string name, int index, Guid value);
     void SetInt32(string name, int value);
-    void SetInt32(string name, int index, int value);
     void SetBoolean(string name, bool value);
     void SetDouble(string name, double value);
     GH_IWriter CreateChunk(string name);
@@ -23,15 +21,12 @@ public interface GH_IWriter
 /// <summary>What a saved object is read back from.</summary>
 public interface GH_IReader
 {
-    string ArchiveLocation { get; }
     bool ItemExists(string name);
-    bool ItemExists(string name, int index);
     string GetString(string name);
     string GetString(string name, int index);
     Guid GetGuid(string name);
     Guid GetGuid(string name, int index);
     int GetInt32(string name);
-    int GetInt32(string name, int index);
     bool GetBoolean(string name);
     double GetDouble(string name);
     /// <summary>The named chunk, or null when there is none.</summary>
@@ -53,11 +48,10 @@ public sealed class GH_Chunk : GH_IWriter, GH_IReader
     readonly Dictionary<(string, int), object> _items = new();
     readonly List<(string Name, int Index, GH_Chunk Chunk)> _chunks = new();
 
-    public GH_Chunk(string name, int index = -1, string location = "") { Name = name; Index = index; ArchiveLocation = location; }
+    public GH_Chunk(string name, int index = -1) { Name = name; Index = index; }
 
     public string Name { get; }
     public int Index { get; }
-    public string ArchiveLocation { get; set; }
 
     static (string, int) Key(string name, int index) => (name.ToLowerInvariant(), index);
     void Set(string name, int index, object value) => _items[Key(name, index)] = value;
@@ -74,7 +68,6 @@ public sealed class GH_Chunk : GH_IWriter, GH_IReader
     public void SetGuid(string name, Guid value) => Set(name, -1, value);
     public void SetGuid(string name, int index, Guid value) => Set(name, index, value);
     public void SetInt32(string name, int value) => Set(name, -1, value);
-    public void SetInt32(string name, int index, int value) => Set(name, index, value);
     public void SetBoolean(string name, bool value) => Set(name, -1, value);
     public void SetDouble(string name, double value) => Set(name, -1, value);
 
@@ -82,24 +75,19 @@ public sealed class GH_Chunk : GH_IWriter, GH_IReader
     public GH_IWriter CreateChunk(string name, int index)
     {
         _chunks.RemoveAll(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase) && c.Index == index);
-        var chunk = new GH_Chunk(name, index, ArchiveLocation);
+        var chunk = new GH_Chunk(name, index);
         _chunks.Add((name, index, chunk));
         return chunk;
     }
 
     public bool ItemExists(string name) => _items.ContainsKey(Key(name, -1));
-    public bool ItemExists(string name, int index) => _items.ContainsKey(Key(name, index));
     public string GetString(string name) => Get<string>(name, -1);
     public string GetString(string name, int index) => Get<string>(name, index);
     public Guid GetGuid(string name) => Get<Guid>(name, -1);
     public Guid GetGuid(string name, int index) => Get<Guid>(name, index);
     public int GetInt32(string name) => Get<int>(name, -1);
-    public int GetInt32(string name, int index) => Get<int>(name, index);
     public bool GetBoolean(string name) => Get<bool>(name, -1);
     public double GetDouble(string name) => Get<double>(name, -1);
-
-
-
 
     public GH_IReader FindChunk(string name) => FindChunk(name, -1);
     public GH_IReader FindChunk(string name, int index) =>
@@ -126,9 +114,9 @@ public sealed class GH_Chunk : GH_IWriter, GH_IReader
         foreach (var c in _chunks) c.Chunk.WriteTo(w);
     }
 
-    internal static GH_Chunk ReadFrom(BinaryReader r, string location)
+    internal static GH_Chunk ReadFrom(BinaryReader r)
     {
-        var chunk = new GH_Chunk(r.ReadString(), r.ReadInt32(), location);
+        var chunk = new GH_Chunk(r.ReadString(), r.ReadInt32());
         for (int n = r.ReadInt32(); n > 0; n--)
         {
             var name = r.ReadString();
@@ -146,7 +134,7 @@ public sealed class GH_Chunk : GH_IWriter, GH_IReader
         }
         for (int n = r.ReadInt32(); n > 0; n--)
         {
-            var child = ReadFrom(r, location);
+            var child = ReadFrom(r);
             chunk._chunks.Add((child.Name, child.Index, child));
         }
         return chunk;
@@ -160,7 +148,7 @@ public sealed class GH_Archive
 
     public GH_Archive() { Root = new GH_Chunk("Archive"); }
 
-    public GH_Chunk Root { get; private set; }
+    GH_Chunk Root { get; set; }
 
     public bool AppendObject(GH_ISerializable obj, string name) => obj.Write(Root.CreateChunk(name));
 
@@ -182,23 +170,7 @@ public sealed class GH_Archive
     {
         using var r = new BinaryReader(new MemoryStream(data), Encoding.UTF8);
         if (r.ReadString() != Magic) return false;
-        Root = GH_Chunk.ReadFrom(r, Path);
+        Root = GH_Chunk.ReadFrom(r);
         return true;
-    }
-
-    /// <summary>Where the archive was read from or is written to.</summary>
-    public string Path { get; set; } = "";
-
-    public bool WriteToFile(string path)
-    {
-        Path = path;
-        File.WriteAllBytes(path, Serialize_Binary());
-        return true;
-    }
-
-    public bool ReadFromFile(string path)
-    {
-        Path = path;
-        return Deserialize_Binary(File.ReadAllBytes(path));
     }
 }

@@ -16,11 +16,7 @@ namespace Grasshopper.GUI.Canvas
 {
     public delegate void DocumentChangedEventHandler(GH_Canvas sender, GH_CanvasDocumentChangedEventArgs e);
 
-    public class GH_CanvasDocumentChangedEventArgs(GH_Document? oldDocument, GH_Document? newDocument) : EventArgs
-    {
-        public GH_Document? OldDocument { get; } = oldDocument;
-        public GH_Document? NewDocument { get; } = newDocument;
-    }
+    public class GH_CanvasDocumentChangedEventArgs : EventArgs { }
 
     /// <summary>The canvas: the document it shows, and how often it was redrawn.</summary>
     public class GH_Canvas
@@ -34,14 +30,14 @@ namespace Grasshopper.GUI.Canvas
             {
                 var old = _document;
                 _document = value;
-                if (!ReferenceEquals(old, value)) DocumentChanged?.Invoke(this, new GH_CanvasDocumentChangedEventArgs(old, value));
+                if (!ReferenceEquals(old, value)) DocumentChanged?.Invoke(this, new GH_CanvasDocumentChangedEventArgs());
             }
         }
 
         public event DocumentChangedEventHandler? DocumentChanged;
 
-        public int Redraws { get; private set; }
-        public void Refresh() => Redraws++;
+        /// <summary>Nothing is drawn without a window.</summary>
+        public void Refresh() { }
     }
 }
 

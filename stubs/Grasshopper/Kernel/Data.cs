@@ -98,8 +98,6 @@ public class GH_Structure<T> : IGH_Structure where T : IGH_Goo
     public IGH_StructureEnumerator AllData(bool skipNulls) =>
         new Enumerator(_branches.Values.SelectMany(b => b).Where(i => !skipNulls || i is not null).Cast<IGH_Goo>().ToList());
 
-    public IEnumerable<T> FlattenData() => _branches.Values.SelectMany(b => b);
-
     sealed class Enumerator(List<IGH_Goo> items) : IGH_StructureEnumerator
     {
         public IEnumerator<IGH_Goo> GetEnumerator() => items.GetEnumerator();

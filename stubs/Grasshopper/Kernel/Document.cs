@@ -269,25 +269,14 @@ public class GH_DocumentServer : IEnumerable
     readonly List<GH_Document> _documents = new();
 
     public delegate void DocumentAddedEventHandler(GH_DocumentServer sender, GH_Document doc);
-    public delegate void DocumentRemovedEventHandler(GH_DocumentServer sender, GH_Document doc);
 
     public event DocumentAddedEventHandler? DocumentAdded;
-    public event DocumentRemovedEventHandler? DocumentRemoved;
-
-    public int DocumentCount => _documents.Count;
 
     public void AddDocument(GH_Document document)
     {
         if (_documents.Contains(document)) return;
         _documents.Add(document);
         DocumentAdded?.Invoke(this, document);
-    }
-
-    public void RemoveDocument(GH_Document document)
-    {
-        if (!_documents.Remove(document)) return;
-        document.SetContext(GH_DocumentContext.Close);
-        DocumentRemoved?.Invoke(this, document);
     }
 
     public IEnumerator GetEnumerator() => _documents.ToList().GetEnumerator();

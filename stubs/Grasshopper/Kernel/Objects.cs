@@ -14,7 +14,6 @@ public interface IGH_InstanceDescription
     string Category { get; set; }
     string SubCategory { get; set; }
     Guid InstanceGuid { get; }
-    void NewInstanceGuid();
 }
 
 /// <summary>The names and place on the ribbon of an object, and its identity in a document.</summary>
@@ -36,7 +35,6 @@ public class GH_InstanceDescription : IGH_InstanceDescription
     public virtual string Category { get; set; } = "";
     public virtual string SubCategory { get; set; } = "";
     public Guid InstanceGuid { get; internal set; } = Guid.NewGuid();
-    public void NewInstanceGuid() => InstanceGuid = Guid.NewGuid();
 }
 
 public delegate void ObjectChangedEventHandler(IGH_DocumentObject sender, GH_ObjectChangedEventArgs e);
@@ -68,7 +66,6 @@ public interface IGH_ActiveObject : IGH_DocumentObject
     void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text);
     IList<string> RuntimeMessages(GH_RuntimeMessageLevel level);
     void ClearRuntimeMessages();
-    GH_RuntimeMessageLevel RuntimeMessageLevel { get; }
 }
 
 /// <summary>The base of every object that can sit in a document.</summary>
@@ -201,11 +198,6 @@ public abstract class GH_ActiveObject : GH_DocumentObject, IGH_ActiveObject
         lock (_messages) _messages.Clear();
     }
 
-    public GH_RuntimeMessageLevel RuntimeMessageLevel
-    {
-        get { lock (_messages) return _messages.Count == 0 ? GH_RuntimeMessageLevel.Blank : _messages.Max(m => m.Level); }
-    }
-
     /// <summary>Runs this object's part of a solution.</summary>
     internal abstract void Solve();
 
@@ -235,12 +227,10 @@ public interface IGH_Attributes
     IGH_DocumentObject DocObject { get; }
     IGH_Attributes Parent { get; set; }
     IGH_Attributes GetTopLevel { get; }
-    bool IsTopLevel { get; }
     bool Selected { get; set; }
     RectangleF Bounds { get; set; }
     PointF Pivot { get; set; }
     PointF InputGrip { get; }
-    PointF OutputGrip { get; }
     void ExpireLayout();
     void PerformLayout();
 }
@@ -255,7 +245,6 @@ public class GH_Attributes(IGH_DocumentObject owner) : IGH_Attributes
     public IGH_DocumentObject DocObject { get; } = owner;
     public IGH_Attributes Parent { get; set; } = null!;
     public IGH_Attributes GetTopLevel => Parent?.GetTopLevel ?? this;
-    public bool IsTopLevel => Parent is null;
     public bool Selected { get; set; }
     public PointF Pivot { get; set; }
 
@@ -266,7 +255,6 @@ public class GH_Attributes(IGH_DocumentObject owner) : IGH_Attributes
     }
 
     public PointF InputGrip => new(Bounds.Left, Bounds.Top + Bounds.Height / 2);
-    public PointF OutputGrip => new(Bounds.Right, Bounds.Top + Bounds.Height / 2);
 
     public void ExpireLayout() => _laidOut = false;
 

@@ -23,7 +23,6 @@ public interface IGH_Param : IGH_ActiveObject
     void RemoveSource(IGH_Param source);
     void RemoveAllSources();
     IGH_Structure VolatileData { get; }
-    int VolatileDataCount { get; }
     GH_DataMapping DataMapping { get; set; }
     bool Simplify { get; set; }
     bool Reverse { get; set; }
@@ -84,7 +83,6 @@ public abstract class GH_Param<T> : GH_ActiveObject, IGH_Param, IGH_Branches, IG
     }
 
     public IGH_Structure VolatileData => m_data;
-    public int VolatileDataCount => m_data.DataCount;
     public GH_DataMapping DataMapping { get; set; }
     public bool Simplify { get; set; }
     public bool Reverse { get; set; }
@@ -288,6 +286,8 @@ public abstract class GH_PersistentParam<T> : GH_Param<T>, IGH_PersistentData wh
             {
                 var item = branch.CreateChunk("Item", i);
                 item.SetBoolean("Null", items[i] is null);
+                // The goo's own type, so a parameter of any goo makes the same type again on reading.
+                if (items[i] is not null) item.SetString("Type", items[i].GetType().AssemblyQualifiedName!);
                 items[i]?.Write(item);
             }
         }
@@ -308,7 +308,8 @@ public abstract class GH_PersistentParam<T> : GH_Param<T>, IGH_PersistentData wh
             {
                 var chunk = branch.FindChunk("Item", i);
                 if (chunk.GetBoolean("Null")) { items.Add(null!); continue; }
-                var goo = InstantiateT();
+                var goo = chunk.ItemExists("Type") && Type.GetType(chunk.GetString("Type")) is { } type
+                    ? Activator.CreateInstance(type) as T : InstantiateT();
                 if (goo is not null && goo.Read(chunk)) items.Add(goo);
             }
         }

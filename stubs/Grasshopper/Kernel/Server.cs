@@ -56,12 +56,9 @@ public sealed class GH_ComponentServer
 
     internal GH_ComponentServer() => Register(typeof(GH_ComponentServer).Assembly);
 
-    public IList<IGH_ObjectProxy> ObjectProxies => _proxies.AsReadOnly();
-
     public void AddCategoryIcon(string category, Bitmap icon) => _icons[category] = icon;
     public void AddCategorySymbolName(string category, char symbol) => _symbols[category] = symbol;
     public void AddCategoryShortName(string category, string shortName) => _shortNames[category] = shortName;
-    public Bitmap GetCategoryIcon(string category) => _icons.GetValueOrDefault(category)!;
     public char GetCategorySymbolName(string category) => _symbols.GetValueOrDefault(category);
     public string GetCategoryShortName(string category) => _shortNames.GetValueOrDefault(category) ?? category;
 

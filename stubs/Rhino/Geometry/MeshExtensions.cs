@@ -1,5 +1,5 @@
 // Stands in for the Rhino mesh members that the Rhino3dm package lacks: the unsafe lock, naked edges and
-// meshing a brep (Mesh.GetUnsafeLock, Mesh.ReleaseUnsafeLock, Mesh.GetNakedEdges, Mesh.CreateFromBrep).
+// meshing a brep (Mesh.GetUnsafeLock, Mesh.GetNakedEdges, Mesh.CreateFromBrep).
 namespace Rhino.Geometry;
 
 public static class MeshExtensions
@@ -8,8 +8,6 @@ public static class MeshExtensions
     {
         /// <summary>A lock handing out the mesh's lists as raw arrays; a writable one writes them back on Dispose.</summary>
         public MeshUnsafeLock GetUnsafeLock(bool writable) => new(m, writable);
-
-        public void ReleaseUnsafeLock(MeshUnsafeLock meshData) => meshData.Dispose();
 
         /// <summary>
         /// The mesh's boundary: every edge with one face, chained into polylines (closed where the boundary closes),

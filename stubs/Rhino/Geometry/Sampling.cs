@@ -111,11 +111,9 @@ internal static class Sampling
     /// <summary>
     /// Triangles of a polygon with holes in the plane, as index triples into the outer ring followed by each hole.
     /// The holes are bridged to the outer ring and the joined ring is cut into ears.
-    /// Of the corners that can be cut, the one whose triangle scores best by <paramref name="quality"/> (by default
-    /// its smallest angle) is cut first.
+    /// Of the corners that can be cut, the one whose triangle has the largest smallest angle is cut first.
     /// </summary>
-    public static List<int> Triangulate(IReadOnlyList<Point2d> outer, IReadOnlyList<IReadOnlyList<Point2d>> holes,
-        Func<int, int, int, double>? quality = null)
+    public static List<int> Triangulate(IReadOnlyList<Point2d> outer, IReadOnlyList<IReadOnlyList<Point2d>> holes)
     {
         var points = new List<Point2d>(outer);
         var ring = Enumerable.Range(0, outer.Count).ToList();
@@ -153,18 +151,17 @@ internal static class Sampling
             joined.AddRange(ring.Skip(bridge));
             ring = joined;
         }
-        return EarClip(points, ring, quality);
+        return EarClip(points, ring);
     }
 
-    private static List<int> EarClip(List<Point2d> points, List<int> ring, Func<int, int, int, double>? quality)
+    private static List<int> EarClip(List<Point2d> points, List<int> ring)
     {
-        quality ??= (a, b, c) => MinAngle(points[a], points[b], points[c]);
         var triangles = new List<int>();
         var left = new List<int>(ring);
-        // Each corner's ear score: the cut triangle's quality, or -∞ where the corner is no ear. Only the two
+        // Each corner's ear score: the cut triangle's smallest angle, or -∞ where the corner is no ear. Only the two
         // neighbours of a cut corner change, so only they are scored again.
         var score = new List<double>(left.Count);
-        for (var i = 0; i < left.Count; i++) score.Add(Score(points, left, i, quality));
+        for (var i = 0; i < left.Count; i++) score.Add(Score(points, left, i));
         while (left.Count > 3)
         {
             var cut = 0;
@@ -183,19 +180,19 @@ internal static class Sampling
             n--;
             var before = (cut + n - 1) % n;
             var after = cut % n;
-            score[before] = Score(points, left, before, quality);
-            score[after] = Score(points, left, after, quality);
+            score[before] = Score(points, left, before);
+            score[after] = Score(points, left, after);
         }
         if (left.Count == 3 && Math.Abs(Cross(points[left[0]], points[left[1]], points[left[2]])) > 0)
             triangles.AddRange(left);
         return triangles;
     }
 
-    private static double Score(List<Point2d> points, List<int> ring, int i, Func<int, int, int, double> quality)
+    private static double Score(List<Point2d> points, List<int> ring, int i)
     {
         if (!IsEar(points, ring, i)) return double.NegativeInfinity;
         var n = ring.Count;
-        return quality(ring[(i + n - 1) % n], ring[i], ring[(i + 1) % n]);
+        return MinAngle(points[ring[(i + n - 1) % n]], points[ring[i]], points[ring[(i + 1) % n]]);
     }
 
     private static double MinAngle(Point2d a, Point2d b, Point2d c)

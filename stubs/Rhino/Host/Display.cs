@@ -7,20 +7,13 @@ using Rhino.Geometry;
 
 namespace Rhino.Display;
 
-public enum DepthMode { Neutral = 0, AlwaysInFront = 1, AlwaysInBack = 2 }
+public enum DepthMode { Neutral = 0, AlwaysInFront = 1 }
 
-public enum PointStyle
-{
-    Simple = 0, ControlPoint = 1, ActivePoint = 2, X = 3, RoundSimple = 4, RoundControlPoint = 5,
-    RoundActivePoint = 6, Square = 7, Circle = 8, Triangle = 9, Heart = 10, Chevron = 11, Clover = 12,
-    Tag = 13, Asterisk = 14, Pin = 15, ArrowTail = 16, ArrowTip = 17,
-}
+public enum PointStyle { Simple = 0, X = 3, RoundSimple = 4, RoundActivePoint = 6, Pin = 15 }
 
 /// <summary>A shading material: diffuse colour and transparency (0 opaque, 1 clear).</summary>
 public class DisplayMaterial
 {
-    public DisplayMaterial() : this(Color.White, 0) { }
-
     public DisplayMaterial(Color diffuse, double transparency)
     {
         Diffuse = diffuse;
@@ -97,7 +90,7 @@ public class RhinoViewport
     public Vector3d CameraZ => Vector3d.CrossProduct(CameraX, CameraY);
     public Vector3d CameraDirection => -CameraZ;
     public bool IsPerspectiveProjection { get; set; }
-    public double PixelsPerUnit { get; set; } = 10;
+    private const double PixelsPerUnit = 10;
 
     /// <summary>Pixels per world unit at the point; with perspective, fewer the further the point is.</summary>
     public bool GetWorldToScreenScale(Point3d pointInFrustum, out double pixelsPerUnit)
@@ -132,7 +125,6 @@ public class Text3d : IDisposable
     public double Height { get; set; }
     public TextHorizontalAlignment HorizontalAlignment { get; set; } = TextHorizontalAlignment.Left;
     public TextVerticalAlignment VerticalAlignment { get; set; } = TextVerticalAlignment.Bottom;
-    public bool IsDisposed { get; private set; }
 
     /// <summary>The text's box in world coordinates, placed about the plane's origin by the alignments.</summary>
     public BoundingBox BoundingBox
@@ -161,5 +153,5 @@ public class Text3d : IDisposable
         }
     }
 
-    public void Dispose() => IsDisposed = true;
+    public void Dispose() { }
 }

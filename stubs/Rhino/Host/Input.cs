@@ -6,12 +6,12 @@ using Rhino.Geometry;
 
 namespace Rhino.Commands
 {
-    public enum Result { Success = 0, Cancel = 1, Nothing = 2, Failure = 3 }
+    public enum Result { Success = 0, Cancel = 1, Nothing = 2 }
 }
 
 namespace Rhino.Input
 {
-    public enum GetResult { NoResult = 0, Cancel = 1, Nothing = 2, Object = 12 }
+    public enum GetResult { Cancel = 1, Nothing = 2, Object = 12 }
 }
 
 namespace Rhino.Input.Custom
@@ -27,11 +27,11 @@ namespace Rhino.Input.Custom
         /// <summary>Ids a host or a test queues for the next pick; with none, a pick is cancelled.</summary>
         public static Queue<Guid[]> Answers { get; } = new();
 
-        public string Prompt { get; private set; } = "";
         public ObjectType GeometryFilter { get; set; } = ObjectType.AnyObject;
         public bool GroupSelect { get; set; }
 
-        public void SetCommandPrompt(string prompt) => Prompt = prompt;
+        /// <summary>Nothing shows a prompt headless.</summary>
+        public void SetCommandPrompt(string prompt) { }
         public void SetCustomGeometryFilter(GetObjectGeometryFilter filter) => _filter = filter;
 
         public GetResult Get() => Pick(1, 1);

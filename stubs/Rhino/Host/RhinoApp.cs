@@ -1,5 +1,5 @@
 // Stands in for Rhino's application object (Rhino.RhinoApp), here always running headless: no UI thread, so work
-// sent to it runs at once on the caller's thread, and idle time comes only when a host or a test raises it.
+// sent to it runs at once on the caller's thread, and no idle time comes.
 namespace Rhino;
 
 public static class RhinoApp
@@ -7,7 +7,7 @@ public static class RhinoApp
     /// <summary>True: the stand-in has no window.</summary>
     public static bool IsRunningHeadless => true;
 
-    /// <summary>Raised by <see cref="RaiseIdle"/>, which a host loop or a test calls when nothing else is to do.</summary>
+    /// <summary>Never raised headless: there is no event loop to fall idle.</summary>
     public static event EventHandler? Idle;
 
     /// <summary>Lines written to the command line, in order.</summary>
@@ -24,9 +24,6 @@ public static class RhinoApp
         lock (CommandHistory) CommandHistory.Add(message);
         Console.WriteLine(message);
     }
-
-    /// <summary>Raises <see cref="Idle"/> once.</summary>
-    public static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
 
     private static readonly object Gate = new();
 }

@@ -23,7 +23,7 @@ namespace Rhino
         public static RhinoDoc? ActiveDoc { get; set; }
 
         /// <summary>The model the document's objects and layers live in.</summary>
-        public File3dm File { get; }
+        private File3dm File { get; }
 
         public UnitSystem ModelUnitSystem
         {
@@ -50,8 +50,6 @@ namespace Rhino.DocObjects
         public Guid Id { get; } = id;
         public ObjectAttributes Attributes { get; } = attributes;
         public GeometryBase Geometry { get; } = geometry;
-
-        internal static RhinoObject Of(File3dmObject o) => new(o.Id, o.Attributes, o.Geometry);
     }
 
     /// <summary>A reference to a picked object.</summary>
@@ -64,7 +62,7 @@ namespace Rhino.DocObjects
 namespace Rhino.DocObjects.Tables
 {
     /// <summary>The document's objects, kept in its File3dm. Each Add gives the new object's id, or Guid.Empty.</summary>
-    public sealed class ObjectTable(File3dm file) : IEnumerable<RhinoObject>
+    public sealed class ObjectTable(File3dm file)
     {
         public Guid Add(GeometryBase geometry, ObjectAttributes? attributes) =>
             geometry == null ? Guid.Empty : file.Objects.Add(geometry, attributes ?? new ObjectAttributes());
@@ -83,20 +81,14 @@ namespace Rhino.DocObjects.Tables
             : file.Objects.AddText(text3d.Text, text3d.TextPlane, text3d.Height, "Arial", false, false,
                 attributes ?? new ObjectAttributes());
 
-        public RhinoObject? FindId(Guid id) => file.Objects.FindId(id) is { } o ? RhinoObject.Of(o) : null;
-
-        public int Count => file.Objects.Count;
-
-        public IEnumerator<RhinoObject> GetEnumerator() => file.Objects.Select(RhinoObject.Of).GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        public RhinoObject? FindId(Guid id) =>
+            file.Objects.FindId(id) is { } o ? new RhinoObject(o.Id, o.Attributes, o.Geometry) : null;
     }
 
     /// <summary>The document's layers, kept in its File3dm.</summary>
     public sealed class LayerTable(File3dm file) : IEnumerable<Layer>
     {
         public Layer this[int index] => file.AllLayers.FindIndex(index);
-
-        public int Count => file.AllLayers.Count;
 
         /// <summary>Adds the layer and gives its index.</summary>
         public int Add(Layer layer)

@@ -2,11 +2,11 @@
 // every dialog answers as if cancelled or dismissed; what was asked is kept so a host or a test can read it.
 namespace Rhino.UI;
 
-public enum ShowMessageButton { OK = 0, OKCancel = 1, YesNo = 4 }
+public enum ShowMessageButton { OK = 0 }
 
-public enum ShowMessageIcon { None = 0, Error = 16, Question = 32, Warning = 48, Exclamation = 48, Information = 64 }
+public enum ShowMessageIcon { Warning = 48, Exclamation = 48, Information = 64 }
 
-public enum ShowMessageResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+public enum ShowMessageResult { OK = 1, Cancel = 2 }
 
 public sealed class OpenFileDialog
 {

@@ -103,7 +103,6 @@ public sealed class AppSessionTests(AppFixture app)
     public async Task Reach_starts_the_app_and_connects()
     {
         var state = await new SessionFactory().Reach(app.Document, 0, CancellationToken.None);
-        if (!state.Connected) state = (await Connected()).State;
         Assert.True(state.Connected, state.Error);
         Assert.True(File.Exists(app.PortFile));
     }

@@ -3,7 +3,9 @@
 using System.Drawing;
 using System.Globalization;
 using GH_IO.Serialization;
+using Rhino.FileIO;
 using Rhino.Geometry;
+using Rhino.Runtime;
 
 namespace Grasshopper.Kernel.Types;
 
@@ -87,6 +89,8 @@ public sealed class GH_Interval : GH_BuiltIn<Interval>
     public override string TypeName => "Domain";
     public override string ToString() => string.Create(CultureInfo.InvariantCulture, $"{m_value.T0} To {m_value.T1}");
     public override IGH_Goo Duplicate() => new GH_Interval(m_value);
+    public override bool Write(GH_IWriter writer) { writer.SetDouble("t0", m_value.T0); writer.SetDouble("t1", m_value.T1); return true; }
+    public override bool Read(GH_IReader reader) { m_value = new Interval(reader.GetDouble("t0"), reader.GetDouble("t1")); return true; }
 }
 
 /// <summary>Any object that has no goo of its own.</summary>
@@ -124,6 +128,22 @@ public abstract class GH_BuiltInGeometry<T> : GH_GeometricGoo<T>
         if (box.IsValid) box.Transform(xform);
         return box;
     }
+
+    /// <summary>The numbers a value is saved as, and the value made again from them.</summary>
+    protected virtual double[] Numbers => [];
+    protected virtual T FromNumbers(double[] n) => m_value;
+    public override bool Write(GH_IWriter writer)
+    {
+        writer.SetString("numbers", string.Join(" ", Numbers.Select(n => n.ToString("R", CultureInfo.InvariantCulture))));
+        return true;
+    }
+    public override bool Read(GH_IReader reader)
+    {
+        m_value = FromNumbers(reader.GetString("numbers").Split(' ').Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray());
+        return true;
+    }
+    protected static double[] Of(Plane p) => [p.OriginX, p.OriginY, p.OriginZ, p.XAxis.X, p.XAxis.Y, p.XAxis.Z, p.YAxis.X, p.YAxis.Y, p.YAxis.Z];
+    protected static Plane PlaneOf(double[] n) => new(new Point3d(n[0], n[1], n[2]), new Vector3d(n[3], n[4], n[5]), new Vector3d(n[6], n[7], n[8]));
 }
 
 /// <summary>A goo around a piece of Rhino geometry held by reference.</summary>
@@ -146,6 +166,16 @@ public abstract class GH_BuiltInBase<T> : GH_BuiltInGeometry<T> where T : Geomet
     {
         if (m_value?.Duplicate() is not T copy) return null!;
         return xmorph.Morph(copy) ? Wrap(copy) : null!;
+    }
+    public override bool Write(GH_IWriter writer)
+    {
+        if (m_value is not null) writer.SetString("geometry", m_value.ToJSON(new SerializationOptions()));
+        return true;
+    }
+    public override bool Read(GH_IReader reader)
+    {
+        m_value = reader.ItemExists("geometry") ? CommonObject.FromJSON(reader.GetString("geometry")) as T : null!;
+        return true;
     }
 }
 
@@ -192,6 +222,8 @@ public sealed class GH_Point : GH_BuiltInGeometry<Point3d>
     public override IGH_GeometricGoo DuplicateGeometry() => new GH_Point(m_value);
     public override IGH_GeometricGoo Transform(Transform xform) { var p = m_value; p.Transform(xform); return new GH_Point(p); }
     public override IGH_GeometricGoo Morph(SpaceMorph xmorph) => new GH_Point(xmorph.MorphPoint(m_value));
+    protected override double[] Numbers => [m_value.X, m_value.Y, m_value.Z];
+    protected override Point3d FromNumbers(double[] n) => new(n[0], n[1], n[2]);
 }
 
 public sealed class GH_Vector : GH_BuiltInGeometry<Vector3d>
@@ -204,6 +236,8 @@ public sealed class GH_Vector : GH_BuiltInGeometry<Vector3d>
     public override IGH_GeometricGoo DuplicateGeometry() => new GH_Vector(m_value);
     public override IGH_GeometricGoo Transform(Transform xform) { var v = m_value; v.Transform(xform); return new GH_Vector(v); }
     public override IGH_GeometricGoo Morph(SpaceMorph xmorph) => new GH_Vector(xmorph.MorphPoint(new Point3d(m_value)) - Point3d.Origin);
+    protected override double[] Numbers => [m_value.X, m_value.Y, m_value.Z];
+    protected override Vector3d FromNumbers(double[] n) => new(n[0], n[1], n[2]);
 }
 
 public sealed class GH_Plane : GH_BuiltInGeometry<Plane>
@@ -221,6 +255,8 @@ public sealed class GH_Plane : GH_BuiltInGeometry<Plane>
         p.Origin = xmorph.MorphPoint(p.Origin);
         return new GH_Plane(p);
     }
+    protected override double[] Numbers => Of(m_value);
+    protected override Plane FromNumbers(double[] n) => PlaneOf(n);
 }
 
 public sealed class GH_Line : GH_BuiltInGeometry<Line>
@@ -233,6 +269,8 @@ public sealed class GH_Line : GH_BuiltInGeometry<Line>
     public override IGH_GeometricGoo DuplicateGeometry() => new GH_Line(m_value);
     public override IGH_GeometricGoo Transform(Transform xform) { var l = m_value; l.Transform(xform); return new GH_Line(l); }
     public override IGH_GeometricGoo Morph(SpaceMorph xmorph) => new GH_Line(new Line(xmorph.MorphPoint(m_value.From), xmorph.MorphPoint(m_value.To)));
+    protected override double[] Numbers => [m_value.FromX, m_value.FromY, m_value.FromZ, m_value.ToX, m_value.ToY, m_value.ToZ];
+    protected override Line FromNumbers(double[] n) => new(n[0], n[1], n[2], n[3], n[4], n[5]);
 }
 
 public sealed class GH_Arc : GH_BuiltInGeometry<Arc>
@@ -245,6 +283,8 @@ public sealed class GH_Arc : GH_BuiltInGeometry<Arc>
     public override IGH_GeometricGoo DuplicateGeometry() => new GH_Arc(m_value);
     public override IGH_GeometricGoo Transform(Transform xform) { var a = m_value; a.Transform(xform); return new GH_Arc(a); }
     public override IGH_GeometricGoo Morph(SpaceMorph xmorph) => new GH_Curve(new ArcCurve(m_value)).Morph(xmorph);
+    protected override double[] Numbers => [.. Of(m_value.Plane), m_value.Radius, m_value.StartAngle, m_value.EndAngle];
+    protected override Arc FromNumbers(double[] n) => new(new Circle(PlaneOf(n), n[9]), new Interval(n[10], n[11]));
 }
 
 public sealed class GH_Circle : GH_BuiltInGeometry<Circle>
@@ -257,6 +297,8 @@ public sealed class GH_Circle : GH_BuiltInGeometry<Circle>
     public override IGH_GeometricGoo DuplicateGeometry() => new GH_Circle(m_value);
     public override IGH_GeometricGoo Transform(Transform xform) { var c = m_value; c.Transform(xform); return new GH_Circle(c); }
     public override IGH_GeometricGoo Morph(SpaceMorph xmorph) => new GH_Curve(new ArcCurve(m_value)).Morph(xmorph);
+    protected override double[] Numbers => [.. Of(m_value.Plane), m_value.Radius];
+    protected override Circle FromNumbers(double[] n) => new(PlaneOf(n), n[9]);
 }
 
 public sealed class GH_Rectangle : GH_BuiltInGeometry<Rectangle3d>
@@ -269,4 +311,6 @@ public sealed class GH_Rectangle : GH_BuiltInGeometry<Rectangle3d>
     public override IGH_GeometricGoo DuplicateGeometry() => new GH_Rectangle(m_value);
     public override IGH_GeometricGoo Transform(Transform xform) => new GH_Curve(m_value.ToNurbsCurve()).Transform(xform);
     public override IGH_GeometricGoo Morph(SpaceMorph xmorph) => new GH_Curve(m_value.ToNurbsCurve()).Morph(xmorph);
+    protected override double[] Numbers => [.. Of(m_value.Plane), m_value.X.T0, m_value.X.T1, m_value.Y.T0, m_value.Y.T1];
+    protected override Rectangle3d FromNumbers(double[] n) => new(PlaneOf(n), new Interval(n[9], n[10]), new Interval(n[11], n[12]));
 }

@@ -31,8 +31,6 @@ namespace Grasshopper.Kernel.Undo
 
         public List<Guid> UndoGuids => _undo.Select(r => r.Guid).ToList();
         public List<Guid> RedoGuids => _redo.Select(r => r.Guid).ToList();
-        public int UndoCount => _undo.Count;
-        public string FirstUndoName => _undo.Count == 0 ? "" : _undo[^1].Name;
 
         public void PushUndoRecord(GH_UndoRecord record)
         {
