@@ -97,14 +97,6 @@ public sealed class PinSet : IEnumerable<IParameter>
         pin.Expire();
     }
 
-    public bool Remove(Guid pinTypeId)
-    {
-        if (!IsPinned(pinTypeId, out var pin)) return false;
-        _pins.Remove(pin);
-        _owner.Document?.Expire(_owner);
-        return true;
-    }
-
     public IEnumerator<IParameter> GetEnumerator() => _pins.GetEnumerator();
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 }
@@ -337,7 +329,7 @@ public abstract class Component : IDocumentObject
     }
 
     protected void AddUndoRecord(VerbNoun name, params IUndoAction[] actions) =>
-        Document?.Undo.Add(new UndoRecord(name, actions));
+        Document?.Undo.Add(new UndoRecord());
 
     public virtual void Store(IWriter writer)
     {
@@ -430,7 +422,6 @@ public abstract class Component : IDocumentObject
                 var access = new DataAccess(this, solution, inputs, twigs, leaves, outputs, path, i, count, branches * count > 1, index++);
                 Process(access);
                 access.Finish();
-                solution.Token.ThrowIfCancellationRequested();
             }
         }
     }

@@ -8,11 +8,7 @@ using Rhino.Geometry;
 namespace Grasshopper2.Types
 {
     /// <summary>Why a value could not be converted.</summary>
-    public sealed class ConversionException(Type source, Type target, string message) : Exception(message)
-    {
-        public Type SourceType { get; } = source;
-        public Type TargetType { get; } = target;
-    }
+    public sealed class ConversionException(string message) : Exception(message);
 }
 
 namespace Grasshopper2.Types.Conversion
@@ -36,13 +32,13 @@ namespace Grasshopper2.Types.Conversion
     public abstract class ConversionRepository
     {
         protected static Exception CustomError(Type source, Type target, string message) =>
-            new ConversionException(source, target, message);
+            new ConversionException(message);
 
         protected static Exception InvalidConversion(Type source, Type target) =>
-            new ConversionException(source, target, $"This {source.Name} cannot be made into a {target.Name}.");
+            new ConversionException($"This {source.Name} cannot be made into a {target.Name}.");
 
         protected static Exception MissingConversion(Type source, Type target) =>
-            new ConversionException(source, target, $"There is no conversion from {source.Name} to {target.Name}.");
+            new ConversionException($"There is no conversion from {source.Name} to {target.Name}.");
     }
 
     public static class ConversionServer

@@ -91,7 +91,6 @@ namespace Grasshopper2.Data
         public T? ItemAt(int index) => _nulls[index] ? default : _items[index];
         public MetaData? MetaAt(int index) => _metas[index];
         object? ITwig.ItemAt(int index) => ItemAt(index);
-        public Type ItemType => typeof(T);
     }
 
     public interface ITree
@@ -188,6 +187,5 @@ namespace Grasshopper2.Data.Traits
         bool NullAt(int index);
         object? ItemAt(int index);
         MetaData? MetaAt(int index);
-        Type ItemType { get; }
     }
 }

@@ -117,8 +117,6 @@ public sealed class DocumentObjects : IEnumerable<IDocumentObject>
 {
     internal readonly List<IDocumentObject> Items = [];
 
-    public int Count => Items.Count;
-
     /// <summary>The object, or the component parameter or pin, of that id; null where there is none.</summary>
     public IDocumentObject? Find(Guid id)
     {
@@ -196,16 +194,12 @@ public sealed class FleetingCustomData
 public sealed class Solution
 {
     private readonly Document _document;
-    private CancellationTokenSource _cancel = new();
+    private readonly CancellationTokenSource _cancel = new();
     private bool _running, _again;
 
     internal Solution(Document document) => _document = document;
 
-    public Document Document => _document;
     public CancellationToken Token => _cancel.Token;
-
-    /// <summary>Cancels the solution that is running.</summary>
-    public void Cancel() => _cancel.Cancel();
 
     /// <summary>Solves the expired objects; asked while solving, it solves again once this run ends.</summary>
     public void Start(SolutionMode mode)
@@ -221,10 +215,8 @@ public sealed class Solution
             do
             {
                 _again = false;
-                if (_cancel.IsCancellationRequested) _cancel = new CancellationTokenSource();
                 foreach (var o in _document.Order())
                 {
-                    if (_cancel.IsCancellationRequested) break;
                     if (!_document.Unexpire(o)) continue;
                     switch (o)
                     {
@@ -289,26 +281,6 @@ public sealed class Document
                 break;
         }
         Expire(item);
-    }
-
-    public bool Remove(IDocumentObject item)
-    {
-        foreach (var o in Downstream(item)) Expire(o);
-        lock (Objects.Items)
-        {
-            if (!Objects.Items.Remove(item)) return false;
-            _expired.Remove(item);
-        }
-        switch (item)
-        {
-            case Component c:
-                c.Document = null;
-                break;
-            case IHostParameter p:
-                p.Attach(null);
-                break;
-        }
-        return true;
     }
 
     /// <summary>Wires a source parameter (an output or a free parameter) into a target input.</summary>

@@ -20,7 +20,6 @@ namespace Grasshopper2.Parameters
 
     public interface IPresets
     {
-        int Count { get; }
         IReadOnlyList<string> Names { get; }
     }
 

@@ -1,6 +1,5 @@
-// Stand-in for Grasshopper 2's undo (Grasshopper2.Undo): records of what an edit changed, kept per
-// document, undone and redone in order.
-using Grasshopper2.Data;
+// Stand-in for Grasshopper 2's undo (Grasshopper2.Undo): the records of a document's edits, kept on its
+// undo stack (nothing here undoes, so its redo stack stays empty).
 using Grasshopper2.Parameters;
 
 namespace Grasshopper2.Undo
@@ -11,18 +10,12 @@ namespace Grasshopper2.Undo
         public override string ToString() => Verb + " " + Noun;
     }
 
-    /// <summary>One change an edit made, that can be undone and redone.</summary>
-    public interface IUndoAction
-    {
-        void Undo();
-        void Redo();
-    }
+    /// <summary>One change an edit made.</summary>
+    public interface IUndoAction;
 
-    public sealed class UndoRecord(VerbNoun name, IReadOnlyList<IUndoAction> actions)
+    public sealed class UndoRecord
     {
-        public VerbNoun Name { get; } = name;
         public DateTime Created { get; } = DateTime.UtcNow;
-        public IReadOnlyList<IUndoAction> Actions { get; } = actions;
     }
 
     public sealed class UndoEntry(UndoRecord record)
@@ -48,50 +41,14 @@ namespace Grasshopper2.Undo
             _undo.Add(new UndoEntry(record));
             _redo.Clear();
         }
-
-        public bool Undo()
-        {
-            if (_undo.Count == 0) return false;
-            var entry = _undo[^1];
-            _undo.RemoveAt(_undo.Count - 1);
-            foreach (var action in entry.Record.Actions.Reverse()) action.Undo();
-            _redo.Add(entry);
-            return true;
-        }
-
-        public bool Redo()
-        {
-            if (_redo.Count == 0) return false;
-            var entry = _redo[^1];
-            _redo.RemoveAt(_redo.Count - 1);
-            foreach (var action in entry.Record.Actions) action.Redo();
-            _undo.Add(entry);
-            return true;
-        }
     }
 }
 
 namespace Grasshopper2.Undo.Actions
 {
-    /// <summary>Keeps a parameter's persistent data as it was, to put it back on undo.</summary>
-    public sealed class PersistentDataAction(IParameter parameter, Guid tag) : IUndoAction
+    /// <summary>A change to a parameter's persistent data.</summary>
+    public sealed class PersistentDataAction : IUndoAction
     {
-        private readonly ITree? _before = parameter.PersistentDataWeak;
-        private ITree? _after;
-
-        public Guid Tag { get; } = tag;
-
-        public void Undo()
-        {
-            _after = parameter.PersistentDataWeak;
-            parameter.PersistentDataWeak = _before;
-            parameter.Expire();
-        }
-
-        public void Redo()
-        {
-            parameter.PersistentDataWeak = _after;
-            parameter.Expire();
-        }
+        public PersistentDataAction(IParameter parameter, Guid tag) { }
     }
 }

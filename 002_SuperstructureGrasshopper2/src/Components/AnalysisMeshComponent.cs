@@ -106,7 +106,7 @@ public sealed class AnalysisMeshComponent : ResultComponent
             1, rest.Lines.Select(l => l.Curve).ToArray(),
             rest.Lines.Select(l => ContourDrawing.Of(metas, l.Line)).ToArray());
         ResultSelection? selection = Select(access, view, caseText);
-        if (selection is not null) { Show(access, selection, ResultKind.Uls); }
+        if (selection is not null) { Show(access, selection, ResultKind.Sls); }
         string? key = selection is null ? null : ResultCaseInput.ArraysKey(selection);
         // The arrays must come from the same mesh as the fingerprint check shows; displacements
         // from an older mesh would not line up with its nodes.

@@ -43,7 +43,7 @@ public abstract class ResultCaseSelector : Component
 	{
 		var pins = T.Inputs;
 		inputs.AddGeneric(pins[0].Name, pins[0].Nickname, pins[0].Text, Access.Item);
-		if (Combinations) ChoiceText.Add<ResultKind>(inputs, pins[1], ResultSelection.Combinations, ResultKind.Uls);
+		if (Combinations) ChoiceText.Add<ResultKind>(inputs, pins[1], ResultSelection.Combinations, ResultKind.Sls);
 		var pick = pins[PickIn];
 		inputs.AddText(pick.Name, pick.Nickname, pick.Text, Access.Item, Requirement.MustExist);
 		if (Combinations) ChoiceText.Add<EnvelopeReduction>(inputs, pins[3], ResultSelection.Sides, EnvelopeReduction.Worst);
@@ -68,7 +68,7 @@ public abstract class ResultCaseSelector : Component
 		var kind = ResultKind.Case;
 		if (Combinations)
 		{
-			var kindRead = ChoiceText.Read<ResultKind>(access, 1, T.Inputs[1].Name, ResultSelection.Combinations, ResultKind.Uls);
+			var kindRead = ChoiceText.Read<ResultKind>(access, 1, T.Inputs[1].Name, ResultSelection.Combinations, ResultKind.Sls);
 			// A null read means the kind text was not understood and was already reported, so the
 			// solution stops.
 			if (kindRead is not { } readKind) return;

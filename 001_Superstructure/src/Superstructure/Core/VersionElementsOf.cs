@@ -262,7 +262,7 @@ internal static class VersionElementsOf
 		{
 			var axis = Wire.GridAxisKindOf(gl.Axis);
 			gridlines[id] = new GridlineSpec(EntityKey.Of(id)) { Axis = axis,
-				PositionM = axis == GridAxisKind.Radius ? null : gl.Position, AngleRad = axis == GridAxisKind.Radius ? gl.Position * System.Math.PI / 180 : null,
+				PositionM = axis == GridAxisKind.Angle ? null : gl.Position, AngleRad = axis == GridAxisKind.Angle ? gl.Position * System.Math.PI / 180 : null,
 				Label = gl.Label, Series = Series(gl.Series) };
 		}
 
