@@ -180,15 +180,14 @@ public static class LoadCases
     public static LoadCaseSpec Default => ByName(DefaultName);
 
     /// <summary>
-    /// The factor a kind carries unsaid: an imposed load acts as itself, and
-    /// gravity weight has to be switched on, because gravity is opt-in while
-    /// imposed load is not. The one place this is decided - the save, the load-in
-    /// and the ANSYS writer all ask here.
+    /// The factor a kind carries unsaid: a self-weight case carries the structure's
+    /// own weight, and any other case has to switch it on. The one place this is
+    /// decided - the save, the load-in and the ANSYS writer all ask here.
     /// </summary>
     public static double DefaultSelfWeight(LoadCaseKind k) =>
         k switch
         {
-            LoadCaseKind.Imposed => 1d,
+            LoadCaseKind.SelfWeight => 1d,
             _ => 0d,
         };
 

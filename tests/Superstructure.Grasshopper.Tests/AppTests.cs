@@ -83,8 +83,8 @@ public class AppTests
         var heavyReactions = heavy.Read<ReactionsValuesComponent>();
         heavy.Doc.Solve();
 
-        // The line load's 50 kN, and the beam's own weight on top.
-        Assert.True(Sum(lightReactions) > 50);
+        // The line load's 50 kN; a live case carries none of the beam's own weight.
+        Assert.Equal(50, Sum(lightReactions), 6);
         Assert.Equal(50, Sum(heavyReactions) - Sum(lightReactions), 6);
         Assert.Equal(2, lightReactions.Out("F").Items().Count);
     }
@@ -100,8 +100,8 @@ public class AppTests
 
         var moments = forces.Out("My [kN·m]").Items().Cast<GH_Number>().Select(n => n.Value).ToList();
         var middle = moments[moments.Count / 2];
-        // wL²/8 of the line load alone is 31.25 kN·m; the beam's weight adds to it.
-        Assert.True(middle > 31.25);
+        // wL²/8 of the line load is 31.25 kN·m.
+        Assert.Equal(31.25, middle, 6);
         Assert.Equal(middle, moments.Max(), 9);
         Assert.Equal(0, moments[0], 6);
         Assert.Equal("kN·m", diagram.Out("Unit").Items().Single().ToString());
@@ -148,7 +148,7 @@ public class AppTests
         Assert.Single(info.Out("Options").Items());
         Assert.Equal("Live", selector.Message);
         Assert.Equal("Live", reactions.Message);
-        Assert.True(Sum(reactions) > 50);
+        Assert.Equal(50, Sum(reactions), 6);
         // A definition's first solve saves nothing; the next change is saved.
         Assert.Contains("Saves on the next change; opening the definition saves nothing.", save.RuntimeMessages(GH_RuntimeMessageLevel.Remark));
         Assert.False(File.Exists(file));

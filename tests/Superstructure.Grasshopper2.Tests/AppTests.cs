@@ -228,8 +228,8 @@ public class AppTests
 
             model.NoErrors();
             Assert.Contains(model.Out("Log"), l => ((string)l!.Item!).Contains($"Opened {file}"));
-            // The file's model is the frame under 10 kN/m: 100 kN on the supports, and the members' weight.
-            Assert.InRange(SumZ(reactions), 100, 110);
+            // The file's model is the frame under 10 kN/m: 100 kN on the supports.
+            Assert.Equal(100, SumZ(reactions), 6);
             Assert.Contains(save.Said(MessageLevel.Remark), m => m.Text == "Saves on the next change; opening the definition saves nothing.");
             point.Give("Force [kN]", new Vector3d(0, 0, -40));
             document.Solve();
@@ -423,8 +423,8 @@ public class AppTests
         var light = Peak(10);
         var heavy = Peak(20);
 
-        // wL²/8 of the line load alone is 31.25 kN·m; the members' weight adds to it.
-        Assert.True(light.Value > 31.25);
+        // wL²/8 of the line load is 31.25 kN·m; a live case carries none of the members' weight.
+        Assert.Equal(31.25, light.Value, 3);
         Assert.Equal(31.25, heavy.Value - light.Value, 3);
         Assert.Equal(light.Height, heavy.Height, 6);
     }
@@ -470,11 +470,11 @@ public class AppTests
         Vector3d At10(Frame f, double x) => (Vector3d)f.Doc.Objects.OfType<ReactionsValuesComponent>().Single().Out("Forces [kN]")
             .Zip(f.Doc.Objects.OfType<ReactionsValuesComponent>().Single().Out("Nodes"))
             .Single(p => Math.Abs(((Point3d)p.Second!.Item!).X - x) < 1e-6).First!.Item!;
-        // The far end carries half of the longer span: 7 m of 10 kN/m and the member's weight, against 5 m before;
-        // the sum grows by the 20 kN on 2 m more, and their weight.
-        Assert.True(At10(far, 12).Z > At10(near, 10).Z + 10);
-        Assert.InRange(SumZ(far.Doc.Objects.OfType<ReactionsValuesComponent>().Single())
-            - SumZ(near.Doc.Objects.OfType<ReactionsValuesComponent>().Single()), 20.5, 22);
+        // The far end carries half of the longer span: 7 m of 10 kN/m, against 5 m before;
+        // the sum grows by the 20 kN on 2 m more.
+        Assert.Equal(At10(near, 10).Z + 10, At10(far, 12).Z, 6);
+        Assert.Equal(20, SumZ(far.Doc.Objects.OfType<ReactionsValuesComponent>().Single())
+            - SumZ(near.Doc.Objects.OfType<ReactionsValuesComponent>().Single()), 6);
     }
 
     [Fact]

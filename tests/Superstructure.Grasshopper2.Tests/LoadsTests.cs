@@ -87,6 +87,21 @@ public class LoadsTests
     }
 
     [Fact]
+    public void OnlyASelfWeightCaseCarriesTheOwnWeightUnsaid()
+    {
+        var cases = new[] { "Imposed", "Permanent", "Self weight" }.Select(kind =>
+        {
+            var c = new LoadCaseComponent();
+            c.Give("Name", kind);
+            c.Give("Kind", kind);
+            return c;
+        }).ToArray();
+        Host.Place(cases).Solve();
+
+        Assert.Equal([0d, 0d, 1d], cases.Select(c => Assert.IsType<LoadCaseSpec>(c.Item("Load case")).SelfWeight));
+    }
+
+    [Fact]
     public void ALineLoadWithoutALineIsNotMade()
     {
         var line = new LineLoadComponent();
