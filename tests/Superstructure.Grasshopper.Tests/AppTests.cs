@@ -422,28 +422,46 @@ public class AppTests
     }
 
     [Fact]
-    public void Cross_sections_bake_on_a_layer_per_section_with_the_member_id()
+    public void Cross_sections_of_every_option_preview_and_bake_on_a_layer_per_section_with_the_member_id()
     {
-        var beam = new Beam();
-        var sections = beam.Read<CrossSectionsComponent>();
-        beam.Doc.Solve();
+        var doc = Host.AppDocument();
+        var model = doc.Place<ModelComponent>();
+        foreach (var end in new[] { new Point3d(5, 0, 0), new Point3d(0, 8, 0) })
+        {
+            var member = doc.Place<LineMemberComponent>();
+            doc.Feed(member.In("L"), new Line(Point3d.Origin, end));
+            model.In("Mem").AddSource(member.Out("Line member"));
+        }
+        // Grafted, each member is an option of its own, and Cross-sections solves once for each.
+        model.In("Mem").DataMapping = GH_DataMapping.Graft;
+        var sections = doc.Place<CrossSectionsComponent>();
+        sections.In("SSM").AddSource(model.Out("SSM"));
+        doc.Solve();
 
-        var name = sections.Out("Sec").Items().Single().ToString()!;
-        var id = sections.Out("Id").Items().Single().ToString()!;
-        Assert.Single(sections.Out("S").Items());
+        var names = sections.Out("Sec").Items().Select(i => i.ToString()!).ToList();
+        var ids = sections.Out("Id").Items().Select(i => i.ToString()!).ToList();
+        Assert.Equal(2, ids.Distinct().Count());
+        var pipeline = new global::Rhino.Display.DisplayPipeline();
+        sections.DrawViewportMeshes(new GH_PreviewArgs(doc, pipeline, pipeline.Viewport));
+        var box = ((Mesh)Assert.Single(pipeline.Drawn).Geometry).GetBoundingBox(true);
+        Assert.True(box.Max.X >= 5 && box.Max.Y >= 8);
         var rhino = new global::Rhino.RhinoDoc();
         var baked = new List<Guid>();
         sections.BakeGeometry(rhino, baked);
+        Assert.Equal(2, baked.Count);
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".3dm");
         try
         {
             Assert.True(rhino.Write3dmFile(path));
             var back = global::Rhino.FileIO.File3dm.Read(path);
-            var solid = back.Objects.FindId(Assert.Single(baked));
-            Assert.Equal(id, solid.Attributes.GetUserString(CrossSectionsComponent.MemberIdKey));
-            var layer = back.AllLayers.Single(l => l.Index == solid.Attributes.LayerIndex);
-            Assert.Equal(name, layer.Name);
-            Assert.Equal(CrossSectionsComponent.LayerRoot, back.AllLayers.Single(l => l.Id == layer.ParentLayerId).Name);
+            for (int i = 0; i < baked.Count; i++)
+            {
+                var solid = back.Objects.FindId(baked[i]);
+                Assert.Equal(ids[i], solid.Attributes.GetUserString(CrossSectionsComponent.MemberIdKey));
+                var layer = back.AllLayers.Single(l => l.Index == solid.Attributes.LayerIndex);
+                Assert.Equal(names[i], layer.Name);
+                Assert.Equal(CrossSectionsComponent.LayerRoot, back.AllLayers.Single(l => l.Id == layer.ParentLayerId).Name);
+            }
         }
         finally { File.Delete(path); }
     }

@@ -57,10 +57,27 @@ public sealed class CrossSectionsComponent : AskingComponent
     private BoundingBox _box = BoundingBox.Empty;
 
     private List<SolidPiece> _layoutShown = new List<SolidPiece>();
+    // How many solves of this solution laid out their pieces: with several models, each laid out its own.
+    private int _laid;
+
+    protected override void BeforeSolveInstance()
+    {
+        base.BeforeSolveInstance();
+        _shown = new List<SolidPiece>();
+        _laid = 0;
+    }
+
+    // What one solution shows and bakes is what all its solves made, laid out again as one preview.
+    protected override void AfterSolveInstance()
+    {
+        base.AfterSolveInstance();
+        if (_laid < 2) return;
+        Lay(_shown);
+        _layout = default;
+    }
 
     protected override void SolveInstance(IGH_DataAccess da)
     {
-        _shown = new List<SolidPiece>();
         var views = ResultsInput.Handle(this, da, 0);
         if (views is null) return;
 
@@ -111,36 +128,43 @@ public sealed class CrossSectionsComponent : AskingComponent
         // change. Otherwise a solve reuses the previous layout and its list of buildable pieces.
         if (_preview is null || _layout != layout)
         {
-            // FilletSize is taken in metres and divided by metres per unit to give document units.
-            // For example, 0.01 m in a millimetre document (0.001 m per unit) becomes 10.
-            _fillet = SolidPlacement.FilletSize(shown) / _scale;
-            var sweep = SectionSweep.Undeformed(shown, _scale, true, true);
-            _preview = RhinoGeometry.BlockMesh(sweep.Rest, sweep.Faces, null, sweep.Normals);
-            _previewLines = RhinoGeometry.Lines(sweep.Rest, sweep.Edges);
-            // And the same pose without its fillets: what the view falls back to when the
-            // fillet is too small to draw.
-            _coarse = _preview; _coarseLines = _previewLines;
-            if (_fillet > 0)
-            {
-                var faceted = SectionSweep.Undeformed(shown, _scale, false, true);
-                _coarse = RhinoGeometry.BlockMesh(faceted.Rest, faceted.Faces, null, faceted.Normals);
-                _coarseLines = RhinoGeometry.Lines(faceted.Rest, faceted.Edges);
-            }
-            _box = RhinoGeometry.Box(sweep.Rest);
+            Lay(shown);
             _layout = layout;
-            // Only pieces with a frame and an outline of at least three points go out and get
-            // baked. The rest are counted below as lost.
-            _layoutShown = shown.Where(p => SolidPlacement.Frame(p).HasValue && SolidPlacement.Outline(p.Outer, true).Item1.Count >= 3).ToList();
         }
-        _shown = _layoutShown;
+        _shown.AddRange(_layoutShown);
+        _laid++;
         // This difference is only meaningful when the layout was rebuilt from this same shown
         // list. A reused layout was filtered from an equal list.
-        int lost = shown.Count - _shown.Count;
+        int lost = shown.Count - _layoutShown.Count;
         if (lost > 0) AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, $"{lost} pieces could not be built as extrusions.");
 
-        da.SetDataList(0, _shown.Select(p => new CrossSectionGoo(p, _scale)));
-        da.SetDataList(1, _shown.Select(p => p.Designation));
-        da.SetDataList(2, _shown.Select(p => p.MemberId));
+        da.SetDataList(0, _layoutShown.Select(p => new CrossSectionGoo(p, _scale)));
+        da.SetDataList(1, _layoutShown.Select(p => p.Designation));
+        da.SetDataList(2, _layoutShown.Select(p => p.MemberId));
+    }
+
+    // The meshes, wires and box of the pieces, and those of them that can be built.
+    private void Lay(List<SolidPiece> shown)
+    {
+        // FilletSize is taken in metres and divided by metres per unit to give document units.
+        // For example, 0.01 m in a millimetre document (0.001 m per unit) becomes 10.
+        _fillet = SolidPlacement.FilletSize(shown) / _scale;
+        var sweep = SectionSweep.Undeformed(shown, _scale, true, true);
+        _preview = RhinoGeometry.BlockMesh(sweep.Rest, sweep.Faces, null, sweep.Normals);
+        _previewLines = RhinoGeometry.Lines(sweep.Rest, sweep.Edges);
+        // And the same pose without its fillets: what the view falls back to when the
+        // fillet is too small to draw.
+        _coarse = _preview; _coarseLines = _previewLines;
+        if (_fillet > 0)
+        {
+            var faceted = SectionSweep.Undeformed(shown, _scale, false, true);
+            _coarse = RhinoGeometry.BlockMesh(faceted.Rest, faceted.Faces, null, faceted.Normals);
+            _coarseLines = RhinoGeometry.Lines(faceted.Rest, faceted.Edges);
+        }
+        _box = RhinoGeometry.Box(sweep.Rest);
+        // Only pieces with a frame and an outline of at least three points go out and get
+        // baked. The rest are counted below as lost.
+        _layoutShown = shown.Where(p => SolidPlacement.Frame(p).HasValue && SolidPlacement.Outline(p.Outer, true).Item1.Count >= 3).ToList();
     }
 
     public override bool IsPreviewCapable => _preview is not null;
