@@ -1,5 +1,6 @@
 // Stands in for the Superstructure app's model store: the working copy ("main"), one branch per
-// Grasshopper option kept in memory, every tick by its hash, the saved versions and the .ssm file.
+// Grasshopper option and one per retrieved version kept in memory, every tick by its hash, the saved
+// versions and the .ssm file.
 using System.Security.Cryptography;
 using Belnoto.Model.V1;
 using Belnoto.Storage.V1;
@@ -118,13 +119,25 @@ public sealed class AppState
 
     public bool Remove(string name) => name != Main && _branches.Remove(name);
 
+    /// <summary>A retrieved version as a branch of its own whose head it is, so a Model built on it starts there.</summary>
+    public Branch Retrieved(Branch from, ByteString tick)
+    {
+        var name = $"{from.Name}@{Hex(tick)[..8]}";
+        if (BranchOf(name) is { } b) return b;
+        _branches[name] = b = new Branch(name, from.Name, tick, _states[Hex(tick)].Clone(), tick);
+        // The source's changes before it come along, so it steps back as the source does.
+        b.History.InsertRange(0, from.History.TakeWhile(v => v.Head != tick));
+        return b;
+    }
+
     // ---- the working copy's file -------------------------------------------------------------
 
-    /// <summary>Opens a .ssm file (a stored Snapshot), or a new model when there is none yet.</summary>
+    /// <summary>Opens a .ssm file (a stored Snapshot), or a new model when no file is named; a file that is not there is refused.</summary>
     public string? Open(string path)
     {
         var state = new Tier1State();
-        if (path.Length > 0 && File.Exists(path))
+        if (path.Length > 0 && !File.Exists(path)) return $"there is no file \"{path}\"";
+        if (path.Length > 0)
         {
             try { state = Snapshot.Parser.ParseFrom(File.ReadAllBytes(path)).State ?? new Tier1State(); }
             catch (Exception e) { return $"\"{path}\" is not a model file: {e.Message}"; }

@@ -221,7 +221,7 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
                         info.Source = app.SourcePath;
                         info.Revisions.AddRange(app.Revisions.AsEnumerable().Reverse().Select(r => new RevisionInfo { Name = r.Name, Kind = RevisionKind.Unspecified,
                             Version = r.Version, Tick = r.Tick, TimeMs = r.TimeMs, Author = r.Author }));
-                        info.Options.AddRange(app.OptionBranches.Where(b => !b.Name.Contains('~')).Select(b => new OptionInfo { Name = b.Name }));
+                        info.Options.AddRange(app.OptionBranches.Where(b => !b.Name.Contains('~') && !b.Name.Contains('@')).Select(b => new OptionInfo { Name = b.Name }));
                     }
                     await Send(new SessionResponse { VersionInfoDone = info });
                     break;
@@ -320,14 +320,14 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
                     if (at < 0) { done.Error = $"branch \"{q.Branch}\" has no version {AppState.Hex(q.Tick)}"; return done; }
                     var back = at - (int)q.StepsBack;
                     if (back < 0 || b.History[back].Head.IsEmpty) { done.Error = $"\"{q.Branch}\" has only {at} changes before this version"; return done; }
-                    done.Branch = b.Name; done.Tick = b.History[back].Head; done.Label = $"{q.StepsBack} back"; done.Version = VersionOf(back);
+                    done.Branch = app.Retrieved(b, b.History[back].Head).Name; done.Tick = b.History[back].Head; done.Label = $"{q.StepsBack} back"; done.Version = VersionOf(back);
                     return done;
                 }
                 var text = q.Revision.Trim();
                 var rev = app.Revisions.LastOrDefault(r => string.Equals(r.Name, text, StringComparison.OrdinalIgnoreCase)
                     || string.Equals(r.Version, text, StringComparison.OrdinalIgnoreCase));
                 if (rev == null) { done.Error = $"no saved version is named \"{text}\""; return done; }
-                done.Branch = AppState.Main; done.Tick = rev.Tick; done.Version = rev.Version; done.Label = rev.Name;
+                done.Branch = app.Retrieved(app.BranchOf(AppState.Main)!, rev.Tick).Name; done.Tick = rev.Tick; done.Version = rev.Version; done.Label = rev.Name;
                 return done;
             }
         }

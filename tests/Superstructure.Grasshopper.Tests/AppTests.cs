@@ -280,7 +280,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Get_revision_reads_the_model_one_change_back()
+    public void Get_revision_reads_the_model_one_change_back_and_a_model_builds_on_it()
     {
         var beam = new Beam(10);
         var revision = beam.Read<RetrieveRevisionComponent>();
@@ -295,8 +295,17 @@ public class AppTests
         var back = ((ModelGoo)revision.Out("SSM").Items().Single()).Value;
         Assert.NotEqual(first.Tick, now.Tick);
         Assert.Equal(first.Tick, back.Tick);
-        Assert.Equal(now.Branch, back.Branch);
         Assert.EndsWith(" 1 back", revision.Message);
+
+        // A Model built on it starts from the first: its reactions are 20 kN/m over 5 m less than the latest's.
+        var onBack = beam.Doc.Place<ModelComponent>();
+        onBack.In("SSM").AddSource(revision.Out("SSM"));
+        var reactions = beam.Doc.Place<ReactionsValuesComponent>();
+        reactions.In("SSM").AddSource(onBack.Out("SSM"));
+        beam.Doc.Feed(reactions.In("Ca"), "Live");
+        var latest = beam.Read<ReactionsValuesComponent>();
+        beam.Doc.Solve();
+        Assert.Equal(100, Sum(latest) - Sum(reactions), 6);
     }
 
     [Fact]

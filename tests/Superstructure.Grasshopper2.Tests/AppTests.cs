@@ -255,6 +255,18 @@ public class AppTests
     }
 
     [Fact]
+    public void AModelNamingAFileThatIsNotThereIsNotOpened()
+    {
+        var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".ssm");
+        var model = new ModelComponent();
+        model.Give("Superstructure Model", file);
+        Host.PlaceWithApp(model).Solve();
+
+        Assert.Contains(model.Said(MessageLevel.Error), m => m.Title == "Not opened" && m.Text.EndsWith($": there is no file \"{file}\""));
+        Assert.Empty(model.Out("Superstructure Model"));
+    }
+
+    [Fact]
     public void GetRevisionStepsBackThroughTheModelsChanges()
     {
         var frame = new Frame();
@@ -271,7 +283,6 @@ public class AppTests
         var back = Assert.IsType<ModelVersion>(revision.Item("Superstructure Model"));
         Assert.NotEqual(latest.Tick, back.Tick);
         Assert.Equal(first.Tick, back.Tick);
-        Assert.Equal(latest.Branch, back.Branch);
     }
 
     [Fact]

@@ -139,6 +139,9 @@ public sealed class AppSessionTests(AppFixture app)
     {
         using var session = await Connected();
         var file = Path.Combine(app.Config, "saved.ssm");
+        // Save as writes the new file the model is then opened from.
+        var first = Landed(session.Recompute(Guid.NewGuid(), [new OptionRequest("0", Beam(1))], new RecomputeOptions(), Ack)[0]);
+        Assert.Null((await session.SaveAs(first, file)).Error);
         Assert.Null(await session.OpenModel(ModelTarget.File(file)));
         var version = Landed(session.Recompute(Guid.NewGuid(), [new OptionRequest("0", Beam(2))], new RecomputeOptions(), Ack)[0]);
 
