@@ -27,11 +27,11 @@ internal static class GridSeriesValues
         // Values the meta lacks fall back to empty or zero, not to what spec held. A missing name
         // comes back null.
         GridSeriesSpec values = spec with { Name = ModellingValues.Text(meta, StructuralNames.GridSeriesName),
-        Radial = ModellingValues.Boolean(meta, StructuralNames.GridSeriesRadial) ?? false,
-        ModuleXMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleX) ?? 0,
-        SubdivisionsX = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsX) ?? 0,
-        ModuleYMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleY) ?? 0,
-        SubdivisionsY = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsY) ?? 0 };
+            Radial = ModellingValues.Boolean(meta, StructuralNames.GridSeriesRadial) ?? false,
+            ModuleXMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleX) ?? 0,
+            SubdivisionsX = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsX) ?? 0,
+            ModuleYMm = ModellingValues.Whole(meta, StructuralNames.GridSeriesModuleY) ?? 0,
+            SubdivisionsY = ModellingValues.Whole(meta, StructuralNames.GridSeriesSubdivisionsY) ?? 0 };
         spec = values;
         // Bounds are taken only as a complete set of four finite numbers, so a partial set keeps
         // spec's own bounds.

@@ -1,4 +1,3 @@
-
 namespace Superstructure.Contracts;
 
 /// <summary>What the provider takes a point load to look like.</summary>

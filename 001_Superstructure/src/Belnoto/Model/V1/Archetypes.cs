@@ -346,7 +346,7 @@ namespace Belnoto.Model.V1 {
     /// <summary>Field number for the "shape" field.</summary>
     public const int ShapeFieldNumber = 3;
     /// <summary>
-    /// LineShapeNone is the default and is never written, so an unset shape and an explicit none
+    /// Unspecified is the default and is never written, so an unset shape and an explicit Unspecified
     /// are indistinguishable after a round trip.
     /// </summary>
     private sppr::LineMemberShape shape_ = sppr::LineMemberShape.Unspecified;
@@ -380,7 +380,7 @@ namespace Belnoto.Model.V1 {
     /// <summary>Field number for the "type" field.</summary>
     public const int TypeFieldNumber = 6;
     /// <summary>
-    /// LineTypeNone is the default, so a line with no type writes no tag 48 at all.
+    /// Unspecified is the default, so a line with no type writes no tag 48 at all.
     /// </summary>
     private sppr::LineMemberType type_ = sppr::LineMemberType.Unspecified;
     /// <summary>
@@ -665,8 +665,8 @@ namespace Belnoto.Model.V1 {
         output.WriteRawTag(90);
         output.WriteMessage(OffsetOverride);
       }
-      // Origin is the default and is never written, so a reader cannot tell an explicit Origin
-      // from an unset value. MergeFrom likewise never copies Origin over another value.
+      // Unspecified is the default and is never written, so a reader cannot tell an explicit Unspecified
+      // from an unset value. MergeFrom likewise never copies Unspecified over another value.
       if (ReferencePoint != sppr::ReferencePoint.Unspecified) {
         output.WriteRawTag(96);
         output.WriteEnum((int) ReferencePoint);
@@ -776,7 +776,7 @@ namespace Belnoto.Model.V1 {
       // other message's ends to win.
       vertices_.Add(other.vertices_);
       // Only non-default enum values overwrite, so a merge can never reset Shape back to
-      // LineShapeNone.
+      // Unspecified.
       if (other.Shape != sppr::LineMemberShape.Unspecified) {
         Shape = other.Shape;
       }
