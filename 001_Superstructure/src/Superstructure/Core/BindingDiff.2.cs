@@ -1951,7 +1951,9 @@ internal static partial class BindingDiff
             next.KeptAt = cache.KeptAt;
         }
         // Settling stores the commit that was pulled and hands next to the settlement.
-        o.Settling = (done, mirror) => { next.PulledAt = done?.BranchCommitId; Settlement(done, mirror); };
+        // The settlement keeps what it reads of this diff until the outcome is settled.
+        new Settlement(o, eps, refNode, placeIds, cache, rows, surfaceRefs, framingRefs, settlementRefs, inherited).Stage();
+        o.Settling = (done, mirror) => { next.PulledAt = done.BranchCommitId; Settlement.New(o, ns).Settle(next, mirror); };
         // A batch that sends nothing is settled at once, on the mirror as it stands.
         if (!o.Sends) o.Settle(null, mirror);
         DiffClock.Mark("unused nodes and the batch");
@@ -2256,9 +2258,33 @@ internal static partial class BindingDiff
             var p = RemovedId(c);
             return p is not null && cache.Kept.Contains(p);
         }
+    }
 
-        void Settlement(SubmitToBranchDone? done, Mirror landed)
+    /// <summary>
+    /// What the app's echo of a batch settles: the nodes it placed and the member rows that landed
+    /// go into the next cache; what it left out, kept or noted, and members on one geometry or
+    /// settlements with no support, become the outcome's warnings. Run stages one for its outcome
+    /// before the send; New finds it again when the outcome is settled, and Settle reads the echo
+    /// the outcome was settled with.
+    /// </summary>
+    private sealed class Settlement(DiffOutcome o, List<Ep> eps, Dictionary<string, string> refNode, HashSet<string> placeIds,
+        BindingCache cache, Dictionary<string, Row> rows, Dictionary<string, SurfaceSpec> surfaceRefs,
+        Dictionary<string, FramingSpec> framingRefs, Dictionary<string, SettlementSpec> settlementRefs, Inheritance? inherited)
+    {
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<DiffOutcome, Settlement> Staged = new();
+
+        public void Stage() => Staged.AddOrUpdate(o, this);
+
+        public static Settlement New(DiffOutcome o, Guid ns)
         {
+            Staged.TryGetValue(o, out var s);
+            return s!;
+        }
+
+        public void Settle(BindingCache next, Mirror landed)
+        {
+            var done = o.Echo;
+            var removing = o.Removing;
             var placed = new Dictionary<string, string>(StringComparer.Ordinal);
             if (done is { } d)
                 foreach (var p in d.Placed)
@@ -2266,7 +2292,7 @@ internal static partial class BindingDiff
             // A place id maps to the node the app placed for it, and to null when the submission
             // placed nothing for it. Every other key is already a node id and passes through
             // unchanged.
-            string? On(string n) => IsOurNode(n) ? placed.GetValueOrDefault(n) : n;
+            string? On(string n) => placeIds.Contains(n) ? placed.GetValueOrDefault(n) : n;
             foreach (var ep in eps)
             {
                 var node = On(refNode[ep.Ref]);

@@ -41,6 +41,12 @@ internal sealed class DiffOutcome
     /// </summary>
     internal Action<SubmitToBranchDone, Mirror>? Settling { get; set; }
 
+    /// <summary>
+    /// The app's echo the outcome was settled with: what the settlement reads; an empty echo when
+    /// nothing was sent.
+    /// </summary>
+    internal SubmitToBranchDone Echo { get; private set; } = new();
+
     /// <summary>Whether there is anything to send: commands or staged placements.</summary>
     public bool Sends => Commands.Count > 0 || Rules.Places.Count > 0;
 
@@ -54,6 +60,8 @@ internal sealed class DiffOutcome
         // never run twice.
         var settle = Settling;
         Settling = null;
+        // Nothing sent settles on an empty echo.
+        Echo = done ??= new();
         settle?.Invoke(done, mirror);
     }
 }
