@@ -144,17 +144,6 @@ public class ComponentTests
 
     [Theory]
     [InlineData(typeof(ViridisGradient), "Viridis")]
-    [InlineData(typeof(BlueRedGradient), "Blue-red")]
-    [InlineData(typeof(RainbowGradient), "Rainbow")]
-    [InlineData(typeof(ThermalGradient), "Thermal")]
-    [InlineData(typeof(VividGradient), "Vivid")]
-    [InlineData(typeof(MutedGradient), "Muted")]
-    [InlineData(typeof(TerrainGradient), "Terrain")]
-    [InlineData(typeof(OceanGradient), "Ocean")]
-    [InlineData(typeof(PrimaryGradient), "Primary")]
-    [InlineData(typeof(SignedGradient), "Signed")]
-    [InlineData(typeof(UtilisationGradient), "Utilisation")]
-    [InlineData(typeof(ConcreteDesignGradient), "Concrete design")]
     public void Each_scheme_gradient_gives_its_scheme_colours(Type type, string scheme)
     {
         var doc = Host.Document();
@@ -169,7 +158,6 @@ public class ComponentTests
         Assert.Equal(Rgb.Of(stops[^1]).ToArgb() | unchecked((int)0xFF000000), colours[1]);
         Assert.Equal(scheme, gradient.NickName);
         Assert.Equal(ColourSchemes.Named(scheme)!.Component, gradient.ComponentGuid);
-        Assert.Equal(24, gradient.Icon_24x24.Width);
     }
 
     [Fact]

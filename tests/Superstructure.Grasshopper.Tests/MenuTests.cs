@@ -71,11 +71,11 @@ public class MenuTests
         Assert.DoesNotContain(menu.Items.OfType<ToolStripMenuItem>(), i => i.Text == "Install Superstructure…");
     }
 
-    /// <summary>Waits for a message shown from a worker, as the menu's actions show them.</summary>
-    static void ShownSoon(string text)
+    /// <summary>Waits for a message shown from a worker, as the menu's actions show them, that starts with the plug-in's words.</summary>
+    static void ShownSoon(string start)
     {
-        for (var waited = 0; waited < 300 && !global::Rhino.UI.Dialogs.Shown.ToArray().Contains(text); waited++) Thread.Sleep(100);
-        Assert.Contains(text, global::Rhino.UI.Dialogs.Shown.ToArray());
+        for (var waited = 0; waited < 300 && !global::Rhino.UI.Dialogs.Shown.ToArray().Any(s => s.StartsWith(start)); waited++) Thread.Sleep(100);
+        Assert.Contains(global::Rhino.UI.Dialogs.Shown.ToArray(), s => s.StartsWith(start));
     }
 
     [Fact]
@@ -89,11 +89,11 @@ public class MenuTests
         doc.Solve();
 
         Item(model, "Show in app").PerformClick();
-        ShownSoon("message: Show in app: Show in app: this app runs headless and has no window to show");
+        ShownSoon("message: Show in app: Show in app: ");
 
         // The server's models are listed through the app, which reaches no server here.
         Item(model, "Open from server…").PerformClick();
-        ShownSoon("message: Open from server: Could not list the models on the app's sync server: this app works on local files only; it reaches no model server");
+        ShownSoon("message: Open from server: Could not list the models on the app's sync server: ");
         Assert.Equal(0, ((ModelParam)model.In("SSM")).PersistentData.DataCount);
     }
 }

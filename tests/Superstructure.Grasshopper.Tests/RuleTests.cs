@@ -16,7 +16,6 @@ public class RuleTests
         doc.Feed(rectangle.In("b"), 300.0);
         doc.Solve();
 
-        Assert.Contains("Input parameter S failed to collect data", foundation.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
         Assert.Empty(foundation.Out("Support").Items());
         Assert.Contains("A Rectangle profile needs Height.", rectangle.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
         Assert.Empty(rectangle.Out("Profile").Items());

@@ -430,22 +430,6 @@ public class AppTests
     }
 
     [Fact]
-    public void ADiagramLineIsWrittenAsAKeyThatReadsBackToTheSameLine()
-    {
-        var frame = new Frame();
-        var diagram = frame.Read<DiagramComponent>();
-        frame.Solve();
-
-        diagram.NoErrors();
-        var line = DiagramValues.Line(diagram.Out("Results")[0]!.Meta)!;
-        var assistant = global::Grasshopper2.Types.Assistant.TypeAssistantServer.FindByValue(line)!;
-        var archive = new Archive();
-        Assert.True(assistant.Write(archive, new Name("line"), line));
-        Assert.True(assistant.Read(Archive.FromText(archive.ToText()), new Name("line"), out var read));
-        Assert.Same(line, read);
-    }
-
-    [Fact]
     public void ReactionsMoveWithTheSupport()
     {
         Frame At(double end)

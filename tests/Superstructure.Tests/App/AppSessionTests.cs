@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Text.Json;
 using Superstructure.Contracts;
 using Superstructure.Core;
+using Superstructure.Tests.Core;
 
 namespace Superstructure.Tests.App;
 
@@ -117,6 +118,44 @@ public sealed class AppSessionTests(AppFixture app)
         var versions = outcomes.Select(Landed).ToList();
         Assert.NotEqual(versions[0].Branch, versions[1].Branch);
         Assert.All(versions, v => Assert.Equal(64, v.Tick.Length));
+    }
+
+    [Fact]
+    public async Task A_repeat_sends_nothing_and_a_moved_member_only_its_change()
+    {
+        using var session = await Connected();
+        var component = Guid.NewGuid();
+        OptionOutcome Push(Definition d) => session.Recompute(component, [new OptionRequest("0", d)], new RecomputeOptions(), Ack)[0];
+        var first = Push(TwoSpans.Of());
+        Assert.Equal(8, first.Report.Commands);
+        Landed(first);
+
+        var again = Push(TwoSpans.Of());
+        Assert.False(again.Report.Sent);
+        Assert.Same(first.Version, again.Version);
+
+        var moved = Push(TwoSpans.Of(end: new Vec3d(10, 2, 0)));
+        Assert.Equal(["UpdateLineMember"], moved.Report.Kinds);
+        Assert.Equal((0, 1, 0), (moved.Report.Added, moved.Report.Updated, moved.Report.Removed));
+    }
+
+    [Fact]
+    public async Task A_dropped_member_is_removed_with_its_load()
+    {
+        using var session = await Connected();
+        var component = Guid.NewGuid();
+        Landed(session.Recompute(component, [new OptionRequest("0", TwoSpans.Of())], new RecomputeOptions(), Ack)[0]);
+        var def = TwoSpans.Of();
+        def.LineLoads.Clear();
+        def.Members.RemoveAt(0);
+
+        var report = session.Recompute(component, [new OptionRequest("0", def)], new RecomputeOptions(), Ack)[0].Report;
+
+        // The load goes before its member, and the node only m1 held goes after both.
+        var kinds = report.Kinds.ToList();
+        Assert.Equal(["RemoveLineMember", "RemoveMemberLoad"], kinds.Where(k => k != "RemoveNode").Order());
+        Assert.True(kinds.IndexOf("RemoveMemberLoad") < kinds.IndexOf("RemoveLineMember"));
+        Assert.Equal(2, report.Removed);
     }
 
     [Fact]

@@ -8,11 +8,8 @@ public class LoadInstallTests
     private static readonly AppPlatform Win = AppPlatform.Windows("/tmp/local");
     private const string Rhino = @"C:\Program Files\Rhino 8\System\Rhino.exe";
 
-    [Fact]
-    public void Rhino_with_a_window_and_no_app_is_asked()
-        => Assert.Equal(Verdict.Ask, Decide(Win, 7, Rhino, headless: false, switchedOff: false, appInstalled: false));
-
     [Theory]
+    [InlineData(7u, Rhino, false, false, false, Verdict.Ask)]              // Rhino with a window and no app is asked
     [InlineData(0u, Rhino, false, false, true, Verdict.DevBuild)]          // a dev build never asks, whatever else holds
     [InlineData(7u, @"C:\tools\other.exe", false, false, false, Verdict.NotInRhino)]
     [InlineData(7u, Rhino, true, false, false, Verdict.NotInRhino)]        // headless is a foreign host
