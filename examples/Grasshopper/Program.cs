@@ -1,5 +1,6 @@
 // Loads the Grasshopper 1 plug-in as Grasshopper does, places and wires a two-span beam with its supports and a
-// line load, a Model, a Diagram (My) and Member forces, solves, and prints what comes out.
+// line load, a Model, a Diagram (My) and Member forces, shows the definition on the canvas, solves, and prints what
+// comes out.
 // Run with the stand-in app: BELNOTO_APP_EXE=<path to Superstructure.App> dotnet run --project examples/Grasshopper
 using Grasshopper;
 using Grasshopper.Kernel;
@@ -68,6 +69,8 @@ var forces = Place<MemberForcesComponent>();
 In(forces, "SSM").AddSource(Out(model, "SSM"));
 Feed(In(forces, "Ca"), "Live");
 
+// The editor shows the definition once it is built, as it shows one opened from a file, and solves it.
+Instances.ActiveCanvas.Document = doc;
 doc.NewSolution(true);
 
 foreach (var component in new IGH_Component[] { model, diagram, forces })

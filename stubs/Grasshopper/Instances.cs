@@ -1,8 +1,9 @@
 // Stands in for Grasshopper 1's global state (Grasshopper.Instances, Grasshopper.CentralSettings): the servers,
-// the settings, the canvas and editor when there is one, and whether the host runs without a window.
+// the settings, the editor with its canvas, and whether the host runs without a window.
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
 using Grasshopper.Kernel;
+using Rhino;
 
 namespace Grasshopper;
 
@@ -10,16 +11,16 @@ public delegate void CanvasCreatedEventHandler(GH_Canvas canvas);
 
 public static class Instances
 {
-    static GH_Canvas? _canvas;
+    static GH_Canvas? _canvas = RhinoApp.IsRunningHeadless ? null : new();
 
     public static GH_ComponentServer ComponentServer { get; } = new();
     public static GH_DocumentServer DocumentServer { get; } = new();
     public static GH_SettingsServer Settings { get; } = new("grasshopper_kernel");
 
-    /// <summary>True: this host has no window, so no canvas or editor unless one is made.</summary>
-    public static bool RunningHeadless { get; set; } = true;
+    /// <summary>False: Grasshopper runs with its editor; headless, with no editor or canvas, where Rhino's start asked for it.</summary>
+    public static bool RunningHeadless { get; set; } = RhinoApp.IsRunningHeadless;
 
-    /// <summary>The canvas, once the host has made one.</summary>
+    /// <summary>The editor's canvas, there from the start unless headless; the host sets the document it shows.</summary>
     public static GH_Canvas ActiveCanvas
     {
         get => _canvas!;
@@ -30,7 +31,7 @@ public static class Instances
         }
     }
 
-    public static GH_DocumentEditor DocumentEditor { get; set; } = new();
+    public static GH_DocumentEditor DocumentEditor { get; set; } = new() { Visible = !RhinoApp.IsRunningHeadless };
 
     public static event CanvasCreatedEventHandler? CanvasCreated;
 

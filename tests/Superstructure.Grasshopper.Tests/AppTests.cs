@@ -1,6 +1,7 @@
 using GH_IO.Serialization;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
+using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using Superstructure.Grasshopper.Components;
@@ -178,13 +179,15 @@ public class AppTests
     public void A_saved_model_component_keeps_its_namespace_bindings_and_claims()
     {
         var beam = new Beam();
+        beam.Doc.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".gh");
         beam.Doc.Solve();
         var chunk = new GH_Chunk("Definition");
         beam.Doc.Write(chunk);
         var saved = new GH_Chunk("Model");
         beam.Model.Write(saved);
 
-        var read = new GH_Document();
+        // The same file opened again.
+        var read = new GH_Document { FilePath = beam.Doc.FilePath };
         read.Read(chunk);
 
         var model = read.Objects.OfType<ModelComponent>().Single();
@@ -196,9 +199,11 @@ public class AppTests
         Assert.NotEmpty(saved.GetString("bindings"));
         Assert.Equal(saved.GetString("bindings"), again.GetString("bindings"));
         Assert.Equal(saved.GetString("line"), again.GetString("line"));
-        // The values fed into the definition come back with it, so it solves to the same members.
+        // The values fed into the definition come back with it, so it solves to the same members, under the
+        // namespace and bindings it saved: nothing changed.
         read.Solve();
         Assert.Equal(beam.Model.Out("Mem").Items().Select(i => i.ToString()).Order(), model.Out("Mem").Items().Select(i => i.ToString()).Order());
+        Assert.Equal("No changes", model.Out("Log").Items().Single().ToString());
     }
 
     /// <summary>A 4 m by 10 m slab under an area load alone: a one-way span of 4 m.</summary>
@@ -269,10 +274,13 @@ public class AppTests
         var names = info.Out("Opt").VolatileData.get_Branch(0).Cast<object>().Select(i => i.ToString()!).ToList();
         Assert.Equal(2, names.Count);
 
-        // The second option read back by its name weighs what its 8 m member weighs: 8/5 of the first's.
+        // The second option, picked by its name in the value list placed for the options, weighs what its 8 m
+        // member weighs: 8/5 of the first's.
         var second = names.Single(n => options[1].Value.Branch == n);
-        doc.Feed(option.In("Opt"), second);
-        option.ExpireSolution(true);
+        var list = Assert.IsType<GH_ValueList>(Assert.Single(option.In("Opt").Sources));
+        Assert.Equal(names, list.ListItems.Select(i => i.Name));
+        list.ListItems.ForEach(i => i.Selected = i.Name == second);
+        list.ExpireSolution(true);
         // Each branch of the model asks for the same option.
         Assert.All(option.Out("SSM").Items().Cast<ModelGoo>(), m => Assert.Equal(second, m.Value.Branch));
         double First(IGH_Component r) => ((GH_Vector)r.Out("S").VolatileData.get_Branch(0)[0]!).Value.Z;
@@ -320,6 +328,21 @@ public class AppTests
         // Drawn 100 times larger: the beam's middle sits the largest deflection times 100 below.
         var curve = ((DeformedMemberGoo)shape.Out("L").Items().Single()).Curve!;
         Assert.Equal(-light / 1000 * 100, curve.PointAt(curve.Domain.Mid).Z, 3);
+    }
+
+    [Fact]
+    public void Deformed_shape_on_the_canvas_offers_its_scale_on_a_slider()
+    {
+        var beam = new Beam();
+        var deflections = beam.Read<DeflectionsComponent>();
+        var shape = beam.Read<DeformedShapeComponent>();
+        beam.Doc.Show().Solve();
+
+        // The slider holds the automatic scale, and the shape is drawn at the slider's value.
+        var slider = Assert.IsType<GH_NumberSlider>(Assert.Single(shape.In("S").Sources));
+        Assert.True(slider.Slider.Value > 0);
+        var curve = ((DeformedMemberGoo)shape.Out("L").Items().Single()).Curve!;
+        Assert.Equal(-Numbers(deflections.Out("Max")).Single() / 1000 * (double)slider.Slider.Value, curve.PointAt(curve.Domain.Mid).Z, 3);
     }
 
     [Fact]
@@ -377,6 +400,27 @@ public class AppTests
         slab.Pressure.ExpireSolution(true);
         Assert.Equal(20, Numbers(Named(forces, "mxx")).Max(), 3);
         Assert.True(((GH_Mesh)mesh.Out("Deformed").Items().Single()).Value.Vertices.Min(v => v.Z) < sagged);
+    }
+
+    [Fact]
+    public void A_contour_baked_into_the_active_document_is_picked_back_as_the_contour()
+    {
+        var slab = new Slab(5);
+        var contour = slab.Read<ContourComponent>();
+        slab.Doc.Feed(contour.In("Q"), "mxx");
+        slab.Doc.Solve();
+        var baked = new List<Guid>();
+        ((IGH_BakeAwareObject)contour.Out("Res")).BakeGeometry(global::Rhino.RhinoDoc.ActiveDoc!, baked);
+
+        // The user sets the baked surface, picked in Rhino, as an input's one result.
+        var isolines = slab.Doc.Place<IsolinesComponent>();
+        global::Rhino.Input.Custom.GetObject.Answers.Enqueue([Assert.Single(baked)]);
+        var menu = new System.Windows.Forms.ToolStripDropDown();
+        isolines.In("Res").AppendMenuItems(menu);
+        menu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "Set one Result").PerformClick();
+        slab.Doc.Solve();
+        Assert.NotEmpty(isolines.Out("L").Items());
+        Assert.All(isolines.Out("V").Items().Cast<GH_Number>(), v => Assert.InRange(v.Value, 0, 10));
     }
 
     [Fact]

@@ -51,6 +51,13 @@ static class Host
         return doc;
     }
 
+    /// <summary>Shows the document on the editor's canvas, as the user works on it.</summary>
+    public static GH_Document Show(this GH_Document doc)
+    {
+        Instances.ActiveCanvas.Document = doc;
+        return doc;
+    }
+
     public static T Place<T>(this GH_Document doc) where T : IGH_DocumentObject, new()
     {
         var obj = new T();

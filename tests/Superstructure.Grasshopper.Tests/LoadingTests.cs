@@ -27,7 +27,7 @@ public class LoadingTests
         doc.ValueTable.SetValue("superstructure.settings", SpecJson.Write(SettingsSpec.Default with { Length = "mm" }));
         var node = doc.Place<NodeComponent>();
         doc.Feed(node.In("N"), new Point3d(2500, 0, 0));
-        // The value-list watcher places nothing in a host without a window.
+        // The value-list watcher places nothing in a document the canvas does not show.
         var steel = doc.Place<SteelComponent>();
         doc.Solve();
         Assert.Equal(2.5, node.Out("Node").Item<NodeGoo>().Value.Point.X, 9);

@@ -57,15 +57,34 @@ public class MenuTests
     }
 
     [Fact]
-    public void The_model_menu_opens_no_file_when_the_dialog_is_cancelled()
+    public void The_model_menu_opens_the_local_file_picked_and_none_when_the_dialog_is_cancelled()
     {
-        var doc = Host.Document();
+        // A model file, saved by Save model on the definition's first change.
+        var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ssm");
+        var saving = Host.AppDocument();
+        var beam = saving.Place<LineMemberComponent>();
+        var axis = saving.Feed(beam.In("L"), new Line(new Point3d(0, 0, 0), new Point3d(5, 0, 0)));
+        var saved = saving.Place<ModelComponent>();
+        saved.In("Mem").AddSource(beam.Out("Line member"));
+        var save = saving.Place<SaveComponent>();
+        save.In("SSM").AddSource(saved.Out("SSM"));
+        saving.Feed(save.In("F"), file);
+        saving.Solve();
+        axis.SetPersistentData(new Line(new Point3d(0, 0, 0), new Point3d(6, 0, 0)));
+        axis.ExpireSolution(true);
+        var doc = Host.AppDocument();
         var model = doc.Place<ModelComponent>();
 
         Item(model, "Open local file…").PerformClick();
 
         Assert.Contains(global::Rhino.UI.Dialogs.Shown, s => s.StartsWith("open file"));
         Assert.Equal(0, ((ModelParam)model.In("SSM")).PersistentData.DataCount);
+
+        global::Rhino.UI.OpenFileDialog.Answers.Enqueue(file);
+        Item(model, "Open local file…").PerformClick();
+        File.Delete(file);
+        Assert.Contains($"Opened {file} · main at its latest", model.Out("Log").Items().Select(i => i.ToString()));
+        Assert.Equal(saved.Out("Mem").Items().Select(i => i.ToString()), model.Out("Mem").Items().Select(i => i.ToString()));
         var menu = new ToolStripDropDown();
         model.AppendMenuItems(menu);
         Assert.DoesNotContain(menu.Items.OfType<ToolStripMenuItem>(), i => i.Text == "Install Superstructure…");

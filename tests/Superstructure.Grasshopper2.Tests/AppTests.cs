@@ -162,22 +162,27 @@ public class AppTests
     {
         var frame = new Frame();
         var reactions = frame.Read<ReactionsValuesComponent>();
+        var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"gh2-{Guid.NewGuid():N}.ghz");
+        frame.Doc.Save(path);
         frame.Solve();
-        var archive = new Archive();
-        frame.Doc.Write(archive);
-        var saved = Bindings(archive.ToText());
+        frame.Doc.Save(path);
+        var saved = Bindings(System.IO.File.ReadAllText(path));
         Assert.NotEmpty(saved);
 
-        // Read back, the cache is kept as read until a session takes it, and saved again as it was.
-        var opened = Document.Read(Archive.FromText(archive.ToText()));
+        // Opened again, the cache is kept as read until a session takes it, and saved again as it was.
+        var opened = Document.Open(path);
+        System.IO.File.Delete(path);
         var again = new Archive();
         opened.Write(again);
         Assert.Equal(saved, Bindings(again.ToText()));
         opened.Solve();
 
+        // The file keeps its namespace, so its model finds the bindings it saved: nothing changed.
+        Assert.Equal(DocumentNamespace.Of(frame.Doc), DocumentNamespace.Of(opened));
         var model = opened.Objects.OfType<ModelComponent>().Single();
         model.NoErrors();
         Assert.IsType<ModelVersion>(model.Item("Superstructure Model"));
+        Assert.Equal(ModelLog.NoChanges, (string)model.Item("Log")!);
         // The curves, points, wires and inputs come back with it, and so do the results.
         Assert.Equal(SumZ(reactions), SumZ(opened.Objects.OfType<ReactionsValuesComponent>().Single()), 6);
     }

@@ -37,7 +37,7 @@ public class LoadingTests
         })
             Assert.IsType(assistant, TypeAssistantServer.FindByType(type));
 
-        // The check loads the Core from core/ beside the plug-in and, headless on this OS, offers no install.
+        // The check loads the Core from core/ beside the plug-in and, outside Rhino's own program on this OS, offers no install.
         var loaded = SpinWait.SpinUntil(() => AssemblyLoadContext.All.SelectMany(c => c.Assemblies)
             .Any(a => a.GetName().Name == "Superstructure.Core"), TimeSpan.FromSeconds(20));
         Assert.True(loaded, "The install check never loaded the Core.");

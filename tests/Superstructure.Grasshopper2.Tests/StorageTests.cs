@@ -137,9 +137,9 @@ public class StorageTests
             opened.Solve();
 
             Assert.True(opened.File.HasPath);
-            // The stored namespace is kept in the file; headless, each live document reads under its own.
+            // The stored namespace is kept in the file, and the opened document reads under it.
             Assert.Equal(stored, opened.CustomValues.Get(DocumentNamespace.Key, Guid.Empty));
-            Assert.NotEqual(space, DocumentNamespace.Of(opened));
+            Assert.Equal(space, DocumentNamespace.Of(opened));
             var again = opened.Objects.OfType<LineSectionComponent>().Single();
             Assert.Equal(section.InstanceId, again.InstanceId);
             var made = Assert.IsType<SectionSpec>(again.Item("Line section"));

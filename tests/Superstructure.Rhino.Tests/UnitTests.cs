@@ -20,6 +20,7 @@ public class UnitTests
     public void TheDocumentUnitIsRemarkedOnlyWhereItDiffersFromTheDefinitions()
     {
         var settings = new SettingsSpec(Length: "m");
+        var active = RhinoDoc.ActiveDoc;
         try
         {
             RhinoDoc.ActiveDoc = new RhinoDoc { ModelUnitSystem = UnitSystem.Meters };
@@ -31,7 +32,7 @@ public class UnitTests
         }
         finally
         {
-            RhinoDoc.ActiveDoc = null;
+            RhinoDoc.ActiveDoc = active;
         }
     }
 

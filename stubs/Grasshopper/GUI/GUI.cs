@@ -5,7 +5,7 @@ using Grasshopper.Kernel;
 
 namespace Grasshopper.GUI
 {
-    /// <summary>The editor window; not shown in a host without a window.</summary>
+    /// <summary>The editor window: shown, unless the host runs without a window.</summary>
     public class GH_DocumentEditor
     {
         public bool Visible { get; set; }
@@ -18,7 +18,7 @@ namespace Grasshopper.GUI.Canvas
 
     public class GH_CanvasDocumentChangedEventArgs : EventArgs { }
 
-    /// <summary>The canvas: the document it shows, and how often it was redrawn.</summary>
+    /// <summary>The canvas: the document it shows.</summary>
     public class GH_Canvas
     {
         GH_Document? _document;
@@ -36,7 +36,7 @@ namespace Grasshopper.GUI.Canvas
 
         public event DocumentChangedEventHandler? DocumentChanged;
 
-        /// <summary>Nothing is drawn without a window.</summary>
+        /// <summary>Nothing is drawn: the stand-in keeps no pixels.</summary>
         public void Refresh() { }
     }
 }

@@ -1,6 +1,6 @@
 // Stands in for Rhino's object picker and command results (Rhino.Input.Custom.GetObject, Rhino.Input.GetResult,
-// Rhino.Commands.Result). Headless there is no one to pick, so a pick answers cancelled unless a host or a test
-// has queued an answer: then the objects of the active document that pass the filters are picked.
+// Rhino.Commands.Result). What the user picks is given by the host or a test as queued answers: the objects of the
+// active document that pass the filters are picked; with no answer queued, a pick answers cancelled.
 using Rhino.DocObjects;
 using Rhino.Geometry;
 
@@ -30,7 +30,7 @@ namespace Rhino.Input.Custom
         public ObjectType GeometryFilter { get; set; } = ObjectType.AnyObject;
         public bool GroupSelect { get; set; }
 
-        /// <summary>Nothing shows a prompt headless.</summary>
+        /// <summary>The prompt is not shown: the answers are queued.</summary>
         public void SetCommandPrompt(string prompt) { }
         public void SetCustomGeometryFilter(GetObjectGeometryFilter filter) => _filter = filter;
 

@@ -1,13 +1,14 @@
-// Stands in for Rhino's application object (Rhino.RhinoApp), here always running headless: no UI thread, so work
-// sent to it runs at once on the caller's thread, and no idle time comes.
+// Stands in for Rhino's application object (Rhino.RhinoApp): Rhino with its window, unless the host's start asks for a
+// headless one. It has no UI thread of its own, so work sent to it runs at once on the caller's thread, and no idle
+// time comes.
 namespace Rhino;
 
 public static class RhinoApp
 {
-    /// <summary>True: the stand-in has no window.</summary>
-    public static bool IsRunningHeadless => true;
+    /// <summary>False: Rhino runs with its window. A host's start sets it, before it loads a plug-in, to run headless.</summary>
+    public static bool IsRunningHeadless { get; set; }
 
-    /// <summary>Never raised headless: there is no event loop to fall idle.</summary>
+    /// <summary>Never raised: the stand-in has no event loop to fall idle.</summary>
     public static event EventHandler? Idle;
 
     /// <summary>Lines written to the command line, in order.</summary>

@@ -19,8 +19,8 @@ namespace Rhino
             Layers = new LayerTable(file);
         }
 
-        /// <summary>The document Rhino has open; a host or a test sets it.</summary>
-        public static RhinoDoc? ActiveDoc { get; set; }
+        /// <summary>The document Rhino has open: one from the start, in metres; a host or a test may open another.</summary>
+        public static RhinoDoc? ActiveDoc { get; set; } = new() { ModelUnitSystem = UnitSystem.Meters };
 
         /// <summary>The model the document's objects and layers live in.</summary>
         private File3dm File { get; }
