@@ -3,6 +3,7 @@
 // type or value, and the host's own assistants for the standard types.
 using System.Globalization;
 using Grasshopper2.Data;
+using Grasshopper2.Data.Meta;
 using Grasshopper2.Display;
 using GrasshopperIO;
 using Rhino;
@@ -66,12 +67,38 @@ public abstract class TypeAssistant<T> : ITypeAssistant
         return false;
     }
 
-    /// <summary>The attributes a bake uses: the item's meta name and layer given.</summary>
+    /// <summary>
+    /// The attributes a bake uses, from the item's meta: its name, its layer by full path (made where the document
+    /// lacks it), its colour, and each other value, but for the display's, as user text under its meta name.
+    /// </summary>
     public virtual ObjectAttributes ModifyBakeAttributes(Pear<T> pear, RhinoDoc document, ObjectAttributes initial)
     {
-        if (pear.Meta is { } meta && meta.Get(Data.Meta.StandardNames.Rhino.Name, out string name))
-            initial.Name = name;
+        if (pear.Meta is not { } meta) return initial;
+        foreach (var name in meta.Names())
+        {
+            if (name.Equals(StandardNames.Rhino.Name) && meta.Get(name, out string text)) initial.Name = text;
+            else if (name.Equals(StandardNames.Rhino.Layer) && meta.Get(name, out string path)) initial.LayerIndex = LayerIndex(document, path);
+            else if (name.Equals(StandardNames.Display.Colour) && meta.Get(name, out Colour.Colour c))
+            {
+                initial.ObjectColor = System.Drawing.Color.FromArgb((int)(c.A * 255), (int)(c.R * 255), (int)(c.G * 255), (int)(c.B * 255));
+                initial.ColorSource = ObjectColorSource.ColorFromObject;
+            }
+            else if (name[0] != "Display" && !name.Equals(StandardNames.Rhino.Id)) initial.SetUserString(name.ToString(), meta[name]!.ToString());
+        }
         return initial;
+    }
+
+    /// <summary>The index of the layer at the full path, each level that the document lacks added.</summary>
+    private static int LayerIndex(RhinoDoc document, string path)
+    {
+        var (index, parent) = (0, Guid.Empty);
+        foreach (var name in path.Split(ModelComponent.NamePathSeparator))
+        {
+            index = document.Layers.FirstOrDefault(l => l.ParentLayerId == parent && l.Name == name)?.Index
+                ?? document.Layers.Add(new Layer { Name = name, ParentLayerId = parent });
+            parent = document.Layers[index].Id;
+        }
+        return index;
     }
 
     /// <summary>Picks a value of this type in Rhino; none by default.</summary>

@@ -65,16 +65,33 @@ public class AppActionsTests
         var solids = ParameterItems.Bake(sections.Parameters.Output(0), rhino);
         var swept = ParameterItems.Bake(deformed.Parameters.Output(2), rhino);
         var coloured = ParameterItems.Bake(contour.Parameters.Output(0), rhino);
+        var beam = Assert.Single(ParameterItems.Bake(frame.Members[0].Parameters.Output(0), rhino));
         Assert.Equal(3, solids.Count);
         Assert.Equal(2, swept.Count);
         var result = Assert.IsType<SurfaceResult>(Assert.Single(contour.Out("Results"))!.Item);
         var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".3dm");
+        var active = RhinoDoc.ActiveDoc;
         try
         {
             Assert.True(rhino.Write3dmFile(path));
             var back = new RhinoDoc(File3dm.Read(path));
 
             Assert.All(solids.Concat(swept), id => Assert.IsType<Brep>(back.Objects.FindId(id)!.Geometry));
+            // Each cross-section lands on its section's layer under the root, made for it, with its member's id as
+            // its name and the member's values as user text.
+            var ids = sections.Out("Member ids").Select(p => (string)p!.Item!).ToList();
+            var designations = sections.Out("Sections").Select(p => (string)p!.Item!).ToList();
+            for (var i = 0; i < solids.Count; i++)
+            {
+                var attributes = back.Objects.FindId(solids[i])!.Attributes;
+                var layer = back.Layers[attributes.LayerIndex];
+                Assert.Equal(designations[i], layer.Name);
+                Assert.Equal(CrossSectionGeometry.LayerRoot, back.Layers.Single(l => l.Id == layer.ParentLayerId).Name);
+                Assert.Equal(ids[i], attributes.Name);
+                Assert.Equal(designations[i], attributes.GetUserString("Structural.Section.Name"));
+            }
+            // A beam bakes in the colour it is drawn in.
+            Assert.Equal(System.Drawing.Color.FromArgb(60, 130, 200).ToArgb(), back.Objects.FindId(beam)!.Attributes.ObjectColor.ToArgb());
             // The contour bakes as the slab's face, carrying its result's reference: picked again, it is the same result.
             var baked = Assert.Single(coloured);
             Assert.Equal(result.Reference.Text, back.Objects.FindId(baked)!.Attributes.GetUserString("superstructure.result"));
@@ -88,7 +105,7 @@ public class AppActionsTests
         }
         finally
         {
-            RhinoDoc.ActiveDoc = null;
+            RhinoDoc.ActiveDoc = active;
             System.IO.File.Delete(path);
         }
     }
