@@ -43,7 +43,7 @@ namespace Grasshopper.GUI.Canvas
 
 namespace Grasshopper.GUI.Base
 {
-    public enum GH_SliderAccuracy { Float, Integer, Even, Odd }
+    public enum GH_SliderAccuracy { Float, Integer }
 
     /// <summary>A slider's range, accuracy and value.</summary>
     public class GH_SliderBase

@@ -11,29 +11,28 @@ public enum GH_Exposure
     quarternary = 16,
     quinary = 32,
     senary = 64,
-    septenary = 128,
     obscure = 65536,
 }
 
 public enum GH_ParamAccess { item = 0, list = 1, tree = 2 }
 
-public enum GH_RuntimeMessageLevel { Blank = 0, Remark = 1, Warning = 10, Error = 20 }
+public enum GH_RuntimeMessageLevel { Blank, Remark, Warning, Error }
 
-public enum GH_GetterResult { success, cancel, accept }
+public enum GH_GetterResult { success, cancel }
 
-public enum GH_DocumentContext { Unknown, None, Loaded, Open, Close, Unloaded, Lock, Unlock }
+public enum GH_DocumentContext { None, Loaded, Close }
 
-public enum GH_ParamKind { unknown, floating, input, output }
+public enum GH_ParamKind { floating, input, output }
 
 public enum GH_DataMapping { None, Flatten, Graft }
 
 public enum GH_ProcessStep { PreProcess, Process, PostProcess }
 
-public enum GH_ObjectEventType { NickName, Icon, IconDisplayMode, Sources, Selected, Enabled, Preview, Layout, Options }
+public enum GH_ObjectEventType { Sources }
 
 /// <summary>What a priority class tells the host to do with the rest of the assembly.</summary>
 public enum GH_LoadingInstruction { Continue, Abort }
 
 /// <summary>How strictly data is converted.</summary>
 [Flags]
-public enum GH_Conversion { Primary = 1, Secondary = 2, Both = 3 }
+public enum GH_Conversion { Secondary = 2, Both = 3 }

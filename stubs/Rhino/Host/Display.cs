@@ -7,7 +7,7 @@ using Rhino.Geometry;
 
 namespace Rhino.Display;
 
-public enum DepthMode { Neutral = 0, AlwaysInFront = 1 }
+public enum DepthMode { Neutral, AlwaysInFront }
 
 public enum PointStyle { Simple = 0, X = 3, RoundSimple = 4, RoundActivePoint = 6, Pin = 15 }
 

@@ -6,12 +6,12 @@ using Rhino.Geometry;
 
 namespace Rhino.Commands
 {
-    public enum Result { Success = 0, Cancel = 1, Nothing = 2 }
+    public enum Result { Success, Cancel, Nothing }
 }
 
 namespace Rhino.Input
 {
-    public enum GetResult { Cancel = 1, Nothing = 2, Object = 12 }
+    public enum GetResult { Cancel, Nothing, Object }
 }
 
 namespace Rhino.Input.Custom

@@ -3,11 +3,11 @@
 // queued the dialog answers as cancelled or dismissed. What was asked is kept so a host or a test can read it.
 namespace Rhino.UI;
 
-public enum ShowMessageButton { OK = 0 }
+public enum ShowMessageButton { OK }
 
-public enum ShowMessageIcon { Warning = 48, Exclamation = 48, Information = 64 }
+public enum ShowMessageIcon { Warning, Exclamation, Information }
 
-public enum ShowMessageResult { OK = 1, Cancel = 2 }
+public enum ShowMessageResult { OK, Cancel }
 
 public sealed class OpenFileDialog
 {

@@ -11,7 +11,7 @@ using Grasshopper.Kernel.Types;
 
 namespace Grasshopper.Kernel.Special;
 
-public enum GH_ValueListMode { CheckList, DropDown, Sequence, Cycle }
+public enum GH_ValueListMode { CheckList, DropDown }
 
 /// <summary>One entry of a value list: the name shown and the expression it gives.</summary>
 public class GH_ValueListItem(string name, string expression)
