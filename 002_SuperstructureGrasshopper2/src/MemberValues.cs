@@ -414,7 +414,7 @@ internal static class MemberValues
         {
             MaterialKind.Steel when grade.Contains("316", StringComparison.Ordinal) => GhMaterial.Stainless316,
             MaterialKind.Steel when grade.Contains("304", StringComparison.Ordinal) => GhMaterial.Stainless304,
-            MaterialKind.Steel when !grade.StartsWith("1.4", StringComparison.Ordinal) => GhMaterial.StainlessUnbranded,
+            MaterialKind.Steel when grade.StartsWith("1.4", StringComparison.Ordinal) => GhMaterial.StainlessUnbranded,
             MaterialKind.Steel => null,
             MaterialKind.Concrete => Fck(grade) > 50 ? GhMaterial.ConcreteCrushedLimestone : GhMaterial.ConcreteStandard,
             MaterialKind.Timber when grade.StartsWith("D", StringComparison.OrdinalIgnoreCase) => GhMaterial.TimberCustom,

@@ -44,6 +44,21 @@ public class MembersTests
     }
 
     [Fact]
+    public void AMembersMaterialStandardIsStainlessOnlyForAStainlessGrade()
+    {
+        object? Standard(MaterialKind kind, string grade) => MemberValues
+            .SectionEntries(new SectionSpec("s", Material: new MaterialSpec("m", kind, grade)))
+            .SingleOrDefault(e => e.Name.Equals(StandardNames.Physics.Material)).Value?.IntendedData;
+
+        Assert.Null(Standard(MaterialKind.Steel, "S355"));
+        Assert.Equal("StainlessUnbranded", Standard(MaterialKind.Steel, "1.4462"));
+        Assert.Equal("Stainless304", Standard(MaterialKind.Steel, "304"));
+        Assert.Equal("Stainless316", Standard(MaterialKind.Steel, "1.4401 (316)"));
+        Assert.Equal("ConcreteStandard", Standard(MaterialKind.Concrete, "C30/37"));
+        Assert.Equal("TimberDomestic", Standard(MaterialKind.Timber, "C24"));
+    }
+
+    [Fact]
     public void ASupportAndANodeAreCarriedOnTheirPoints()
     {
         var support = new SupportValuesComponent();
