@@ -1,6 +1,6 @@
 // Stands in for the Superstructure app's model store: the working copy ("main"), one branch per
 // Grasshopper option and one per retrieved version kept in memory, every tick by its hash, the saved
-// versions and the .ssm file.
+// versions and the .ssm file, opened from this machine or from the server's shared area.
 using System.Security.Cryptography;
 using Belnoto.Model.V1;
 using Belnoto.Storage.V1;
@@ -13,6 +13,7 @@ public sealed class AppState
 {
     public const uint LoopbackRevision = 6;
     public const string Main = "main";
+    public const string NoServer = "this app works on local files only; it reaches no model server";
 
     public string Token { get; }
     public LaunchOptions Options { get; }
@@ -25,6 +26,8 @@ public sealed class AppState
     public List<Saved> Revisions { get; } = new();
     /// <summary>The file the working copy was opened from; empty for a new model.</summary>
     public string SourcePath { get; private set; } = "";
+    /// <summary>The server model the working copy was taken from; empty when it was not.</summary>
+    public string SourceModel { get; private set; } = "";
     public ByteString PulledTick { get; private set; } = ByteString.Empty;
     private int _archived;
 
@@ -146,11 +149,26 @@ public sealed class AppState
         _branches[Main] = new Branch(Main, "", ByteString.Empty, new Tier1State(), ByteString.Empty);
         Revisions.Clear();
         SourcePath = path.Length > 0 ? Path.GetFullPath(path) : "";
+        SourceModel = "";
         var main = _branches[Main];
         var v = Land(main, state, Array.Empty<Command>(), path.Length > 0 ? "opened " + Path.GetFileName(path) : "new model",
             Apply.Diff(new Tier1State(), state));
         PulledTick = v.Head;
         return null;
+    }
+
+    /// <summary>The server's file of a model: the server's default model when none is named.</summary>
+    public static string? ServerFile(string model) => LaunchOptions.ServerModels is { } folder
+        ? Path.Combine(folder, (model.Length > 0 ? model : "default") + ".ssm") : null;
+
+    /// <summary>Takes a working copy of a model in the server's shared area.</summary>
+    public string? OpenShared(string model)
+    {
+        if (ServerFile(model) is not { } path) return NoServer;
+        if (!File.Exists(path)) return $"the server has no model \"{model}\"";
+        var error = Open(path);
+        if (error == null) SourceModel = Path.GetFileNameWithoutExtension(path);
+        return error;
     }
 
     /// <summary>Reads the source file again into the working copy; whether it changed.</summary>

@@ -1,5 +1,6 @@
 // Stands in for the Superstructure app's command line: the arguments the Core's AppHandle starts it with
-// (--headless --grasshopper=<ns> --rhino-pid=<pid> [--gh-file=<path>]), and where its port file goes.
+// (--headless --grasshopper=<ns> --rhino-pid=<pid> [--gh-file=<path>]), where its port file goes, and
+// the folder standing for its model server's shared area.
 namespace Superstructure.App;
 
 public sealed record LaunchOptions(Guid? Namespace, int? RhinoPid, string GhFile)
@@ -33,6 +34,11 @@ public sealed record LaunchOptions(Guid? Namespace, int? RhinoPid, string GhFile
             return Path.Combine(Environment.GetEnvironmentVariable("HOME") ?? "", ".config", "superstructure");
         }
     }
+
+    /// <summary>The folder of .ssm files standing for the model server's shared area (BELNOTO_SERVER_MODELS,
+    /// inherited from the process that starts the app); null when unset, and then no server is reached.</summary>
+    public static string? ServerModels =>
+        Environment.GetEnvironmentVariable("BELNOTO_SERVER_MODELS") is { Length: > 0 } folder ? folder : null;
 
     /// <summary>A document's app writes grasshopper/&lt;ns&gt;.json; one started by hand writes loopback.json.</summary>
     public string PortFile => Namespace is { } g

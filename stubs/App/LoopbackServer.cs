@@ -1,6 +1,7 @@
 // Stands in for the Superstructure app's loopback servicer: the session stream the Core's Session
 // speaks (hello, branches, submits, versions, subscriptions and result pushes), and the unary calls
-// for the property tables, section properties and server models.
+// for the property tables, section properties and server models: the models are the .ssm files of the
+// folder that stands for the server's shared area (LaunchOptions.ServerModels).
 using Belnoto.Loopback.V1;
 using Belnoto.Model.V1;
 using Belnoto.Sync.V1;
@@ -62,8 +63,12 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
     public override Task<ListServerModelsResponse> ListServerModels(ListServerModelsRequest request, ServerCallContext context)
     {
         Check(context);
-        return Task.FromResult(new ListServerModelsResponse { Endpoint = request.Endpoint,
-            Error = "this app works on local files only; it reaches no model server" });
+        var response = new ListServerModelsResponse { Endpoint = request.Endpoint };
+        if (LaunchOptions.ServerModels is not { } folder) response.Error = AppState.NoServer;
+        else if (Directory.Exists(folder))
+            response.Models.AddRange(Directory.GetFiles(folder, "*.ssm").Order().Select(Path.GetFileNameWithoutExtension)
+                .Select(name => new ServerModel { Name = name, IsDefault = name == "default", Available = true }));
+        return Task.FromResult(response);
     }
 
     public override async Task Session(IAsyncStreamReader<SessionRequest> requestStream, IServerStreamWriter<SessionResponse> responseStream, ServerCallContext context)
@@ -119,7 +124,7 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
                 LoopbackRevision = AppState.LoopbackRevision, AppRelease = "stand-in", AppBuild = 1,
                 Branch = AppState.Main, FilePath = app.SourcePath, GrasshopperBranches = true,
                 Versions = true, WorkingCopy = true, VersionsGroup = true,
-                SourcePath = app.SourcePath, PulledTick = app.PulledTick,
+                SourcePath = app.SourcePath, SourceShared = app.SourceModel.Length > 0, SourceModel = app.SourceModel, PulledTick = app.PulledTick,
                 DisplayUnits = new DisplayUnits { Length = "m", Force = "kN", Moment = "kN·m", Stress = "MPa", Displacement = "mm", SectionLength = "mm" },
             };
             foreach (var (preset, six) in Apply.Presets)
@@ -162,7 +167,7 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
                     string? openError; LoopbackWelcome? opened = null;
                     lock (app.Lock)
                     {
-                        openError = om.Shared ? "this app works on local files only; it reaches no model server" : app.Open(om.Path);
+                        openError = om.Shared ? app.OpenShared(om.Model) : app.Open(om.Path);
                         if (openError == null) { opened = Welcome(); Solved.Clear(); }
                     }
                     // The welcome first: the asker reads its new state once the open is answered.
@@ -286,7 +291,12 @@ public sealed class LoopbackServer(AppState app) : LoopbackService.LoopbackServi
             lock (app.Lock)
             {
                 var done = new SaveVersionAsDone { RequestId = s.RequestId };
-                if (s.Server) { done.Error = "this app works on local files only; it reaches no model server"; return done; }
+                // A server model is written to its file in the server's shared area.
+                if (s.Server)
+                {
+                    if (AppState.ServerFile(s.Model) is not { } shared) { done.Error = AppState.NoServer; return done; }
+                    s = new SaveVersionAs(s) { Path = shared };
+                }
                 if (s.Path.Length == 0) { done.Error = "name the file to write"; return done; }
                 var state = app.StateAt(s.Branch, s.Tick);
                 if (state == null) { done.Error = $"no version {AppState.Hex(s.Tick)} of \"{s.Branch}\""; return done; }

@@ -12,7 +12,7 @@ namespace Superstructure.Grasshopper.Tests;
 public class AppTests
 {
     /// <summary>A simply supported 5 m concrete beam under a line load, and its Model.</summary>
-    sealed class Beam
+    internal sealed class Beam
     {
         public readonly GH_Document Doc = Host.AppDocument();
         public readonly ModelComponent Model;
@@ -53,7 +53,7 @@ public class AppTests
         }
     }
 
-    static double Sum(IGH_Component reactions) => ((GH_Vector)reactions.Out("S").Items().Single()).Value.Z;
+    internal static double Sum(IGH_Component reactions) => ((GH_Vector)reactions.Out("S").Items().Single()).Value.Z;
 
     [Fact]
     public void Model_sends_the_model_and_a_second_solve_sends_only_the_change()

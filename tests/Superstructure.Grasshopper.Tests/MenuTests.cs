@@ -115,4 +115,38 @@ public class MenuTests
         ShownSoon("message: Open from server: Could not list the models on the app's sync server: ");
         Assert.Equal(0, ((ModelParam)model.In("SSM")).PersistentData.DataCount);
     }
+
+    [Fact]
+    public void A_model_saved_to_a_link_is_listed_on_the_server_and_opened_from_it()
+    {
+        // The server's shared area is a folder the app is pointed at, inherited when the Core starts it.
+        var folder = Directory.CreateTempSubdirectory("superstructure-server-").FullName;
+        Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", folder);
+        try
+        {
+            var beam = new AppTests.Beam(10);
+            var save = beam.Doc.Place<SaveComponent>();
+            save.In("SSM").AddSource(beam.Model.Out("SSM"));
+            beam.Doc.Feed(save.In("F"), ModelUrl.For("", "tower"));
+            beam.Doc.Solve();
+            // Saved on the first change: the load doubled.
+            beam.Load.SetPersistentData(new Vector3d(0, 0, -20));
+            beam.Load.ExpireSolution(true);
+            Assert.True(File.Exists(Path.Combine(folder, "tower.ssm")));
+
+            var doc = Host.AppDocument();
+            var model = doc.Place<ModelComponent>();
+            var reactions = doc.Place<ReactionsValuesComponent>();
+            reactions.In("SSM").AddSource(model.Out("SSM"));
+            doc.Feed(reactions.In("Ca"), "Live");
+            global::Rhino.UI.Dialogs.ListBoxAnswers.Enqueue("tower");
+            Item(model, "Open from server…").PerformClick();
+
+            // The pick is answered off the UI thread, and the solve it starts runs there.
+            Assert.True(SpinWait.SpinUntil(() => reactions.Out("S").Items().Any(), TimeSpan.FromSeconds(60)));
+            Assert.Contains("Opened shared tower · main at its latest", model.Out("Log").Items().Select(i => i.ToString()));
+            Assert.Equal(100, AppTests.Sum(reactions), 6);
+        }
+        finally { Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", null); }
+    }
 }

@@ -149,6 +149,42 @@ public class AppTests
         Assert.All(again.Bars.Single().Buttons, b => Assert.False(b.Enabled));
     }
 
+    [Fact]
+    public void AModelSavedToALinkIsListedOnTheServerAndOpenedFromIt()
+    {
+        // The server's shared area is a folder the app is pointed at, inherited when the Core starts it.
+        var folder = System.IO.Directory.CreateTempSubdirectory("superstructure-server-").FullName;
+        Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", folder);
+        try
+        {
+            var link = ModelUrl.For("", "tower");
+            var frame = new Frame(11);
+            var save = frame.Read<SaveComponent>(null);
+            save.Give("File", link);
+            frame.Solve();
+            frame.Load.Give("Force [kN/m]", new Vector3d(0, 0, -10));
+            frame.Solve();
+            Assert.Contains(save.Said(MessageLevel.Remark), m => m.Text == $"Saved as {link}.");
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(folder, "tower.ssm")));
+
+            var model = new ModelComponent();
+            var reactions = new ReactionsValuesComponent();
+            reactions.Give("Result case", "Live");
+            var document = Host.PlaceWithApp(model, reactions);
+            document.Connect(model.Parameters.Output(0), reactions.In("Superstructure Model"));
+            var panel = new global::Grasshopper2.UI.InputPanel.InputPanel();
+            model.AppendToInputPanel(panel);
+            global::Rhino.UI.Dialogs.ListBoxAnswers.Enqueue("tower");
+            Assert.True(panel.Bars.Single().Buttons[1].Press());
+
+            // The pick is answered off the UI thread, and the solve it starts runs there.
+            Assert.True(SpinWait.SpinUntil(() => reactions.Out("Sum [kN]").Any(), TimeSpan.FromSeconds(60)));
+            Assert.Contains(model.Out("Log"), l => ((string)l!.Item!).Contains("Opened shared tower"));
+            Assert.Equal(100, SumZ(reactions), 6);
+        }
+        finally { Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", null); }
+    }
+
     /// <summary>The session cache a saved Model component holds in the document's text.</summary>
     private static string Bindings(string document)
     {
