@@ -1,5 +1,7 @@
 using GH_IO.Serialization;
+using Grasshopper.GUI.Base;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using Superstructure.Contracts;
@@ -37,9 +39,9 @@ public class CastTests
     }
 
     [Fact]
-    public void A_saved_document_reads_back_its_choices_restraints_specs_and_wires()
+    public void A_saved_document_reads_back_its_choices_restraints_specs_wires_sliders_and_toggles()
     {
-        var doc = Host.Document();
+        var doc = Host.Document().Show();
         var steel = doc.Place<SteelComponent>();
         ((ChoiceParam)steel.Params.Input[0]).SetPersistentData(new GH_String("S275"));
         var restraint = RestraintReleaseParam.Holding(RestraintRelease.Names, "Fixed");
@@ -49,6 +51,18 @@ public class CastTests
         doc.AddObject(profile, false);
         var section = doc.Place<LineSectionComponent>();
         section.In("Pf").AddSource(profile);
+        // A restraint on the canvas gets its toggles, Uz switched on; a scale slider as the plug-in sets one, moved.
+        var directions = doc.Place<RestraintReleaseComponent>();
+        var shape = doc.Place<DeformedShapeComponent>();
+        var slider = new GH_NumberSlider();
+        slider.Slider.Maximum = 200;
+        slider.Slider.DecimalPlaces = 0;
+        slider.Slider.Type = GH_SliderAccuracy.Integer;
+        doc.AddObject(slider, false);
+        shape.In("S").AddSource(slider);
+        doc.Solve();
+        ((GH_BooleanToggle)directions.In("Uz").Sources[0]).Value = true;
+        slider.SetSliderValue(87);
 
         var saved = new GH_Archive();
         saved.AppendObject(new Saved(doc), "Definition");
@@ -67,6 +81,12 @@ public class CastTests
         var back = read.Objects.OfType<LineSectionComponent>().Single();
         Assert.Equal(1, back.In("Pf").SourceCount);
         Assert.Equal(ProfileShape.CircularHollow, back.Out("Line section").Item<SectionGoo>().Value.Profile.Shape);
+        var toggled = read.Objects.OfType<RestraintReleaseComponent>().Single();
+        Assert.True(Assert.IsType<GH_BooleanToggle>(Assert.Single(toggled.In("Uz").Sources)).Value);
+        Assert.Equal("Uz", toggled.Params.Output[0].Items().Single().ToString());
+        var moved = Assert.IsType<GH_NumberSlider>(Assert.Single(read.Objects.OfType<DeformedShapeComponent>().Single().In("S").Sources));
+        Assert.Equal((0m, 200m, 0, GH_SliderAccuracy.Integer, 87m),
+            (moved.Slider.Minimum, moved.Slider.Maximum, moved.Slider.DecimalPlaces, moved.Slider.Type, moved.Slider.Value));
     }
 
     /// <summary>A document as the host saves it in a file's archive.</summary>

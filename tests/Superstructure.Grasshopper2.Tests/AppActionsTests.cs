@@ -90,6 +90,9 @@ public class AppActionsTests
                 Assert.Equal(ids[i], attributes.Name);
                 Assert.Equal(designations[i], attributes.GetUserString("Structural.Section.Name"));
             }
+            // The deformed shape's meta names no layer: it lands on the new document's current layer, not on one the
+            // cross-sections' bake made.
+            Assert.All(swept, id => Assert.Equal("Default", back.Layers[back.Objects.FindId(id)!.Attributes.LayerIndex].Name));
             // A beam bakes in the colour it is drawn in.
             Assert.Equal(System.Drawing.Color.FromArgb(60, 130, 200).ToArgb(), back.Objects.FindId(beam)!.Attributes.ObjectColor.ToArgb());
             // The contour bakes as the slab's face, carrying its result's reference: picked again, it is the same result.

@@ -17,6 +17,8 @@ namespace Rhino
             File = file;
             Objects = new ObjectTable(file);
             Layers = new LayerTable(file);
+            // Rhino's documents always have a current layer: a new one starts with its layer "Default".
+            if (file.AllLayers.Count == 0) Layers.CurrentLayerIndex = file.AllLayers.AddDefaultLayer("Default", System.Drawing.Color.Black);
         }
 
         /// <summary>The document Rhino has open: one from the start, in metres; a host or a test may open another.</summary>
@@ -34,8 +36,8 @@ namespace Rhino
         public ObjectTable Objects { get; }
         public LayerTable Layers { get; }
 
-        /// <summary>Fresh attributes on the document's first layer.</summary>
-        public ObjectAttributes CreateDefaultAttributes() => new() { LayerIndex = 0 };
+        /// <summary>Fresh attributes on the document's current layer.</summary>
+        public ObjectAttributes CreateDefaultAttributes() => new() { LayerIndex = Layers.CurrentLayerIndex };
 
         /// <summary>Writes the document as a .3dm file.</summary>
         public bool Write3dmFile(string path) => File.Write(path, 8);
@@ -89,6 +91,9 @@ namespace Rhino.DocObjects.Tables
     public sealed class LayerTable(File3dm file) : IEnumerable<Layer>
     {
         public Layer this[int index] => file.AllLayers.FindIndex(index);
+
+        /// <summary>The layer new objects go on: a new document's "Default", else the first layer read.</summary>
+        public int CurrentLayerIndex { get; internal set; }
 
         /// <summary>Adds the layer and gives its index.</summary>
         public int Add(Layer layer)

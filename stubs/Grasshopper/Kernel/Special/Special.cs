@@ -107,6 +107,28 @@ public class GH_NumberSlider : GH_Param<GH_Number>
         m_data.Clear();
         m_data.Append(new GH_Number((double)Slider.Value), new GH_Path(0));
     }
+
+    public override bool Write(GH_IWriter writer)
+    {
+        base.Write(writer);
+        writer.SetDouble("Minimum", (double)Slider.Minimum);
+        writer.SetDouble("Maximum", (double)Slider.Maximum);
+        writer.SetInt32("Accuracy", (int)Slider.Type);
+        writer.SetInt32("DecimalPlaces", Slider.DecimalPlaces);
+        writer.SetDouble("Value", (double)Slider.Value);
+        return true;
+    }
+
+    public override bool Read(GH_IReader reader)
+    {
+        base.Read(reader);
+        Slider.Minimum = (decimal)reader.GetDouble("Minimum");
+        Slider.Maximum = (decimal)reader.GetDouble("Maximum");
+        Slider.Type = (GH_SliderAccuracy)reader.GetInt32("Accuracy");
+        Slider.DecimalPlaces = reader.GetInt32("DecimalPlaces");
+        Slider.Value = (decimal)reader.GetDouble("Value");
+        return true;
+    }
 }
 
 /// <summary>True or false, flipped by a click.</summary>
@@ -121,6 +143,20 @@ public class GH_BooleanToggle : GH_Param<GH_Boolean>
     {
         m_data.Clear();
         m_data.Append(new GH_Boolean(Value), new GH_Path(0));
+    }
+
+    public override bool Write(GH_IWriter writer)
+    {
+        base.Write(writer);
+        writer.SetBoolean("Value", Value);
+        return true;
+    }
+
+    public override bool Read(GH_IReader reader)
+    {
+        base.Read(reader);
+        Value = reader.GetBoolean("Value");
+        return true;
     }
 }
 
