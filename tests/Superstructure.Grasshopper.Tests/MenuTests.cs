@@ -147,6 +147,10 @@ public class MenuTests
             Assert.Contains("Opened shared tower · main at its latest", model.Out("Log").Items().Select(i => i.ToString()));
             Assert.Equal(100, AppTests.Sum(reactions), 6);
         }
-        finally { Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", null); }
+        finally
+        {
+            Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", null);
+            Directory.Delete(folder, true);
+        }
     }
 }

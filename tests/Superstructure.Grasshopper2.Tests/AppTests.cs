@@ -182,7 +182,11 @@ public class AppTests
             Assert.Contains(model.Out("Log"), l => ((string)l!.Item!).Contains("Opened shared tower"));
             Assert.Equal(100, SumZ(reactions), 6);
         }
-        finally { Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", null); }
+        finally
+        {
+            Environment.SetEnvironmentVariable("BELNOTO_SERVER_MODELS", null);
+            System.IO.Directory.Delete(folder, true);
+        }
     }
 
     /// <summary>The session cache a saved Model component holds in the document's text.</summary>
