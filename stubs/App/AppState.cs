@@ -49,16 +49,21 @@ public sealed class AppState
     public sealed class Branch
     {
         public string Name { get; }
-        public string Parent { get; }
-        public ByteString ParentTick { get; }
+        public string Parent { get; private set; }
+        public ByteString ParentTick { get; private set; }
+        /// <summary>The parent's state the branch stands on: its own changes are what its head holds beyond it.</summary>
+        public Tier1State Base { get; private set; }
         public ByteString Uuid { get; } = ByteString.CopyFrom(Guid.NewGuid().ToByteArray());
         public List<Version> History { get; } = new();
         public Branch(string name, string parent, ByteString parentTick, Tier1State start, ByteString head)
         {
-            Name = name; Parent = parent; ParentTick = parentTick;
+            Name = name; Parent = parent; ParentTick = parentTick; Base = start;
             History.Add(new Version { Head = head, State = start });
         }
         public Version Head => History[^1];
+
+        /// <summary>The branch now stands on a parent's head.</summary>
+        public void Rebase(string parent, Version on) { Parent = parent; ParentTick = on.Head; Base = on.State; }
     }
 
     public static string Hex(ByteString b) => Convert.ToHexString(b.ToByteArray()).ToLowerInvariant();
@@ -86,12 +91,22 @@ public sealed class AppState
             swapped = true;
             b = null;
         }
+        var from = parent.Length > 0 ? BranchOf(parent) : BranchOf(Main);
         if (b == null)
         {
-            var from = parent.Length > 0 ? BranchOf(parent) : BranchOf(Main);
             if (from == null) return new EnsureResult($"there is no branch \"{parent}\" to build on", null, null, swapped, archived);
             b = new Branch(name, parent, from.Head.Head, from.Head.State.Clone(), from.Head.Head);
             _branches[name] = b;
+        }
+        else if (!fork && name != Main && from != null
+            && (b.Parent != parent || (parent.Length > 0 && from.Head.Head != b.ParentTick)))
+        {
+            // Following its parent: the branch's own changes go on top of the parent's head, and it is joined there.
+            var next = Apply.Patch(from.Head.State, Apply.Diff(b.Base, b.Head.State));
+            var diff = Apply.Diff(b.Head.State, next);
+            b.Rebase(parent, from.Head);
+            Land(b, next, Array.Empty<Command>(), "on " + (parent.Length > 0 ? parent : Main), diff);
+            return new EnsureResult(null, b, null, swapped, archived);
         }
         var at = knownHead.IsEmpty ? -1 : b.History.FindIndex(v => v.Head == knownHead);
         return at < 0

@@ -193,6 +193,28 @@ public static class Apply
         return c.Id.Clone();
     }
 
+    /// <summary>A delta laid on a state: its rows take the place of the rows of the same id, and its removed ids go.</summary>
+    public static Tier1State Patch(Tier1State state, Tier1Delta delta)
+    {
+        var s = state.Clone();
+        if (delta.Upserts.ModelSettings != null) s.ModelSettings = delta.Upserts.ModelSettings.Clone();
+        foreach (var table in Tier1State.Descriptor.Fields.InFieldNumberOrder().Where(f => f.IsRepeated && f.FieldType == FieldType.Message))
+        {
+            var rows = List(s, table);
+            var removed = Tier1Delta.Descriptor.FindFieldByName("removed_" + table.Name);
+            foreach (IMessage r in List(delta.Upserts, table))
+            {
+                var at = rows.Cast<IMessage>().ToList().FindIndex(x => IdOf(x) == IdOf(r));
+                if (at >= 0) rows[at] = r.Descriptor.Parser.ParseFrom(r.ToByteString());
+                else rows.Add(r.Descriptor.Parser.ParseFrom(r.ToByteString()));
+            }
+            if (removed == null) continue;
+            var gone = List(delta, removed).Cast<Uuid>().Select(Hex).ToHashSet(StringComparer.Ordinal);
+            foreach (var r in rows.Cast<IMessage>().Where(r => gone.Contains(IdOf(r))).ToList()) rows.Remove(r);
+        }
+        return s;
+    }
+
     /// <summary>The rows added or changed, and the ids removed, from one state to the next.</summary>
     public static Tier1Delta Diff(Tier1State before, Tier1State after)
     {

@@ -317,6 +317,40 @@ public class AppTests
     }
 
     [Fact]
+    public void A_model_built_on_another_follows_it_when_the_base_changes()
+    {
+        var beam = new Beam(10);
+        var doc = beam.Doc;
+        // A second 5 m span on the beam's model, with a support of its own and 5 kN/m on it.
+        var on = doc.Place<ModelComponent>();
+        on.In("SSM").AddSource(beam.Model.Out("SSM"));
+        var span = doc.Place<LineMemberComponent>();
+        doc.Feed(span.In("L"), new Line(new Point3d(5, 0, 0), new Point3d(10, 0, 0)));
+        on.In("Mem").AddSource(span.Out("Line member"));
+        var support = doc.Place<SupportComponent>();
+        doc.Feed(support.In("Pt"), new Point3d(10, 0, 0));
+        doc.Feed(support.In("Re"), "Pinned");
+        on.In("Mem").AddSource(support.Out("Support"));
+        var load = doc.Place<LineLoadComponent>();
+        doc.Feed(load.In("LC"), "Live");
+        load.In("L").AddSource(span.Out("Line member"));
+        doc.Feed(load.In("w"), new Vector3d(0, 0, -5));
+        on.In("Ld").AddSource(load.Out("Load"));
+        var reactions = doc.Place<ReactionsValuesComponent>();
+        reactions.In("SSM").AddSource(on.Out("SSM"));
+        doc.Feed(reactions.In("Ca"), "Live");
+        var baseReactions = beam.Read<ReactionsValuesComponent>();
+        doc.Solve();
+        Assert.Equal(50, Sum(baseReactions), 6);
+        Assert.Equal(75, Sum(reactions), 6);
+
+        beam.Load.SetPersistentData(new Vector3d(0, 0, -20));
+        beam.Load.ExpireSolution(true);
+        Assert.Equal(100, Sum(baseReactions), 6);
+        Assert.Equal(125, Sum(reactions), 6);
+    }
+
+    [Fact]
     public void Deflections_and_deformed_shape_grow_with_the_load()
     {
         double Max(Beam b, out DeflectionsComponent d, out DeformedShapeComponent s)

@@ -331,6 +331,29 @@ public class AppTests
     }
 
     [Fact]
+    public void AModelBuiltOnGetRevisionFollowsItToAnotherRevision()
+    {
+        var frame = new Frame().Solve();
+        frame.Load.Give("Force [kN/m]", new Vector3d(0, 0, -20));
+        frame.Solve();
+        var revision = frame.Read<RetrieveRevisionComponent>(null);
+        revision.Give("Revision", "1");
+        var onRevision = frame.Add<ModelComponent>();
+        frame.Doc.Connect(revision.Parameters.Output(0), onRevision.In("Superstructure Model"));
+        var reactions = frame.Add<ReactionsValuesComponent>();
+        frame.Doc.Connect(onRevision.Parameters.Output(0), reactions.In("Superstructure Model"));
+        reactions.Give("Result case", "Live");
+        frame.Solve();
+        // One change back the frame carries 10 kN/m over 10 m; the latest, no step back, 20 kN/m.
+        Assert.Equal(100, SumZ(reactions), 3);
+
+        revision.Give("Revision", "0");
+        frame.Solve();
+        onRevision.NoErrors();
+        Assert.Equal(200, SumZ(reactions), 3);
+    }
+
+    [Fact]
     public void GetOptionReadsAnOptionAtItsLatest()
     {
         var frame = new Frame().Solve();
