@@ -27,9 +27,12 @@ public static class Apply
         (SupportPreset.RollerZ, Six(true, true, false, false, false, false)),
     ];
 
+    /// <summary>The repeated tables of rows a state holds.</summary>
+    static readonly FieldDescriptor[] Tables = Tier1State.Descriptor.Fields.InFieldNumberOrder()
+        .Where(f => f.IsRepeated && f.FieldType == FieldType.Message).ToArray();
+
     /// <summary>The repeated table of a state whose rows are of a message type.</summary>
-    static FieldDescriptor? TableOf(string typeName) => Tier1State.Descriptor.Fields.InFieldNumberOrder()
-        .FirstOrDefault(f => f.IsRepeated && f.FieldType == FieldType.Message && f.MessageType.Name == typeName);
+    static FieldDescriptor? TableOf(string typeName) => Tables.FirstOrDefault(f => f.MessageType.Name == typeName);
 
     static IList<IMessage> Rows(Tier1State s, FieldDescriptor table)
         => ((System.Collections.IList)table.Accessor.GetValue(s)).Cast<IMessage>().ToList();
@@ -134,7 +137,7 @@ public static class Apply
         {
             // Set commands that change part of a row name the row by its id, in whichever table.
             if (verb != "Set" || id.Length == 0) return $"{name} is not something this app applies; left out";
-            foreach (var t in Tier1State.Descriptor.Fields.InFieldNumberOrder().Where(f => f.IsRepeated && f.FieldType == FieldType.Message))
+            foreach (var t in Tables)
                 if (Rows(s, t).FirstOrDefault(r => IdOf(r) == id) is { } hit) { Copy(payload, hit, s); return null; }
             return $"{name}: there is no row {id}";
         }
@@ -198,16 +201,16 @@ public static class Apply
     {
         var s = state.Clone();
         if (delta.Upserts.ModelSettings != null) s.ModelSettings = delta.Upserts.ModelSettings.Clone();
-        foreach (var table in Tier1State.Descriptor.Fields.InFieldNumberOrder().Where(f => f.IsRepeated && f.FieldType == FieldType.Message))
+        foreach (var table in Tables)
         {
             var rows = List(s, table);
-            var removed = Tier1Delta.Descriptor.FindFieldByName("removed_" + table.Name);
             foreach (IMessage r in List(delta.Upserts, table))
             {
+                var copy = r.Descriptor.Parser.ParseFrom(r.ToByteString());
                 var at = rows.Cast<IMessage>().ToList().FindIndex(x => IdOf(x) == IdOf(r));
-                if (at >= 0) rows[at] = r.Descriptor.Parser.ParseFrom(r.ToByteString());
-                else rows.Add(r.Descriptor.Parser.ParseFrom(r.ToByteString()));
+                if (at >= 0) rows[at] = copy; else rows.Add(copy);
             }
+            var removed = Tier1Delta.Descriptor.FindFieldByName("removed_" + table.Name);
             if (removed == null) continue;
             var gone = List(delta, removed).Cast<Uuid>().Select(Hex).ToHashSet(StringComparer.Ordinal);
             foreach (var r in rows.Cast<IMessage>().Where(r => gone.Contains(IdOf(r))).ToList()) rows.Remove(r);
@@ -221,7 +224,7 @@ public static class Apply
         var delta = new Tier1Delta { Upserts = new Tier1State() };
         if (after.ModelSettings != null && !after.ModelSettings.Equals(before.ModelSettings))
             delta.Upserts.ModelSettings = after.ModelSettings.Clone();
-        foreach (var table in Tier1State.Descriptor.Fields.InFieldNumberOrder().Where(f => f.IsRepeated && f.FieldType == FieldType.Message))
+        foreach (var table in Tables)
         {
             var old = Rows(before, table).GroupBy(IdOf).ToDictionary(g => g.Key, g => g.Last(), StringComparer.Ordinal);
             var now = Rows(after, table);
