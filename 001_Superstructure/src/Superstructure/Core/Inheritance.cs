@@ -59,16 +59,16 @@ internal sealed class Inheritance
 
     public string? Error { get; }
 
-    // False when the spec is kept: it has no hex key, is a seeded default section, differs
-    // from the inherited spec, or was edited this session. True otherwise.
+    // False when the spec is kept: it has no hex key, is a seeded default section, is new to
+    // this version, differs from the inherited spec, or was edited this session. True otherwise.
     public bool Skip(string key, object spec)
     {
         // Keys without a hex form cannot be matched to the parent, so they are always sent in
         // full.
         if (!EntityKey.TryHex(key, out var hex) || DefaultSections.AsSeeded(key, spec)) return false;
-        // A hex the parent never held is new to this version, yet it is skipped; only changed or
-        // edited inherited elements pass.
-        if (!_originals.TryGetValue(hex, out var original)) return true;
+        // A hex the parent never held is new to this version, so it is kept; of the inherited
+        // elements only changed or edited ones pass.
+        if (!_originals.TryGetValue(hex, out var original)) return false;
         if (!Same(spec, original))
         {
             // A changed element is both recorded for the next version's edit list and marked
