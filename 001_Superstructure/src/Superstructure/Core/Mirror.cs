@@ -53,12 +53,11 @@ internal sealed class Mirror
     {
         lock (_lock)
         {
-            // RowIds leaves out node ids and foreign-row ids, while Holds checks both, so the two
-            // sets differ.
+            // RowIds leaves out foreign-row ids, while Holds checks them, so the two sets differ.
             var ids = new HashSet<string>(StringComparer.Ordinal);
             foreach (var table in new IEnumerable<string>[]
             {
-                Members.Keys, Surfaces.Keys, Sections.Keys, Materials.Keys,
+                Nodes.Keys, Members.Keys, Surfaces.Keys, Sections.Keys, Materials.Keys,
                 Supports.Keys, EdgeSupports.Keys, Cases.Keys, Combinations.Keys,
                 NodeLoads.Keys, MemberLoads.Keys, SurfaceLoads.Keys, AreaLoads.Keys,
                 SurfaceLineLoads.Keys, FreePointLoads.Keys, FreeLineLoads.Keys, MemberPointLoads.Keys,
