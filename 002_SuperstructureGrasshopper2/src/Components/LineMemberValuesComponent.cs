@@ -174,7 +174,7 @@ public sealed class LineMemberValuesComponent : Component, IPinCushion
         value = MemberValues.Mark(value, result.Kind);
         // The id comes from the output place, so it stays the same while the item keeps its place.
         value = MemberValues.PieceMark(value, MemberId(access));
-        access.SetItem(CurveAt, curve.Item, value);
+        access.SetItem(CurveAt, isCurve ? curve.Item : null, value);
 
         for (var i = 0; i < TableFields.Length; i++)
         {
