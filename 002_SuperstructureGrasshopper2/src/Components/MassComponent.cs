@@ -236,10 +236,11 @@ public sealed class GridSeriesComponent : PassThroughComponent<GridSeriesSpec>
 
     /// <summary>A curve wired into <c>Bounds</c> is read as a ring of corners; anything else as the
     /// parameter would read it.</summary>
-    protected override object? In(PassField<GridSeriesSpec> f, object? value, Units units, IDataAccess access) =>
+    protected override object? In(PassField<GridSeriesSpec> f, object? value, MetaData? meta, Units units,
+        IDataAccess access) =>
         f.Name == "Bounds" && Geometry.Curve(value) != null
             ? ModellingGeometry.Ring(value, f.Name, units, access)
-            : base.In(f, value, units, access);
+            : base.In(f, value, meta, units, access);
 
     /// <summary>A ring of corners as a closed polyline; any other value as the parameter would draw it.</summary>
     protected override object? Out(PassField<GridSeriesSpec> f, object? value, double scale) =>
