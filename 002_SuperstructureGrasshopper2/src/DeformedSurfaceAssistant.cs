@@ -41,7 +41,7 @@ public sealed class DeformedSurfaceAssistant : TypeAssistant<DeformedSurface>
     public static Brep BrepOf(DeformedSurface s)
     {
         var built = Kept.GetOrCreateValue(s);
-        lock (built)
+        lock (built.BrepGate)
         {
             // A null brep from an earlier try is returned as it stands; it is not built again.
             if (built.BrepTried)
@@ -116,5 +116,6 @@ public sealed class DeformedSurfaceAssistant : TypeAssistant<DeformedSurface>
         public Mesh Mesh;
         public Brep Brep;
         public bool BrepTried;
+        public readonly object BrepGate = new();
     }
 }
