@@ -134,6 +134,11 @@ internal static class AppWait
         var reach = session.Reach(cancel.Token, true);
         if (!For(access, reach, "reaching the Superstructure app", session))
             return null;
+        if (!reach.IsCompletedSuccessfully)
+        {
+            access.AddError("Not reached", Capital(reach.Exception?.GetBaseException().Message ?? "cancelled") + ".");
+            return null;
+        }
         var result = reach.Result;
         if (result.Connected)
             return result;

@@ -186,6 +186,11 @@ internal static class AppWait
     // Escape cancels the token, so the pending reach gives up as well.
     if (!For(c, task, "reaching the Superstructure app", session, MakeUp, cancel.Cancel))
       return null;
+    if (!task.IsCompletedSuccessfully)
+    {
+      NoAnswer(c, Capital(task.Exception?.GetBaseException().Message ?? "cancelled") + ".");
+      return null;
+    }
     var state = task.Result;
     if (state.Connected)
       return state;
