@@ -20,6 +20,7 @@ internal sealed record MemberToDraw(MemberSpec Member, double Scale, MetaData Me
 {
     private (Mesh Mesh, Polyline[] Silhouette)? _solid;
     private MemberToDraw _before;
+    private IReadOnlyList<SolidPiece> _pieces;
 
     // Takes over the geometry of the same member's earlier keeper, so a member whose
     // pieces have not changed is not built again.
@@ -47,6 +48,7 @@ internal sealed record MemberToDraw(MemberSpec Member, double Scale, MetaData Me
             // The pieces first, and the mesh built only when no earlier keeper's geometry
             // fits them.
             var pieces = SolidPlacement.MemberPieces(Member, section, "");
+            _pieces = pieces;
             _solid = _before?.SweptAlong(pieces, Scale);
             // The earlier keeper is let go once it has been asked, so a chain of keepers is not
             // held across solutions.
@@ -71,10 +73,8 @@ internal sealed record MemberToDraw(MemberSpec Member, double Scale, MetaData Me
         {
             // A keeper that never drew, or was drawn at another scale, has nothing to lend.
             if (_solid == null || Scale != scale
-                || KnownOutlines.Of(Member.Section) is not { } section)
+                || _pieces is not { } before)
                 return null;
-
-            var before = SolidPlacement.MemberPieces(Member, section, "");
             return before.Count == pieces.Count && before.Zip(pieces).All(p => Same(p.First, p.Second))
                 ? _solid : null;
         }
