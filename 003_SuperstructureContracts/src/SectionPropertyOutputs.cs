@@ -161,12 +161,13 @@ public static class SectionPropertyOutputs
         SectionSpec section
     )
     {
-        // The tables are fetched only on the two paths where Query would look a label up, so other
+        // The tables are fetched only on the paths where Query would look a label up, so other
         // sections make no extra round trip. The condition has to stay in step with the branches
         // of Query.
         PropertyTables? tables =
             (section.Designation is not null && section.Profile is null)
             || section.Profile is { Shape: ProfileShape.Catalogue, Size.Catalog: 0 }
+            || (section.Designation is not null && section.Profile is { Shape: ProfileShape.Catalogue, Size: null })
                 ? factory.PropertyTables(document, Timeout.InfiniteTimeSpan)
                 : null;
 

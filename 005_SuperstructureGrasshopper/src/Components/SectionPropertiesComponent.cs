@@ -130,7 +130,8 @@ public sealed class SectionPropertiesComponent : GH_Component
     {
         // A bare designation or a catalogue profile needs the property tables first.
         bool needsTables = (section.Designation is not null && section.Profile is null)
-            || (section.Profile is { Shape: ProfileShape.Catalogue, Size: { Catalog: 0 } });
+            || (section.Profile is { Shape: ProfileShape.Catalogue, Size: { Catalog: 0 } })
+            || (section.Designation is not null && section.Profile is { Shape: ProfileShape.Catalogue, Size: null });
         // Tables are fetched only when needed, since a full profile is calculated on its own.
         var prior = needsTables
             ? factory.PropertyTables(identity, Timeout.InfiniteTimeSpan)
