@@ -104,7 +104,8 @@ public static class SpecJson
             var envelope = JsonSerializer.Deserialize<Envelope>(text, Options);
             // An envelope whose Type is not in the table reads as nothing, matching the rule that
             // unknown text loads as null.
-            if (envelope is null || !Types.TryGetValue(envelope.Type, out Type? type))
+            if (envelope?.Type is null || envelope.Spec.ValueKind == JsonValueKind.Undefined
+                || !Types.TryGetValue(envelope.Type, out Type? type))
                 return null;
             // Options are passed again so the nested Spec decodes with the same enum and
             // MemberSpec handling it was written with.

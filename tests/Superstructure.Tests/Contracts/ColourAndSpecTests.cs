@@ -55,6 +55,8 @@ public class ColourAndSpecTests
     [InlineData("")]
     [InlineData("not json")]
     [InlineData("{\"Type\":\"Unknown\",\"Spec\":{}}")]
+    [InlineData("{\"Spec\":{}}")]
+    [InlineData("{\"Type\":\"MaterialSpec\"}")]
     public void Text_that_is_no_spec_reads_as_nothing(string text)
     {
         Assert.Null(SpecJson.Read(text));
