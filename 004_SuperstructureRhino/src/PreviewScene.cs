@@ -126,6 +126,14 @@ public sealed class PreviewScene
     {
         // With a single set, the caller's array is kept as it is, not copied, so later edits to
         // that array show through Lines and Outline.
+        if (_lines.Length != 0)
+        {
+            _lineSets.Insert(0, _lines);
+        }
+        if (_outline.Length != 0)
+        {
+            _outlineSets.Insert(0, _outline);
+        }
         _lines = Joined(_lineSets);
         _outline = Joined(_outlineSets);
         _lineSets.Clear();
