@@ -44,7 +44,10 @@ internal static class AppData
         var identity = DocumentNamespace.Identity(doc);
         // Kept tables are reused, so the app is reached and read only once per document namespace.
         if (KeptTables.Of(identity.Namespace) is { } open)
+        {
+            UnitTable.Use(open.Units);
             return open;
+        }
         // Not kept yet: reach the app, then read its tables.
         if (!AppWait.ReachApp(access, factory, identity))
             return null;

@@ -134,7 +134,9 @@ internal static class AppData
         var identity = DocumentNamespace.Identity(doc);
         // The lock is held only for the lookup and not during the read, so two solves can both
         // read and the last write wins.
-        lock (Gate) if (Read.TryGetValue(identity.Namespace, out var cached)) return cached;
+        PropertyTables? cached;
+        lock (Gate) Read.TryGetValue(identity.Namespace, out cached);
+        if (cached is not null) { UnitTable.Use(cached.Units); return cached; }
 
         // Returns null with no reason while the app cannot be reached, which callers report as
         // still reading.
@@ -147,8 +149,8 @@ internal static class AppData
         // Tables the app returns with an error are not cached, so the next solve tries again.
         if (tables.Error is not null) { why = tables.Error; return null; }
         lock (Gate) Read[identity.Namespace] = tables;
-        // Tables are cached before their units are applied, so a later solve that hits the cache
-        // never applies them again.
+        // Tables are cached before their units are applied; a later solve that hits the cache
+        // applies them again.
         UnitTable.Use(tables.Units);
         return tables;
     }
