@@ -871,7 +871,7 @@ public sealed class ModelComponent : GH_Component
     {
         // The options are marked as left for removal only when the component is deleted, not when
         // the whole document unloads.
-        if (document.Context != GH_DocumentContext.Loaded)
+        if (document.Context == GH_DocumentContext.Loaded)
             DocumentNamespace.Leave(document, OwnBranches(document));
         MemberEnds.Forget(document, ComponentKeys.Id(this));
         // DropSession keeps the blob in _cacheBlob, so an undo that re-adds the component still
