@@ -387,5 +387,6 @@ public abstract class PassThroughComponent<T> : ParallelComponent where T : clas
         Vector3d v => new Vec3d(v.X, v.Y, v.Z),
         GH_String s => s.Value,
         { } value => value,
+        null => null,
     };
 }
