@@ -74,9 +74,9 @@ internal static class DefinitionSettings
         // Applies the new values at once so geometry built before the scheduled solution already
         // uses them.
         Use(settings);
-        doc.ScheduleSolution(1, d =>
+        top.ScheduleSolution(1, d =>
         {
-            foreach (var obj in d.Objects.OfType<IGH_ActiveObject>())
+            foreach (var obj in d.Objects.Concat(doc.Objects).Distinct().OfType<IGH_ActiveObject>())
             {
                 // Only this assembly's components depend on the setting, so others are left
                 // unexpired.
