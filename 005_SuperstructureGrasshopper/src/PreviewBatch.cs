@@ -229,6 +229,8 @@ public sealed class PreviewBatch
 			if (parameters is null) return;
 			for (var i = 1; i < parameters.Length; i++)
 				into.Add(new(c.PointAt(parameters[i - 1]), c.PointAt(parameters[i])));
+			if (c.IsClosed && parameters.Length > 1)
+				into.Add(new(c.PointAt(parameters[^1]), c.PointAt(parameters[0])));
 		}
 
 		/// <summary>Meshed for shading when asked; its edges always join the outlines.</summary>

@@ -52,7 +52,8 @@ public static class CurveExtensions
             var length = table.S[^1];
             if (length <= 0) return null;
             var first = includeEnds ? 0 : 1;
-            var last = includeEnds ? segmentCount : segmentCount - 1;
+            // A closed curve's end is its start, so it is not given twice.
+            var last = includeEnds && !c.IsClosed ? segmentCount : segmentCount - 1;
             var result = new List<double>();
             for (var i = first; i <= last; i++)
                 result.Add(i == 0 ? c.Domain.T0 : i == segmentCount ? c.Domain.T1
