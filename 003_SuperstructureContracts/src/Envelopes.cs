@@ -3,12 +3,12 @@ namespace Superstructure.Contracts;
 /// <summary>
 /// Envelopes of analysis results. Displacements are vectors, so a two-sided envelope cannot be taken
 /// component by component without breaking the triangles and the ground. Two reductions are built
-/// here, each honest at its point (IntegrityAndGovernance Â§Envelopes):
-/// Worst is the point's greater magnitude over the two ends â€” the reduction a design check reads a
-/// combination over (EC0 Â§6.4.3.2: the unfavourable value), so the design view's continuous surface
+/// here, each honest at its point (IntegrityAndGovernance §Envelopes):
+/// Worst is the point's greater magnitude over the two ends — the reduction a design check reads a
+/// combination over (EC0 §6.4.3.2: the unfavourable value), so the design view's continuous surface
 /// never dips under the contour banding's own value at the same point;
-/// Max is the two computed ends overlaid â€” the solver's own enclosure, so no value is invented and
-/// every reported extreme is present (IntegrityAndGovernance Â§Envelopes).
+/// Max is the two computed ends overlaid — the solver's own enclosure, so no value is invented and
+/// every reported extreme is present (IntegrityAndGovernance §Envelopes).
 /// </summary>
 public static class Envelopes
 {
@@ -76,7 +76,7 @@ public static class Envelopes
     /// The two solved ends of one scope's results: the ends as solved (Max, then Min), or the envelope over them by the chosen
     /// <paramref name="side"/> (<see cref="EnvelopeReduction.Worst"/>, the unfavourable extreme). Null when the two are not
     /// the same shape and fingerprint, so an envelope is never invented. DRY: serving, the service layer, and any client
-    /// compute the worst envelope this one way â€” never its own copy.
+    /// compute the worst envelope this one way — never its own copy.
     /// </summary>
     public static MeshArraysView? Arrays(MeshArraysView max, MeshArraysView min, EnvelopeReduction side)
     {
@@ -109,13 +109,13 @@ public static class Envelopes
         };
     }
 
-    /// <summary>The solve a reported result's combinations are solved by (IntegrityAndGovernance Â§Envelopes): deflection over the SLS combinations, member design and reactions over the ULS. <paramref name="reported"/> is the one a load case or a combined result of the view is reported with; the result's own kind (<paramref name="own"/>) holds for everything else. One place decides it, so the display and an export never disagree.</summary>
+    /// <summary>The solve a reported result's combinations are solved by (IntegrityAndGovernance §Envelopes): deflection over the SLS combinations, member design and reactions over the ULS. <paramref name="reported"/> is the one a load case or a combined result of the view is reported with; the result's own kind (<paramref name="own"/>) holds for everything else. One place decides it, so the display and an export never disagree.</summary>
     public static ResultKind FoldedOver(ResultPurpose reported, ResultKind own) => reported switch
     { ResultPurpose.Deflection => ResultKind.Sls, ResultPurpose.MemberDesign or ResultPurpose.Reactions => ResultKind.Uls, _ => own };
 
     /// <summary>
-    /// The names the governor attribution reports (IntegrityAndGovernance Â§Envelopes) resolve by: every combination of the
-    /// provider's cases, then every typed clearance path's corner mapping â€” the same dictionary each host builds, in one place.
+    /// The names the governor attribution reports (IntegrityAndGovernance §Envelopes) resolve by: every combination of the
+    /// provider's cases, then every typed clearance path's corner mapping — the same dictionary each host builds, in one place.
     /// </summary>
     public static Dictionary<string, string> GovernorNames(IEnumerable<CaseInfo> cases,
         params IReadOnlyDictionary<string, string>?[] corners)
@@ -130,15 +130,15 @@ public static class Envelopes
     }
 
     /// <summary>
-    /// The legend title a result is drawn under and an export records (Standards Â§Hard Rule 16, Hard Rule 7): the case's name,
-    /// or the derived envelope's reduction spelled over the <paramref name="folded"/> kind â€” "SLS envelope, max", "ULS envelope,
-    /// worst" â€” what the value is over, never "combination". "" for nothing, so every host shows the same verdict (U7).
+    /// The legend title a result is drawn under and an export records (Standards §Hard Rule 16, Hard Rule 7): the case's name,
+    /// or the derived envelope's reduction spelled over the <paramref name="folded"/> kind — "SLS envelope, max", "ULS envelope,
+    /// worst" — what the value is over, never "combination". "" for nothing, so every host shows the same verdict (U7).
     /// </summary>
     public static string Label(ResultSelection s, ResultKind folded) =>
         s.Case?.Name ??
         (s.Envelope ? ResultCaseChoice.KindName(folded) + " envelope, " + ResultSelection.Sides.Plain(s.Side) : "");
 
-    /// <summary>A result purpose spoken as the combinations the solve folds over (IntegrityAndGovernance Â§Envelopes).</summary>
+    /// <summary>A result purpose spoken as the combinations the solve folds over (IntegrityAndGovernance §Envelopes).</summary>
     public static string PurposeText(ResultPurpose p) => p switch
     {
         ResultPurpose.Deflection => "the combinations used for deflection (SLS)",
@@ -150,7 +150,7 @@ public static class Envelopes
         _ => "the app's envelope set",
     };
 
-    /// <summary>The note the enumerating host states in the envelope it reduces (null where its combinations already are its result's kind) â€” one observed wording for every host, never copied.</summary>
+    /// <summary>The note the enumerating host states in the envelope it reduces (null where its combinations already are its result's kind) — one observed wording for every host, never copied.</summary>
     public static string? FoldNote(ResultSelection s, ResultKind folded) =>
         s.Envelope && s.Kind is { } k && k != folded
             ? $"The envelope of this result is always over the {ResultCaseChoice.KindName(folded)} combinations, whichever list it is picked from."

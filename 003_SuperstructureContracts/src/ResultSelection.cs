@@ -16,7 +16,7 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
     /// <summary>The one word for the envelope item in a picker list (contained in the display body's line when it is shown).</summary>
     public const string EnvelopeItem = "Envelope";
 
-    // The one sentence for a model whose list is not in yet â€” the initial selection, before the first solve.
+    // The one sentence for a model whose list is not in yet — the initial selection, before the first solve.
     private const string NotListed = "The list of load cases and combinations is not in yet; it comes with the next solve.";
     /// <summary>
     /// The one sentence for a model whose list is in but holds no combination; an envelope request
@@ -24,13 +24,13 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
     /// </summary>
     public const string NoCombinations = "The model has no combinations, so there is no envelope. Choose a load case.";
 
-    /// <summary>The choosable cases of <paramref name="cases"/> of one kind â€” load cases first, then by number. Everything the choiceâ€¦ methods and the lists are built from.</summary>
+    /// <summary>The choosable cases of <paramref name="cases"/> of one kind — load cases first, then by number. Everything the choice… methods and the lists are built from.</summary>
     public static IReadOnlyList<CaseInfo> List(IReadOnlyList<CaseInfo> cases, ResultKind kind) => kind == ResultKind.Case
         ? cases.Where(c => c.Group == ResultGroup.Case || c.Group == ResultGroup.Unspecified && !c.IsCombination).OrderBy(c => c.Number).ToList()
         : [.. cases.Where(c => c.Group == GroupOf(kind)).OrderBy(c => c.Number),
            .. cases.Where(c => c.Group == ResultGroup.Other).OrderBy(c => c.Number)];
 
-    /// <summary>The exact strings the choiceâ€¦ methods accept, for a host (MCP, a UI) that shows them: the <paramref name="kind"/>'s item names in its list order, then â€” for a combination kind â€” â€œEnvelopeâ€. Empty when the list is not in yet.</summary>
+    /// <summary>The exact strings the choice… methods accept, for a host (MCP, a UI) that shows them: the <paramref name="kind"/>'s item names in its list order, then — for a combination kind — “Envelope”. Empty when the list is not in yet.</summary>
     public static IReadOnlyList<string> Names(IReadOnlyList<CaseInfo> cases, ResultKind kind)
     {
         // Before the first solve every case is Unspecified, so no name can be trusted yet and the
@@ -48,7 +48,7 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
         return names;
     }
 
-    /// <summary>What one case list's item means â€” the one grammar every host follows. <paramref name="kind"/> is the list; <paramref name="item"/> is the spelled item (null/empty = the default).</summary>
+    /// <summary>What one case list's item means — the one grammar every host follows. <paramref name="kind"/> is the list; <paramref name="item"/> is the spelled item (null/empty = the default).</summary>
     public static SelectorPick Pick(IReadOnlyList<CaseInfo> cases, ResultKind kind, string? item, EnvelopeReduction side)
     {
         var none = Array.Empty<ResultCaseChoice>();
@@ -62,12 +62,12 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
         var env = new SelectorPick(
             new[] { new ResultCaseChoice(kind, Side: side) },
             [KindName(kind) + " envelope, " + Sides.Plain(side)], null, null);
-        // The load-case list: an empty item (and an old â€œall overlaidâ€) shows every case, an item names one.
+        // The load-case list: an empty item (and an old “all overlaid”) shows every case, an item names one.
         if (kind == ResultKind.Case && (t.Length == 0 || Is(t, All, "all overlaid")))
         {
             // The verdict goes out as a Note, not a Warning, so a host keeps the choice and
             // shows it again once the list arrives.
-            if (!Listed(cases)) return new(none, [], null, NotListed);     // shown on the next host change â€” never a rejection
+            if (!Listed(cases)) return new(none, [], null, NotListed);     // shown on the next host change — never a rejection
             var loadCases = List(cases, kind);
             if (loadCases.Count == 0) return new(none, [], "The model has no load case.", null);
             return new(
@@ -111,7 +111,7 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
             [list[index].Name], null, note);
     }
 
-    /// <summary>Resolve a selection item â€” a number, a name, or empty for the envelope. <paramref name="item"/> may name one load case or combination exactly, or spell an envelope â€” â€œEnvelopeâ€, â€œEnvelope maxâ€, â€œEnvelope absâ€. The same rules every host follows; a host that lists choices (MCP) shows <see cref="Names"/> and builds from <see cref="List"/>.</summary>
+    /// <summary>Resolve a selection item — a number, a name, or empty for the envelope. <paramref name="item"/> may name one load case or combination exactly, or spell an envelope — “Envelope”, “Envelope max”, “Envelope abs”. The same rules every host follows; a host that lists choices (MCP) shows <see cref="Names"/> and builds from <see cref="List"/>.</summary>
     public static ResultSelection Resolve(IReadOnlyList<CaseInfo> cases, string? item)
     {
         var t = (item ?? "").Trim();
@@ -141,12 +141,12 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
             : new ResultSelection(null, false, EnvelopeReduction.Worst, null, $"No case or combination named \"{t}\". Known: {string.Join(", ", cases.Select(c => c.Name))}.");
     }
 
-    /// <summary>Resolve a kind-qualified choice against a case list â€” the same rule every host follows. A choice without a number is the envelope.</summary>
+    /// <summary>Resolve a kind-qualified choice against a case list — the same rule every host follows. A choice without a number is the envelope.</summary>
     public static ResultSelection Resolve(IReadOnlyList<CaseInfo> cases, ResultCaseChoice choice)
     {
         // A choice with no number is the envelope, whatever its list.
         if (choice.Number is not { } n) return EnvelopeOf(cases, choice.Side, choice.Kind);
-        if (!Listed(cases))    // the appeared case list is not in yet â€” an honest verdict, not a rejection
+        if (!Listed(cases))    // the appeared case list is not in yet — an honest verdict, not a rejection
             return new ResultSelection(null, false, choice.Side, choice.Kind, NotListed);
         var list = List(cases, choice.Kind);
         // The kind of the list it was picked from overrides the case's own kind, so an Other case
@@ -171,12 +171,12 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
             ? new ResultSelection(null, true, side, kind)
             : new ResultSelection(null, false, side, kind, NoCombinations);
 
-    /// <summary>The ordering group a case belongs with â€” the one rule every listing, default and case judgement follows.</summary>
+    /// <summary>The ordering group a case belongs with — the one rule every listing, default and case judgement follows.</summary>
     public static ResultGroup GroupOf(ResultKind k) => k switch
     { ResultKind.Sls => ResultGroup.Sls, ResultKind.Uls => ResultGroup.Uls,
       ResultKind.Accidental => ResultGroup.Accidental, _ => ResultGroup.Case };
 
-    /// <summary>The kind a case places it under, or null when it is nothing listed â€” an unspecified non-combination is a load case, a combination is never silently one of that kind.</summary>
+    /// <summary>The kind a case places it under, or null when it is nothing listed — an unspecified non-combination is a load case, a combination is never silently one of that kind.</summary>
     public static ResultKind? KindOf(CaseInfo c) => c.Group switch
     { ResultGroup.Case => ResultKind.Case, ResultGroup.Sls => ResultKind.Sls,
       ResultGroup.Uls => ResultKind.Uls, ResultGroup.Accidental => ResultKind.Accidental,
@@ -195,14 +195,14 @@ public sealed record ResultSelection(CaseInfo? Case, bool Envelope, EnvelopeRedu
     private static int IndexOf(IReadOnlyList<CaseInfo> list, Func<CaseInfo, bool> match)
     { for (var i = 0; i < list.Count; i++) if (match(list[i])) return i; return -1; }
 
-    // The one vocabulary a choice takes in every host â€” never guessed.
+    // The one vocabulary a choice takes in every host — never guessed.
     public static readonly Choice<ResultKind> Kinds = new(
         ("case", ResultKind.Case, ["load case", "lc"]),
         ("SLS", ResultKind.Sls, []),
         ("ULS", ResultKind.Uls, []),
         ("Accidental", ResultKind.Accidental, ["ACC"]));
 
-    /// <summary>The result kinds that have a combination list (Accidental included) â€” a load case is a value, not an envelope.</summary>
+    /// <summary>The result kinds that have a combination list (Accidental included) — a load case is a value, not an envelope.</summary>
     public static readonly Choice<ResultKind> Combinations = new(
         ("SLS", ResultKind.Sls, []),
         ("ULS", ResultKind.Uls, []),
