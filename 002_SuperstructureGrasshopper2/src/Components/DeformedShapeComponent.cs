@@ -251,11 +251,11 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
                 }
             }
         }
-        var hidden = Contours(access, contours, mesh, model, displacements, scale, metas);
+        var thickened = Contours(access, contours, mesh, model, displacements, scale, metas);
         // The non-short-circuit & evaluates both sides; Contours above has already run and added
         // its meshes, so this only decides whether the surface solids are added as well. Solids
-        // need the node displacements, no contour flagged as without values, and sections shown.
-        if ((displacements is not null && !hidden) & showSections)
+        // need the node displacements, no contour drawn on a thickened shell, and sections shown.
+        if ((displacements is not null && !thickened) & showSections)
         {
             var pieces = view.CrossSections?.Pieces;
             if (pieces is not null)
@@ -333,10 +333,10 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
     }
 
     /// <summary>The surface contours moved with the deformation and drawn as one coloured mesh per member; contours that cannot be built are left out and counted in a remark.</summary>
-    /// <returns>True when any contour that was drawn came back flagged as without values.</returns>
+    /// <returns>True when any contour that was drawn came back flagged as on a thickened shell.</returns>
     private static bool Contours(IDataAccess access, List<SurfaceResult> contours, MeshView mesh, DeformedModel model, float[]? displacements, double scale, Dictionary<string, MetaData> metas)
     {
-        bool hidden = false;
+        bool thickened = false;
         var skipped = 0;
         var groups = new Dictionary<string, (List<float> Positions, List<int> Indices, List<int> Colours)>(StringComparer.Ordinal);
         foreach (var contour in contours)
@@ -346,9 +346,9 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
                 skipped++;
                 continue;
             }
-            var (positions, indices, noValues) = result;
-            // Flags accumulate, so one contour without values sets the result for all.
-            hidden |= noValues;
+            var (positions, indices, onShell) = result;
+            // Flags accumulate, so one contour on a thickened shell sets the result for all.
+            thickened |= onShell;
             var bucket = contour.Reference.MemberId;
             if (!groups.TryGetValue(bucket, out var current))
             {
@@ -375,7 +375,7 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
         {
             access.CustomData.Add(new ShapeToDraw(RhinoGeometry.BlockMesh(group.Positions.ToArray(), group.Indices.ToArray(), group.Colours.ToArray()), ContourDrawing.Coloured(metas, owner)));
         }
-        return hidden;
+        return thickened;
     }
 
     /// <summary>The member rows of the model version, read once per version; a rows file that failed to read is said in a remark and gives no rows.</summary>
