@@ -145,10 +145,10 @@ internal static class SupportValues
 		// The plane sits at the point.
 		if (spec.Plane is { IsWorld: false } plane)
 		{
-			// The third axis is not stored; the Rhino plane is rebuilt from along and up.
-			var (along, up, _) = SupportPlanes.Axes(plane);
+			// The third axis is not stored; the Rhino plane is rebuilt from along and across.
+			var (along, across, _) = SupportPlanes.Axes(plane);
 			into.Add((StructuralNames.SupportPlane, MemberValues.Value(new RhinoPlane(
-				point, new Vector3d(along.X, along.Y, along.Z), new Vector3d(up.X, up.Y, up.Z)))));
+				point, new Vector3d(along.X, along.Y, along.Z), new Vector3d(across.X, across.Y, across.Z)))));
 			into.Add((StructuralNames.SupportPlaneBase, MemberValues.Value(plane.Base.ToString())));
 			// The angle is stored in radians and read back through AngleDeg, so 90 degrees is
 			// stored as pi/2.
