@@ -354,6 +354,37 @@ public class AppTests
     }
 
     [Fact]
+    public void AModelBuiltOnGetRevisionKeepsALoadThatRevisionNeverHeld()
+    {
+        var frame = new Frame().Solve();
+        var point = frame.Add<PointLoadComponent>();
+        point.Give("Point or node", new Point3d(5, 0, 0));
+        point.Give("Case", "Live");
+        point.Give("Force [kN]", new Vector3d(0, 0, -30));
+        frame.Doc.Connect(point.Parameters.Output(0), frame.Model.In("Loads"));
+        frame.Solve();
+        // The latest revision's point load, read back with its id, is put on a point of one's own
+        // and given to a model built on the revision before it, which never held the load.
+        var held = frame.Model.Out("Loads").Single(p => p!.Item is ModelEntity)!;
+        var moved = frame.Add<PointLoadComponent>();
+        moved.Give("Load", (held.Item!, held.Meta!));
+        moved.Give("Point or node", new Point3d(5, 0, 0));
+        var revision = frame.Read<RetrieveRevisionComponent>(null);
+        revision.Give("Revision", "1");
+        var onRevision = frame.Add<ModelComponent>();
+        frame.Doc.Connect(revision.Parameters.Output(0), onRevision.In("Superstructure Model"));
+        frame.Doc.Connect(moved.Parameters.Output(0), onRevision.In("Loads"));
+        var reactions = frame.Add<ReactionsValuesComponent>();
+        frame.Doc.Connect(onRevision.Parameters.Output(0), reactions.In("Superstructure Model"));
+        reactions.Give("Result case", "Live");
+        frame.Solve();
+
+        onRevision.NoErrors();
+        // The revision's 100 kN of line load, and the 30 kN point load added to it.
+        Assert.Equal(130, SumZ(reactions), 3);
+    }
+
+    [Fact]
     public void GetOptionReadsAnOptionAtItsLatest()
     {
         var frame = new Frame().Solve();
