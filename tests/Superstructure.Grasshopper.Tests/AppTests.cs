@@ -206,6 +206,38 @@ public class AppTests
         Assert.Equal("No changes", model.Out("Log").Items().Single().ToString());
     }
 
+    [Fact]
+    public void A_deleted_model_components_options_are_removed_by_the_next_solve()
+    {
+        var doc = Host.AppDocument();
+        foreach (var length in new[] { 5.0, 8.0 })
+        {
+            var member = doc.Place<LineMemberComponent>();
+            doc.Feed(member.In("L"), new Line(new Point3d(0, 0, 0), new Point3d(length, 0, 0)));
+            doc.Place<ModelComponent>().In("Mem").AddSource(member.Out("Line member"));
+        }
+        var chunk = new GH_Chunk("Definition");
+        doc.Write(chunk);
+        // The file opened again, and solved.
+        var read = new GH_Document();
+        read.Read(chunk);
+        read.Solve();
+        var models = read.Objects.OfType<ModelComponent>().ToList();
+        string Branch(ModelComponent m) => ((ModelGoo)m.Out("SSM").Items().Single()).Value.Branch;
+        var kept = Branch(models[0]);
+        var deleted = Branch(models[1]);
+
+        read.RemoveObject(models[1], false);
+        var info = read.Place<VersionInfoComponent>();
+        info.In("SSM").AddSource(models[0].Out("SSM"));
+        read.Solve();
+
+        // The app's options still hold the kept component's, but no longer the deleted one's.
+        var options = info.Out("Opt").Items().Select(i => i.ToString()).ToList();
+        Assert.Contains(kept, options);
+        Assert.DoesNotContain(deleted, options);
+    }
+
     /// <summary>A 4 m by 10 m slab under an area load alone: a one-way span of 4 m.</summary>
     sealed class Slab
     {
