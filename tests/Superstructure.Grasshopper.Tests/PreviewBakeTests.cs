@@ -53,4 +53,22 @@ public class PreviewBakeTests
         }
         finally { File.Delete(path); }
     }
+
+    [Fact]
+    public void A_round_solids_circles_are_drawn_closed()
+    {
+        // A round slab-like disc, 4 m across and 0.25 m thick, as a void cutter: drawn as its brep's edges, whose
+        // circles are divided into 32 segments (a surface member draws its own outline instead).
+        var doc = Host.Document();
+        var cutter = doc.Place<VoidCutterComponent>();
+        doc.Feed(cutter.In("Void cutter"), new Cylinder(new Circle(Plane.WorldXY, 2), 0.25).ToBrep(true, true));
+        doc.Solve();
+
+        var pipeline = new DisplayPipeline();
+        ((IGH_PreviewObject)cutter.Out("Void cutter")).DrawViewportWires(new GH_PreviewArgs(doc, pipeline, pipeline.Viewport));
+        // Each circle is 32 segments, the last ending where the first starts.
+        var bottom = ((Line[])Assert.Single(pipeline.Drawn, d => d.Call == "lines").Geometry).Where(l => Math.Abs(l.From.Z) < 1e-9 && Math.Abs(l.To.Z) < 1e-9).ToList();
+        Assert.Equal(32, bottom.Count);
+        Assert.Contains(bottom, l => l.To.DistanceTo(bottom[0].From) < 1e-9);
+    }
 }
