@@ -8,13 +8,13 @@ namespace Superstructure.Contracts;
 /// The name strings the schema actually stores — the grades a model's steel, the
 /// families and sizes its sections name — and where they're read from. The section finder
 /// and the material picker offer exactly these, so every name they hand back is one a
-/// model carries rather than one somebody typed (issue #148). The member inspector reads
+/// model carries rather than one somebody typed. The member inspector reads
 /// naming, not names — its grade already is a row the schema stores — so its pickers stay
 /// as they are.
 /// <para>
 /// The glossary is the source when it's there: a loaded <see cref="PropertyTables"/>
 /// carries those names and asks the model for nothing. Off-line — the model can't answer
-/// (#148) — the names come from here, as <i>data</i> rather than
+/// — the names come from here, as <i>data</i> rather than
 /// a hard-coded list (think "no configs in code"): <see cref="StoredGrades"/> is a plain
 /// declarative table right here, exported out of the pinned <c>real_model.mwm</c>'s
 /// section names and material grades (as <c>extraction/export-stub-seed.mjs</c> does for

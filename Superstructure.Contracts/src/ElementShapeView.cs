@@ -8,7 +8,7 @@ namespace Superstructure.Contracts;
 /// (<see cref="Geometry.LengthUnit"/>). Lives in Contracts rather than the SDK host's
 /// <c>MwmInspectModel</c> because both the host and the Grasshopper Document's
 /// <c>GH_SuperstructureElement</c> (which answers the same inspect calls) carry it — the
-/// shared home they agreed on (#120). Program and axis orientation is
+/// shared home they agreed on. Program and axis orientation is
 /// <see cref="ElementCurve.FromShape"/>'s business, not this view's: <see cref="Axes"/>
 /// is exactly the <c>[ex, ey, ez]</c> triple the visible geometry is built from.
 /// </summary>

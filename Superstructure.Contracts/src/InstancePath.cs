@@ -3,7 +3,7 @@ namespace Superstructure.Contracts;
 /// <summary>
 /// Identifies an instance by the chain of instances it sits inside, outermost first.
 /// <para>
-/// An instance's own GUID is not enough once an instance can sit under another (#1907): two
+/// An instance's own GUID is not enough once an instance can sit under another: two
 /// iterations of one cluster share it, and a child's parent is not stored at all. Scripting
 /// exposes the chain one step at a time, so that this is the one place that turns "innermost"
 /// and "one enclosing object" accessors into a path without either of them knowing the other's

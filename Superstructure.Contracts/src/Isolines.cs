@@ -4,7 +4,7 @@ namespace Superstructure.Contracts;
 /// Isolines of a scalar function over a surface's domain.
 /// <para>
 /// Grasshopper exposes isotrim at one parameter at a time, and it is the only way to get a box
-/// iso off a surface (#2717). These are the contours of a field sampled on a grid, level by level,
+/// iso off a surface. These are the contours of a field sampled on a grid, level by level,
 /// so one component maps the whole range of values an output spans before the user moves a thing.
 /// </para>
 /// </summary>

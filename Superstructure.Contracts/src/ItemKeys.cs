@@ -5,8 +5,8 @@ namespace Superstructure.Contracts;
 /// component's panel retains.
 /// <para>
 /// The plugin stores each result under one key and retains one key, so these two only agree
-/// if they use one grammar. Separate files built two, said identical and no test noticed it
-/// (#2926). A non-empty given name stands for the object: a name holds no path separator or
+/// if they use one grammar. Separate files built two, said identical and no test noticed it.
+/// A non-empty given name stands for the object: a name holds no path separator or
 /// namespace delimiter, so it cannot collide with an address, and an object is named by its
 /// path alone so that two iterations of a cluster, which share an instance, stay distinct.
 /// </para>

@@ -11,8 +11,8 @@ namespace Superstructure.Contracts;
 /// namespace its owner was not loaded with and each of them keeps the other one's outputs at
 /// none, remembers the parameters and ignores the values. The headless runner shows it: an open
 /// and saved through it, and the definition it reads back sums the box's own sliders rather
-/// than the plugin's, while the same sums agree when the same document runs in the editor
-/// (#2365). A loaded document has no namespace of its own in the contract, and carries this one
+/// than the plugin's, while the same sums agree when the same document runs in the editor.
+/// A loaded document has no namespace of its own in the contract, and carries this one
 /// instead, once per document in this process.
 /// </para>
 /// </summary>

@@ -8,7 +8,7 @@ namespace Superstructure.Contracts;
 /// and the results it holds for its sources, which are not objects of this document at all. Every
 /// walk
 /// that needs to find what is in a definition was open-coding those kinds in some order
-/// and differing in which ones it covered (#1907). They belong in one order, and the two
+/// and differing in which ones it covered. They belong in one order, and the two
 /// things that reveal the order, matching an expiration by the id carried back from a
 /// server and freezing a definition each evaluation will run, are the same walk from different
 /// ends.

@@ -5,19 +5,19 @@ using Superstructure.Contracts;
 namespace Superstructure.Core;
 
 /// <summary>
-/// Block instances and definitions (#233): read from the model into blocks and written back as rows.
+/// Block instances and definitions: read from the model into blocks and written back as rows.
 /// A removed instance goes before the definitions are removed; new and renamed definitions go ahead
 /// of the instances that take them.
 /// </summary>
 internal static class BlockRows
 {
-    /// <summary>A definition's blocks with their members laid out flat, #237.</summary>
+    /// <summary>A definition's blocks with their members laid out flat.</summary>
     public sealed record Resolved(
         List<BlockSpec> Instances, List<MemberSpec> Lines, List<SurfaceSpec> Surfaces,
         List<FramingSpec> Framings)
     {
         /// <summary>
-        /// Loads on the blocks' members (#240), keyed by the member's key and the load's own key, so
+        /// Loads on the blocks' members, keyed by the member's key and the load's own key, so
         /// a load always points at the member it was resolved with.
         /// </summary>
         public List<LineLoadSpec> LineLoads { get; } = new();
@@ -25,7 +25,7 @@ internal static class BlockRows
         public List<SurfaceLoadSpec> SurfaceLoads { get; } = new();
     }
 
-    /// <summary>The rows of a regrouping, split where the order in the stream matters, #250.</summary>
+    /// <summary>The rows of a regrouping, split where the order in the stream matters.</summary>
     public sealed class Commands
     {
         /// <summary>Instance removals, the definitions added or renamed, then the instances added or updated.</summary>
@@ -59,8 +59,8 @@ internal static class BlockRows
         var seen = new HashSet<string>(StringComparer.Ordinal);
         BlockSpec Visit(BlockSpec u, string key)
         {
-            // A member without a reference of its own is matched to a root member at the same place
-            // (#216). Two members at one place make no single claim (#38); the block's own key is used.
+            // A member without a reference of its own is matched to a root member at the same place.
+            // Two members at one place make no single claim; the block's own key is used.
             var rebuilt = new List<BlockMember>();
             for (var b = 0; b < u.Members.Count; b++)
             {
@@ -73,7 +73,7 @@ internal static class BlockRows
                         var key2 = m.AppId is null && !u.Copy && m.Key.Length == 0 ? OneAt(linesByPlace, m.Vertices) : null;
                         var refKey = m.AppId is null ? key2 ?? Blocks.MemberKey(key, u.Copy, m.Key, b) : m.Key;
                         var resolved = m with { Key = refKey, At = null };
-                        // Loads carry the key of the member as resolved here (#243).
+                        // Loads carry the key of the member as resolved here.
                         if (m.AppId is null && key2 is null && !direct.Contains(refKey)) r.Lines.Add(resolved);
                         // Loads are taken only when the member keeps a derived key; an anchored
                         // member's loads stay with the root member.
@@ -119,7 +119,7 @@ internal static class BlockRows
             return block;
         }
 
-        // A load has no anchor of its own: its key is the member's key and the load's own key (#240).
+        // A load has no anchor of its own: its key is the member's key and the load's own key.
         void Loads(BlockMember m, object member)
         {
             // The load's key joins the member key with "|", e.g. member "m1" and load "L2" give
@@ -152,7 +152,7 @@ internal static class BlockRows
         return r;
     }
 
-    /// <summary>Members told by where they are, #216: several at one place are left out of the match.</summary>
+    /// <summary>Members told by where they are: several at one place are left out of the match.</summary>
     private static Dictionary<string, List<string>> ByPlace<T>(IEnumerable<T> items,
         Func<T, IReadOnlyList<Vec3d>> vertices, Func<T, string> key)
     {
@@ -186,7 +186,7 @@ internal static class BlockRows
 
         // The model's own name of each definition is what a rename is written against;
         // the wire has one name for all of a definition's instances, so two that
-        // disagree make no single claim (#38): the first one's name is used, said once.
+        // disagree make no single claim: the first one's name is used, said once.
         var names = Names(blocks, U, o.Warnings);
 
         // Rows are built before any command is written, because the definitions and removals
@@ -220,7 +220,7 @@ internal static class BlockRows
             {
                 switch (cxt.Value)
                 {
-                // A member written as several lines has every one of them in the block (#332).
+                // A member written as several lines has every one of them in the block.
                 case MemberSpec spec:
                     // A member with an AppId is taken as is if the model still has it; otherwise
                     // its line ids come from lineIds, and an empty result counts the member as
@@ -303,7 +303,7 @@ internal static class BlockRows
                     o.Removed++;
                 }
 
-        // The definitions go ahead of the instances that take them (#250).
+        // The definitions go ahead of the instances that take them.
         cmds.Rows.AddRange(liveDefs);
 
         foreach (var (hex, row) in built)
@@ -346,7 +346,7 @@ internal static class BlockRows
     }
 
     /// <summary>
-    /// The one name a definition is written under (#38): its instances' names; two disagreeing make
+    /// The one name a definition is written under: its instances' names; two disagreeing make
     /// no single claim, the first is used and said once.
     /// </summary>
     private static Dictionary<string, string?> Names(IReadOnlyList<BlockSpec> blocks, Func<string, string> U, List<string>? warnings)
@@ -366,7 +366,7 @@ internal static class BlockRows
     }
 
     /// <summary>
-    /// Blocks that arrived as reshaped copies of another definition (#260). Where that definition is
+    /// Blocks that arrived as reshaped copies of another definition. Where that definition is
     /// still used by a linked block of the batch, or by a linked instance in the model that this
     /// stream did not write, the copy is detached under its own name; otherwise it is taken back
     /// into that definition.
@@ -375,7 +375,7 @@ internal static class BlockRows
     {
         if (!blocks.Any(b => b.ReshapedFrom is not null)) return blocks;
 
-        // The model's instances that are in this batch are judged by the batch, not by the model (#397).
+        // The model's instances that are in this batch are judged by the batch, not by the model.
         var inBatch = new HashSet<string>(blocks.Select(b => U(b.Key)), StringComparer.Ordinal);
         // Names are taken as if every linked copy were already back in its source definition, so a
         // detached copy can fall back on the name its source has in the batch.
@@ -418,19 +418,19 @@ internal static class BlockRows
         return have.Members.Zip(want.Members).All(p => p.First.Kind == p.Second.Kind && Wire.SameUuid(p.First.Id, p.Second.Id));
     }
 
-    /// <summary>Superstructure instances the block source no longer names (#86).</summary>
+    /// <summary>Superstructure instances the block source no longer names.</summary>
     public static IEnumerable<Command> PurgeInstances(IReadOnlyList<(string Kind, string Key)> rows, Mirror mirror) =>
         rows.Where(o => o.Kind == "block" && mirror.BlockInstances.ContainsKey(o.Key))
             .Select(o => new Command { Id = Wire.Id(Keys.Uuid7()), RemoveBlockInstance = new RemoveBlockInstance { Id = Wire.Id(o.Key) } })
             .ToList();
 
-    /// <summary>Superstructure definitions the source no longer names (#86).</summary>
+    /// <summary>Superstructure definitions the source no longer names.</summary>
     public static List<Command> PurgeDefinitions(IReadOnlyList<(string Kind, string Key)> rows, Mirror mirror) =>
         rows.Where(o => o.Kind == "block definition" && mirror.BlockDefinitions.ContainsKey(o.Key))
             .Select(o => new Command { Id = Wire.Id(Keys.Uuid7()), RemoveBlockDefinition = new RemoveBlockDefinition { Id = Wire.Id(o.Key) } })
             .ToList();
 
-    /// <summary>Restore the block bindings a loaded file's embedded stream proves (#86).</summary>
+    /// <summary>Restore the block bindings a loaded file's embedded stream proves.</summary>
     public static void Recover(BindingCache cache, IEnumerable<BlockSpec> blocks, Mirror mirror, Func<string, string> U)
     {
         foreach (var b in blocks)
@@ -443,13 +443,13 @@ internal static class BlockRows
         }
     }
 
-    /// <summary>The block instances the model holds, read back as blocks (#233).</summary>
+    /// <summary>The block instances the model holds, read back as blocks.</summary>
     public static List<BlockSpec> Read(Mirror m, IReadOnlyDictionary<string, MemberSpec> lines,
         IReadOnlyDictionary<string, SurfaceSpec> surfaces, IReadOnlyDictionary<string, FramingSpec> framings, ModelVersion origin,
         Dictionary<string, List<BlockSpec>>? floorsOfMass = null)
     {
         // What is already told: an instance inside another comes in with it, and what a mass owns is
-        // told as that mass (#332) - so a root-level generated floor block would come in twice.
+        // told as that mass - so a root-level generated floor block would come in twice.
         var owned = new HashSet<string>(StringComparer.Ordinal);
         foreach (var instance in m.BlockInstances.Values)
             foreach (var mr in instance.Members)
@@ -458,7 +458,7 @@ internal static class BlockRows
             foreach (var f in mass.FloorBlocks)
                 if (f.Instance is not null) owned.Add(Keys.Hex(f.Instance.Value));
 
-        // Instances in other instances (#233): each is built once and reused where it is named.
+        // Instances in other instances: each is built once and reused where it is named.
         var built = new Dictionary<string, BlockSpec>(StringComparer.Ordinal);
         var walking = new HashSet<string>(StringComparer.Ordinal);
         // Each instance is built once and shared, so a block named inside two others is the same
@@ -468,7 +468,7 @@ internal static class BlockRows
             if (built.TryGetValue(hex, out var ready)) return ready;
             if (!m.BlockInstances.TryGetValue(hex, out var row)) return null;
             // Returning null on a revisit leaves the member out rather than recursing forever.
-            if (!walking.Add(hex)) return null; // a cycle, which the model already refuses (#229)
+            if (!walking.Add(hex)) return null; // a cycle, which the model already refuses
             var members = new List<BlockMember>();
             foreach (var mr in row.Members)
             {
@@ -503,8 +503,8 @@ internal static class BlockRows
         foreach (var id in m.BlockInstances.Keys.OrderBy(k => k, StringComparer.Ordinal))
             if (!owned.Contains(id) && Build(id) is { Members.Count: > 0 } b) blocks.Add(b);
 
-        // A mass's generated floor blocks (#332) are reported per mass and marked as generated, so
-        // they and their structure stay out of the stream (#86).
+        // A mass's generated floor blocks are reported per mass and marked as generated, so
+        // they and their structure stay out of the stream.
         if (floorsOfMass is not null)
             foreach (var (hex, s) in m.Masses)
                 floorsOfMass[hex] = s.FloorBlocks.Select(f => f.Instance is null ? null : Build(Keys.Hex(f.Instance.Value)))
@@ -512,6 +512,6 @@ internal static class BlockRows
         return blocks;
     }
 
-    /// <summary>The source key of a member the core reads - loads follow it (#240).</summary>
+    /// <summary>The source key of a member the core reads - loads follow it.</summary>
     internal static string SourceKey(object member) => member is MemberSpec m ? m.Key : ((SurfaceSpec)member).Key;
 }
