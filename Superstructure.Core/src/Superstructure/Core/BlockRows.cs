@@ -216,9 +216,9 @@ internal static class BlockRows
 
             // Members that did not reach the model are counted; the block keeps the rest.
             var lost = 0;
-            foreach (var cxt in block.Members)
+            foreach (var member in block.Members)
             {
-                switch (cxt.Value)
+                switch (member.Value)
                 {
                 // A member written as several lines has every one of them in the block.
                 case MemberSpec spec:

@@ -40,9 +40,9 @@ internal static class CrossSectionLayout
             // surface can yield no pieces.
             var loops = s.Loops.Select(l => (Points: Points(l), l.Hole)).Where(l => l.Points.Count >= 3).ToList();
             var holes = loops.Where(l => l.Hole).Select(l => l.Points).ToList();
-            foreach (var omm in loops.Where(l => !l.Hole))
+            foreach (var loop in loops.Where(l => !l.Hole))
             {
-                var outer = omm.Points;
+                var outer = loop.Points;
                 var origin = outer[0];
                 var y = Vec3d.Zero;
                 // The first point not lying along the normal from the origin sets the in-plane y

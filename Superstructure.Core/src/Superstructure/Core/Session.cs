@@ -1224,7 +1224,7 @@ public sealed class Session : ISession, IDisposable
                         s.GovernorId = Keys.Hex(win.Value);
                     foreach (var ne in env.Nodes)
                         s.EnvelopeNodes.Add(new EnvelopeNodeRow(Keys.Hex(ne.Node.Value),
-                            ne.MaxMagnitudeM, ne.Governor is { Value.Length: > 0 } neg ? Keys.Hex(neg.Value) : null,
+                            ne.MaxMagnitudeM, ne.Governor is { Value.Length: > 0 } governor ? Keys.Hex(governor.Value) : null,
                             V(ne.DispMax), V(ne.DispMin)));
                     foreach (var rn in env.Reactions)
                         s.EnvelopeReactions.Add(new EnvelopeReactionRow(Keys.Hex(rn.Node.Value),

@@ -464,9 +464,9 @@ internal sealed class VersionEngine
             .Select(x =>
             {
                 var key = x.Key;
-                var kind = x.Spec.AppId;
-                var pieces = kind != null
-                    ? new[] { new DrawnPiece(kind, 0, 1) }
+                var appId = x.Spec.AppId;
+                var pieces = appId != null
+                    ? new[] { new DrawnPiece(appId, 0, 1) }
                     : LineGeometry.RowFractions(x.Spec with { Key = x.Key }).Select(f =>
                         new DrawnPiece(Binding.DeriveHex(_ns, f.Key), f.A, f.B)).ToArray();
                 return new DrawnMember(key, pieces);
