@@ -463,13 +463,12 @@ internal sealed class VersionEngine
             .Where(x => x.Key.Length > 0)
             .Select(x =>
             {
-                var key = x.Key;
                 var appId = x.Spec.AppId;
                 var pieces = appId != null
                     ? new[] { new DrawnPiece(appId, 0, 1) }
                     : LineGeometry.RowFractions(x.Spec with { Key = x.Key }).Select(f =>
                         new DrawnPiece(Binding.DeriveHex(_ns, f.Key), f.A, f.B)).ToArray();
-                return new DrawnMember(key, pieces);
+                return new DrawnMember(x.Key, pieces);
             })
             .ToList();
     }
