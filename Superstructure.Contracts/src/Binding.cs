@@ -30,11 +30,11 @@ public static class Binding
 		// The "D" form and the separator fix the hashed text; changing either changes every
 		// derived id.
 		byte[] h = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(ns.ToString("D") + "|" + key));
-		var world = new byte[16];
-		world[0] = Prefix;
+		var id = new byte[16];
+		id[0] = Prefix;
 		// Bytes 1 to 15 take hash bytes 0 to 14, and the remaining hash bytes are dropped.
-		Array.Copy(h, 0, world, 1, 15);
-		return world;
+		Array.Copy(h, 0, id, 1, 15);
+		return id;
 	}
 
 	/// <summary>Same as <see cref="Derive"/>, but formatted as a lowercase hex id.</summary>

@@ -7,7 +7,7 @@ public static class Catalogue
 {
     /// <summary>The size a label stands for in the app's catalogue, or <c>null</c>.</summary>
     public static CatalogueSize? Size(PropertyTables? tables, string label) =>
-        tables?.Size(label) is { } axed ? axed : tables?.Catalogue
+        tables?.Size(label) is { } exact ? exact : tables?.Catalogue
             .SelectMany(f => f.Sizes)
             .FirstOrDefault(s => Key(s.Label) == Key(label));
 

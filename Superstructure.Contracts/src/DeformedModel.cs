@@ -72,8 +72,8 @@ public sealed class DeformedModel
         var translation = new Vec3d?[verticesN];
         // Per-node results reach only the vertices that mesh.Tier1Nodes maps to a known node id;
         // every other vertex stays null until per-vertex arrays fill it.
-        foreach (var (saoId, on) in mesh.Tier1Nodes)
-            if (on >= 0 && on < verticesN && byId.TryGetValue(saoId, out var node))
+        foreach (var (nodeId, on) in mesh.Tier1Nodes)
+            if (on >= 0 && on < verticesN && byId.TryGetValue(nodeId, out var node))
             {
                 rotation[on] = node.RotationRad;
                 translation[on] = node.TranslationM;

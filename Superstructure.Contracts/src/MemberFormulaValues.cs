@@ -69,7 +69,7 @@ public sealed record MemberFormulaValues(IReadOnlyList<string> Formulas,
         }
         // The envelope side applies only to an envelope. Null asks for the single case's
         // functions.
-        var collection = chosen.Envelope ? (EnvelopeReduction?)chosen.Side : null;
+        var side = chosen.Envelope ? (EnvelopeReduction?)chosen.Side : null;
         var unit = units.For(span.Quantity, span.Unit);
         var factor = unit.Scale;
         // With no ids given, every line member is taken once, in the order its first piece
@@ -94,7 +94,7 @@ public sealed record MemberFormulaValues(IReadOnlyList<string> Formulas,
                     // Each piece's functions start at "taken", the length of the pieces before it,
                     // so the joined formula runs along the whole member.
                     parts.AddRange(MemberFunctions.Formulas(cases, lengths.GetValueOrDefault(hex, none),
-                        collection, taken).Select(f => f.In(factor, metresPerLength)));
+                        side, taken).Select(f => f.In(factor, metresPerLength)));
                 }
                 // This advances even when the piece has no span field. Later pieces keep their
                 // true offset, and a gap is left where that piece's function would be.

@@ -209,14 +209,14 @@ public static class MemberFunctions
     public static List<(double Station, double[])>? EndForces(ResultsView r, string member,
         string? caseId, EnvelopeReduction? side)
     {
-        if (side is EnvelopeReduction surface)
+        if (side is EnvelopeReduction reduction)
         {
             if (!r.EnvelopeStations.TryGetValue(member, out var all) || all.Count == 0)
                 return null;
             // Missing entries in Max or Min read as 0, and every row gives exactly six values.
             double[] Row(EnvelopeStationRow row) => [.. Enumerable.Range(0, 6)
                 .Select(k => Envelopes.Side(row.Max.ElementAtOrDefault(k),
-                    row.Min.ElementAtOrDefault(k), surface))];
+                    row.Min.ElementAtOrDefault(k), reduction))];
             // Only the envelope stations with the lowest and highest position are used as the two
             // ends.
             var rows = all.OrderBy(x => x.Position).ToList();
@@ -262,14 +262,14 @@ public static class MemberFunctions
                 MidpointRounding.AwayFromZero)) + 1;
             return Equidistant(count, lengths);
         }
-        var robust = OwnStations(actions, lengths, side);
-        if (show == ValueShow.All || robust.Count <= 2)
-            return robust;
-        var keep = new bool[robust.Count];
+        var stations = OwnStations(actions, lengths, side);
+        if (show == ValueShow.All || stations.Count <= 2)
+            return stations;
+        var keep = new bool[stations.Count];
         foreach (var action in actions)
         {
             // Values at every station; a piece without a field counts as zero.
-            var value = robust.Select(s => At(action, s, side) ?? 0).ToArray();
+            var value = stations.Select(s => At(action, s, side) ?? 0).ToArray();
             if (show == ValueShow.Peaks)
             {
                 int hi = 0, lo = 0;
@@ -298,13 +298,13 @@ public static class MemberFunctions
         {
             keep[0] = keep[^1] = true;
             // Both copies wherever a position holds two stations.
-            for (var i = 1; i < robust.Count; i++)
-                if (robust[i].X == robust[i - 1].X)
+            for (var i = 1; i < stations.Count; i++)
+                if (stations[i].X == stations[i - 1].X)
                     keep[i] = keep[i - 1] = true;
         }
         else if (!keep.Any(k => k))
             keep[0] = keep[^1] = true;
-        return [.. robust.Where((_, k) => keep[k])];
+        return [.. stations.Where((_, k) => keep[k])];
     }
 
     /// <summary>

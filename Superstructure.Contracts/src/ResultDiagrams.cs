@@ -232,8 +232,8 @@ public static class ResultDiagrams
         // Where a + b = 0 and a is not zero the two values are equal in magnitude and opposite in
         // sign, so the larger-magnitude pick flips sign there; roots where a is zero are dropped
         // because both curves are zero and nothing jumps.
-        var product = Cubic.Roots((a.Item1 + b.Item1, a.Item2 + b.Item2, a.Item3 + b.Item3, a.Item4 + b.Item4), 0, t0, t1);
-        return product.Where(t => t > t0 && t < t1 && Math.Abs(Cubic.At(a, t)) > 0).ToList();
+        var roots = Cubic.Roots((a.Item1 + b.Item1, a.Item2 + b.Item2, a.Item3 + b.Item3, a.Item4 + b.Item4), 0, t0, t1);
+        return roots.Where(t => t > t0 && t < t1 && Math.Abs(Cubic.At(a, t)) > 0).ToList();
     }
 
     /// <summary>

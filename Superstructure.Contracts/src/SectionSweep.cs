@@ -232,13 +232,12 @@ public sealed class SectionSweep
             var dir = axis * (1 / len);
 
             var up = piece.Up;
-            var right = dir;
             // `Up` is made square to the path; if it runs along the path nothing is left, and the
             // piece is skipped.
-            up -= right * up.Dot(dir);
-            var lenU = up.Unit;
-            if (lenU.Length == 0) continue;
-            var across = lenU.Cross(dir);
+            up -= dir * up.Dot(dir);
+            var upUnit = up.Unit;
+            if (upUnit.Length == 0) continue;
+            var across = upUnit.Cross(dir);
 
             var key = SolidPlacement.ProfileKey(piece);
             // Layouts are cached by profile key, so pieces sharing a section triangulate it once;
@@ -311,7 +310,7 @@ public sealed class SectionSweep
                 for (var i = 0; i < perRing; i++)
                 {
                     var (outX, outY, nxo, nyo) = layout.Ring[i];
-                    Put(c + across * outX + lenU * outY, across * nxo + lenU * nyo);
+                    Put(c + across * outX + upUnit * outY, across * nxo + upUnit * nyo);
                 }
             }
 
@@ -344,7 +343,7 @@ public sealed class SectionSweep
                 // of the piece.
                 rings.Add(new Ring(start, layout.Cap.Length, c));
                 foreach (var (outX, outY) in layout.Cap)
-                    Put(c + across * outX + lenU * outY, dir * dir2);
+                    Put(c + across * outX + upUnit * outY, dir * dir2);
                 for (var t = 0; t + 2 < layout.CapTriangles.Length; t += 3)
                 {
                     var a = start + layout.CapTriangles[t];

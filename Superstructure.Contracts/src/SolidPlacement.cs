@@ -18,7 +18,7 @@ public static class SolidPlacement
         for (var i = 0; i < ring.Count; i++)
         {
             var e = ring[i];
-            var corned = corner;
+            var afterCorner = corner;
             corner = false;
             if (!fillets && Corner(e) is { } p)
             {
@@ -37,7 +37,7 @@ public static class SolidPlacement
                 continue;
             }
             // Skips the straight edge whose start coincides with the arc end the corner replaced.
-            if (corned && !e.Arc)
+            if (afterCorner && !e.Arc)
                 continue;
             points.Add((e.StartX, e.StartY));
             arcs.Add(e.Arc ? i : -1);

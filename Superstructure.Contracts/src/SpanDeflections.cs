@@ -32,11 +32,11 @@ public static class SpanDeflections
     public static Dictionary<string, MemberPeak> Peaks(ResultsView results, ResultSelection chosen)
     {
         var dict = new Dictionary<string, MemberPeak>(StringComparer.Ordinal);
-        var sort = chosen.Envelope ? "envelope" : chosen.Case.Id;
+        var fieldKey = chosen.Envelope ? "envelope" : chosen.Case.Id;
         var cs = results.CrossSections;
         // Without cross sections there are no paths to place peaks on, so the result is empty
         // rather than partial.
-        if (cs is null || !results.SpanFields.TryGetValue(sort, out var byQuantity))
+        if (cs is null || !results.SpanFields.TryGetValue(fieldKey, out var byQuantity))
             return dict;
 
         // Surface pieces are left out of the paths, so only line members can get peaks.
