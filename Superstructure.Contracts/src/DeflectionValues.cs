@@ -108,11 +108,8 @@ public sealed record DeflectionValues(
 
         DeflectionValues CookResult(IReadOnlyList<Vec3d> vectors, IReadOnlyList<Vec3d> nodes, double atNodes)
         {
-            var vectors2 = vectors;
-            var nodes2 = nodes;
             // Whichever of the two runs further, the nodes or the members.
             var max = System.Math.Max(atNodes, alongMax);
-            var unit2 = unit;
             var along2 = along.Select(p => p.ValueM * scale).ToList();
             var placesM = along.Select(p => p.AtM).ToList();
             // Governing is filled only for envelopes and then has one entry per member peak. A
@@ -121,7 +118,7 @@ public sealed record DeflectionValues(
             IReadOnlyList<string> governing = chosen.Envelope
                 ? along.Select(p => p.GovernorId == null ? "" : names.GetValueOrDefault(p.GovernorId, p.GovernorId))
                     .ToList() : Array.Empty<string>();
-            return new DeflectionValues(vectors2, nodes2, max, unit2, along2, placesM, governing);
+            return new DeflectionValues(vectors, nodes, max, unit, along2, placesM, governing);
         }
     }
 }
