@@ -296,7 +296,7 @@ public static class LoadMark
                     var least = 0.02 * Math.Max(1, Math.Max(v0.Length, v1.Length));
                     // The run is cut by the spacing and clamped to 2..9 arrows, then truncated. A
                     // run 100 long with spacing 40 gives 3.5, so 3 arrows.
-                    var steps = (int)Math.Clamp((at1 - at0).Length / sizes.Spacing + 1, 2, 9);
+                    var steps = (int)Math.Clamp((at1 - at0).Length / sizes.Spacing + 1, FewestArrows, MostArrows);
                     for (var i = 0; i < steps; i++)
                     {
                         var t = (double)i / (steps - 1);
@@ -610,10 +610,9 @@ public static class LoadMark
         }
         // Four divisions make five lines, with the first and last on the box's back and front
         // edges.
-        const int spanLines = 4;
-        for (var i = 0; i <= spanLines; i++)
+        for (var i = 0; i <= SpanLines; i++)
         {
-            var rung = centre + across * (back + (front - back) * i / spanLines);
+            var rung = centre + across * (back + (front - back) * i / SpanLines);
             into.Add((rung + along * lo, rung + along * hi));
         }
     }
