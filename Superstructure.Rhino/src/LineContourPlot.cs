@@ -89,7 +89,7 @@ public sealed class LineContourPlot
         var folded = Envelopes.FoldedOver(spans.Purpose, info.Own);
         label = Envelopes.Label(chosen, folded);
         if (ResultCaseInput.FoldNote(chosen, folded) is { } asked) notes.Add(asked);
-        var shown_ = units.For(quantity, spans.Unit);
+        var shown = units.For(quantity, spans.Unit);
         var caseName_ = label;
 
         // A non-envelope case reads the range with the default reduction, since there is no chosen
@@ -103,8 +103,8 @@ public sealed class LineContourPlot
         // The layout is keyed on the label rather than the case id, and on the branch and tick, so
         // a new model version or a different case lays out again. Only the colours are left to the
         // second cache.
-        var laid = _laid.Get((sections, spans, shown_, scale, handle.Branch, handle.Tick, caseName_, reduce),
-            () => Lay(sections, spans, shown_, scale, handle, chosen.Case?.Id ?? "", caseName_, ResultCaseInput.Side(chosen), reduce, tolerance));
+        var laid = _laid.Get((sections, spans, shown, scale, handle.Branch, handle.Tick, caseName_, reduce),
+            () => Lay(sections, spans, shown, scale, handle, chosen.Case?.Id ?? "", caseName_, ResultCaseInput.Side(chosen), reduce, tolerance));
         mark?.Invoke("the faces laid out");
 
         if (laid.Bare.Count > 0)
@@ -142,7 +142,7 @@ public sealed class LineContourPlot
         var stops = gradient ?? ColourSchemes.GradientStops(ColourSchemes.Named("Viridis"));
         // A given range is used as is. Without one, the extremes are turned into the shown unit
         // first.
-        var (min, max) = range ?? (shown_.Show(minimum), shown_.Show(maximum));
+        var (min, max) = range ?? (shown.Show(minimum), shown.Show(maximum));
         var map = ColourMap.For(stops, min, max, axis, 1f);
 
         // Coloured once per layout and colour map; each face's colours are cut from the joined mesh's.
@@ -191,7 +191,7 @@ public sealed class LineContourPlot
         // was plotted.
         var outline = laid.Outline;
         return new ContourPlot(results_,
-            new ContourColours(map, shown_.Unit, coloured.Joined, laid.Box, () => outline.Value),
+            new ContourColours(map, shown.Unit, coloured.Joined, laid.Box, () => outline.Value),
             laid.Plain);
     }
 

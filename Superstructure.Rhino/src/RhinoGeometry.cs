@@ -325,7 +325,7 @@ public static class RhinoGeometry
     {
         var openings = new List<IReadOnlyList<V>>();
         var ellipses = new List<int>();
-        var broadcast = false;
+        var ellipse = false;
         note = null;
         if (brep.Faces.Count != 1)
         {
@@ -360,7 +360,7 @@ public static class RhinoGeometry
             {
                 outer = corners;
                 // A later outer loop would replace an earlier one and its ellipse mark.
-                broadcast = read != null;
+                ellipse = read != null;
             }
             else if (loop.LoopType == BrepLoopType.Inner)
             {
@@ -375,7 +375,7 @@ public static class RhinoGeometry
             note ??= "the face has no outer loop";
             return null;
         }
-        return new SurfaceOutline(outer, openings) { Ellipse = broadcast, EllipseOpenings = ellipses };
+        return new SurfaceOutline(outer, openings) { Ellipse = ellipse, EllipseOpenings = ellipses };
     }
 
     /// <summary>

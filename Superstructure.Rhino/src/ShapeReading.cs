@@ -138,17 +138,17 @@ namespace Superstructure.Rhino
         public static IReadOnlyList<Vec3d> AreaPolygon(Brep brep, string input, double scale, double toleranceM, out string warning, out string remark)
         {
             warning = remark = null;
-            var eachOutline = RhinoGeometry.Outline(brep, scale, toleranceM, out var kept);
-            if (eachOutline == null || eachOutline.Vertices.Count < 3)
+            var outline = RhinoGeometry.Outline(brep, scale, toleranceM, out var note);
+            if (outline == null || outline.Vertices.Count < 3)
             {
-                warning = $"{input}: {kept ?? "the surface has fewer than three corners"}.";
+                warning = $"{input}: {note ?? "the surface has fewer than three corners"}.";
                 return null;
             }
-            var band = eachOutline.Vertices;
+            var corners = outline.Vertices;
             string creased = null;
             // For a round outline the vertices are replaced by corners read from the first face's
             // outer loop; only face 0 is used.
-            if (eachOutline.Ellipse)
+            if (outline.Ellipse)
             {
                 // A round edge is turned into straight edges.
                 var edge = brep.Faces[0].OuterLoop?.To3dCurve();
@@ -159,16 +159,16 @@ namespace Superstructure.Rhino
                     warning = $"{input}: {creased ?? "the round edge could not be turned into straight edges"}.";
                     return null;
                 }
-                band = loaded;
+                corners = loaded;
             }
             var remarks = new List<string>();
             if (creased != null) remarks.Add(creased);
-            if (kept != null) remarks.Add(kept);
-            if (eachOutline.Openings.Count > 0) remarks.Add("an area load has no openings; they are left out");
+            if (note != null) remarks.Add(note);
+            if (outline.Openings.Count > 0) remarks.Add("an area load has no openings; they are left out");
 
-            // The remark order is the round-edge reason, then the kept reason, then openings.
+            // The remark order is the round-edge reason, then the note, then openings.
             if (remarks.Count > 0) remark = $"{input}: {string.Join("; ", remarks)}.";
-            return band;
+            return corners;
         }
 
         public static Brep Face(Curve edge, double scale)

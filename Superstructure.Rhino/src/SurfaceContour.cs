@@ -42,9 +42,9 @@ public sealed class SurfaceContour
     public ContourPlot? Plot(ModelVersion handle, ResultsView results, ResultSelection chosen, QuantityInfo info, IReadOnlyList<PaletteStop> gradient, (float Low, float High)? range, double scale, ResultUnits units, List<ResultNote> notes, out string label)
     {
         string key = info.Key;
-        string member = ResultCaseInput.ArraysKey(chosen);
+        string arraysKey = ResultCaseInput.ArraysKey(chosen);
         string caseId = chosen.Case?.Id ?? "";
-        PlotSource? source = SurfaceFields.Read(results, member, key, units, out PlotMissing missing);
+        PlotSource? source = SurfaceFields.Read(results, arraysKey, key, units, out PlotMissing missing);
         if (source is null)
         {
             label = Envelopes.Label(chosen, info.Own);
