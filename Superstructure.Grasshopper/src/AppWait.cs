@@ -265,10 +265,10 @@ internal static class AppWait
         // recompute too; an owner that is not active ends the climb.
         while (above is not null && above != doc0)
         {
-          if (above.Owner is not IGH_ActiveObject uppanted)
+          if (above.Owner is not IGH_ActiveObject owner)
             break;
-          uppanted.ExpireSolution(false);
-          above = uppanted.OnPingDocument();
+          owner.ExpireSolution(false);
+          above = owner.OnPingDocument();
         }
       }
     });

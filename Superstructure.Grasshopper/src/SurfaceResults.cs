@@ -120,9 +120,9 @@ public sealed class SurfaceResult(ResultReference reference)
         if (NoValues && Solid is not null) return CrossSectionGeometry.Build(Solid, scale)?.ToBrep();
         if (Solid is not null) return CrossSectionGeometry.FaceBrep(Solid, Ring, Edge, scale);
         if (Version is null || !AppWait.RowsAtHand(Version)) return null;
-        var session = Version.Session.Namespace;
+        var ns = Version.Session.Namespace;
         var surface = Version.Rows.Elements.SurfaceMembers.FirstOrDefault(
-            s => s.AppId == Reference.MemberId || Binding.DeriveHex(session, s.Key) == Reference.MemberId);
+            s => s.AppId == Reference.MemberId || Binding.DeriveHex(ns, s.Key) == Reference.MemberId);
         return surface is null ? null : RhinoGeometry.SurfaceBrep(surface, scale);
     }
 

@@ -100,8 +100,8 @@ public sealed class MemberForcesComponent : AskingComponent
         if (sel is null) return;
         ResultsInput.Show(this, sel, ResultKind.Uls);
 
-        var mode = sel.Envelope ? "envelope" : sel.Case.Id;
-        if (!results.SpanFields.TryGetValue(mode, out var byQuantity)
+        var fieldKey = sel.Envelope ? "envelope" : sel.Case.Id;
+        if (!results.SpanFields.TryGetValue(fieldKey, out var byQuantity)
             || results.CrossSections is null)
         {
             AddRuntimeMessage(GH_RuntimeMessageLevel.Remark,

@@ -108,9 +108,9 @@ public sealed class MemberFormulasComponent : AskingComponent
 
         // Envelope diagrams are kept under the key "envelope", and case diagrams under the case
         // id.
-        var poster = chosen.Envelope ? "envelope" : chosen.Case.Id;
+        var fieldKey = chosen.Envelope ? "envelope" : chosen.Case.Id;
         // The diagram's values per piece; the quantity's unit is the diagram's own.
-        if (!view.SpanFields.TryGetValue(poster, out var layers)
+        if (!view.SpanFields.TryGetValue(fieldKey, out var layers)
             || !layers.TryGetValue(info.Key, out var diagram)
             || view.CrossSections == null)
         {

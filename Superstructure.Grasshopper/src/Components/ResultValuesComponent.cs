@@ -122,7 +122,7 @@ public sealed class ResultValuesComponent : GH_Component
             else { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "A baked contour has no values: its results are gone. Plot it again."); }
         }
 
-        var model = RhinoGeometry.ActiveMetresPerUnit();
+        var metresPerUnit = RhinoGeometry.ActiveMetresPerUnit();
         var labels = new List<ValueLabel>();
         if (diagrams.Count > 0)
         {
@@ -132,7 +132,7 @@ public sealed class ResultValuesComponent : GH_Component
             foreach (var note in set.Notes) { AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, note); }
             // Diagram labels come back in metres and are scaled into the active Rhino model's
             // units; contour labels are not scaled.
-            labels.AddRange(set.Labels.Select(l => l with { Plane = l.Plane.Scaled(1.0 / model) }));
+            labels.AddRange(set.Labels.Select(l => l with { Plane = l.Plane.Scaled(1.0 / metresPerUnit) }));
         }
         if (parcels.Count > 0)
         {

@@ -101,7 +101,7 @@ public sealed class SurfaceForcesComponent : AskingComponent
             return;
         }
 
-        var poster = ResultsInput.ArraysKey(chosen);
+        var arraysKey = ResultsInput.ArraysKey(chosen);
         var metres = RhinoGeometry.ActiveMetresPerUnit();
         // Branches are built under the path of input 0, with one sub-index per surface member.
         var branches = da.ParameterTargetPath(0);
@@ -109,13 +109,13 @@ public sealed class SurfaceForcesComponent : AskingComponent
         for (var i = 0; i < Shown.Length; i++)
         {
             var info = ResultQuantities.Surfaces[Shown[i]];
-            var source = SurfaceFields.Read(view, poster, info.Key, ResultUnits.Default, out var missing);
+            var source = SurfaceFields.Read(view, arraysKey, info.Key, ResultUnits.Default, out var missing);
             if (source == null)
             {
                 AddRuntimeMessage(missing.Warning ? GH_RuntimeMessageLevel.Warning : GH_RuntimeMessageLevel.Blank, missing.Why);
                 // A missing mesh or missing arrays for this case stops everything. Otherwise only
                 // this quantity is skipped, and the rest still come out.
-                if (view.Mesh == null || !view.Arrays.ContainsKey(poster))
+                if (view.Mesh == null || !view.Arrays.ContainsKey(arraysKey))
                 {
                     return;
                 }
