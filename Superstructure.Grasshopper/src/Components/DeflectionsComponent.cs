@@ -60,11 +60,10 @@ public sealed class DeflectionsComponent : AskingComponent
         if (choice is null) return;
         ResultsInput.Show(this, choice, ResultKind.Sls);
 
-        var bundle = results;
         var caseId = choice.Case?.Id;
 
         // The side is passed only for an envelope; a single case reads with a null side.
-        var nodes = MeshDeflections.Read(bundle, caseId, choice.Envelope ? choice.Side : null);
+        var nodes = MeshDeflections.Read(results, caseId, choice.Envelope ? choice.Side : null);
         if (nodes is not null)
         {
             // Deflections in millimetres, node positions in the document's units.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.Linq;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
@@ -133,9 +132,7 @@ public sealed class MemberFormulasComponent : AskingComponent
         // null.
         var minmax = chosen.Envelope ? chosen.Side : (EnvelopeReduction?)null;
         var unit = ResultUnits.Default.For(diagram.Quantity, diagram.Unit);
-        // The scale is printed and parsed back with the invariant culture, so it becomes a double
-        // whatever its own type, and a comma locale cannot change it.
-        var factor = double.Parse(unit.Scale.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+        var factor = unit.Scale;
         var settings = DefinitionSettings.Of(OnPingDocument());
         ParamNames.Rename(Params.Output[0], "Expression [" + unit.Unit + "]");
         ParamNames.Rename(Params.Output[1], "Domain [" + settings.UnitOf(Quantity.Length) + "]");
