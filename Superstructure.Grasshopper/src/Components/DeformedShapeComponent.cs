@@ -91,7 +91,7 @@ public sealed class DeformedShapeComponent : AskingComponent
     {
         // This checks index 2, which is the Scale input (ScaleIn). Wiring it yourself, loading a
         // file, or switching the setting off all stop the offer.
-        if (_restored || _sliderOffered || Params.Input[2].SourceCount > 0
+        if (_restored || _sliderOffered || Params.Input[ScaleIn].SourceCount > 0
             || !ValueListPlacement.SettingOn)
         {
             return;
@@ -115,7 +115,7 @@ public sealed class DeformedShapeComponent : AskingComponent
         _sliderOffered = true;
         doc.ScheduleSolution(1, d =>
         {
-            var input = Params.Input[2];
+            var input = Params.Input[ScaleIn];
             // The document may have changed, or the user may have wired Scale, in the millisecond
             // before this callback. Either way the offer is dropped, but _sliderOffered stays
             // true.
@@ -237,7 +237,7 @@ public sealed class DeformedShapeComponent : AskingComponent
         double scale = 1;
         // GetData returns false when Scale has no value, and that turns on the automatic scale.
         // The 1 is only a placeholder until it is replaced.
-        bool automatic = !da.GetData(2, ref scale);
+        bool automatic = !da.GetData(ScaleIn, ref scale);
         bool showSections = false;
         da.GetData(3, ref showSections);
         var contours = ResultParam.Contours(this, da, 4);
