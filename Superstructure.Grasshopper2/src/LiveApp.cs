@@ -206,16 +206,16 @@ internal static class AppWait
             return null;
         // The ready task's result is null on success and otherwise holds why there are no results;
         // a fault or cancel is turned into the same kind of text.
-        var nothing = ready.IsCompletedSuccessfully
+        var why = ready.IsCompletedSuccessfully
             ? ready.Result : (ready.Exception?.GetBaseException().Message ?? "cancelled");
-        if (nothing is null)
+        if (why is null)
         {
             var view = version.Session.Results(version, asker);
             SaySolve(access, view.SolveSaid);
             return view;
         }
         // A trailing full stop is trimmed first so the message never ends in two.
-        access.AddError("No results", $"No results for {version}: {nothing.TrimEnd('.')}.");
+        access.AddError("No results", $"No results for {version}: {why.TrimEnd('.')}.");
         return null;
     }
 

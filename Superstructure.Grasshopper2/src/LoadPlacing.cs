@@ -57,9 +57,9 @@ internal sealed class LoadPlacing
         var origin = _along?.From ?? 0;
         var length = member.Length;
         // The far end of this piece along the course; e.g. From 2 m and Length 3 m give 5 m.
-        var low = origin + length;
-        var a = Math.Clamp(Math.Min(s0, s1), origin, low);
-        var b = Math.Clamp(Math.Max(s0, s1), origin, low);
+        var far = origin + length;
+        var a = Math.Clamp(Math.Min(s0, s1), origin, far);
+        var b = Math.Clamp(Math.Max(s0, s1), origin, far);
         // A load left shorter than the tolerance on this piece is dropped.
         if (b - a <= _toleranceM)
         {
@@ -71,16 +71,16 @@ internal sealed class LoadPlacing
         {
             a = origin;
         }
-        if (b >= low - _toleranceM)
+        if (b >= far - _toleranceM)
         {
-            b = low;
+            b = far;
         }
-        // On a reversed piece the fractions count from its far end; e.g. origin 2, low 5, a 3, b 4
+        // On a reversed piece the fractions count from its far end; e.g. origin 2, far 5, a 3, b 4
         // give Start 1/3 and End 2/3.
         var reversed = _along?.Reversed is true;
         var cut = load with {
-            Start = reversed ? (low - b) / length : (a - origin) / length,
-            End = reversed ? (low - a) / length : (b - origin) / length,
+            Start = reversed ? (far - b) / length : (a - origin) / length,
+            End = reversed ? (far - a) / length : (b - origin) / length,
         };
         // lo and hi are the new Start and End positions on the course, matched to the fractions
         // above.

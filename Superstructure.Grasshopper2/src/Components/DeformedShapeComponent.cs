@@ -295,10 +295,10 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
         var key = (mesh.Fingerprint, view.Fingerprint, units, scale == 0 ? 0ul : SectionSweep.Straightness(model), scale == 0);
         // Tuples compare field by field, so units must match exactly as doubles; a tiny change in
         // units builds a new sweep.
-        var memo = _sweeps.FindIndex(s => s.Item1 == key);
-        if (memo >= 0)
+        var found = _sweeps.FindIndex(s => s.Item1 == key);
+        if (found >= 0)
         {
-            return _sweeps[memo].Item2;
+            return _sweeps[found].Item2;
         }
         var sweep = new MemberSweeps(scale == 0
             ? SectionSweep.Undeformed(view.Pieces, units)

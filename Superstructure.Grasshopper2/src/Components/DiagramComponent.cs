@@ -89,7 +89,7 @@ public class DiagramComponent : DrawingResultComponent
     protected override void Process(IDataAccess access)
     {
         if (Handle(access) is not { } handle) return;
-        var version = CaseText(access, 1);
+        var caseText = CaseText(access, 1);
         var i = 2;
         DiagramQuantity quantity;
         if (Fixed is { } fixedValue)
@@ -110,7 +110,7 @@ public class DiagramComponent : DrawingResultComponent
         // The gradient is optional; without it the lines keep their plain colours.
         var gradient = access.GetItem<Gradient>(DisplayGradientPin.Id, out var displayGradient) && displayGradient is not null ? ContourParts.Stops(displayGradient) : null;
         List<string>? ids = Fixed is null ? ContourParts.MemberIds(access, i + 1, handle, T.Inputs[i + 1].Name, Parameters.Input(i + 1), pinned, true) : null;
-        var results = AskAndWait(access, handle, version, shown =>
+        var results = AskAndWait(access, handle, caseText, shown =>
         {
             // Reactions need no span fields, so only diagrams ask for them ahead of the diagram
             // itself.
@@ -122,7 +122,7 @@ public class DiagramComponent : DrawingResultComponent
             }
         });
         if (results is null) return;
-        var chosen = Select(access, results, version);
+        var chosen = Select(access, results, caseText);
         // Selection runs before this check so the case choice is read even while no results are
         // in.
         if (results.Tick.Length == 0) { access.AddRemark("No results", "No results yet."); return; }
@@ -156,8 +156,8 @@ public class DiagramComponent : DrawingResultComponent
         else
         {
             // Span fields are keyed by case id, or by "envelope" for the envelope.
-            var kind = chosen.Envelope ? "envelope" : chosen.Case.Id;
-            if (!results.SpanFields.TryGetValue(kind, out var map) || !map.TryGetValue(info.Key, out var spans))
+            var fieldKey = chosen.Envelope ? "envelope" : chosen.Case.Id;
+            if (!results.SpanFields.TryGetValue(fieldKey, out var map) || !map.TryGetValue(info.Key, out var spans))
             {
                 Show(access, chosen, info.Own);
                 access.AddRemark("Not in yet", DrawnResultTexts.NoActions(info.Name, chosen.Envelope));

@@ -82,7 +82,7 @@ protected override void Process(IDataAccess access)
 {
 
   // With no item, or a null one, on the first input, nothing is output and no message is added.
-  if (!access.GetIPear(0, out var escort) || escort.Item is not { } carried)
+  if (!access.GetIPear(0, out var pear) || pear.Item is not { } carried)
 
 {
 
@@ -97,7 +97,7 @@ var surface = carried as SurfaceSpec;
 if (surface is null && SurfaceMembers.IsSurface(carried))
   {
     var units = PinnedUnits.Read(access, Document);
-    surface = SurfaceMembers.Of(carried, escort.Meta, units.MetresPerUnit,
+    surface = SurfaceMembers.Of(carried, pear.Meta, units.MetresPerUnit,
       units.ToleranceM, out _, out _);
     if (surface is null)
     {
@@ -133,13 +133,13 @@ access.GetIPear (2, out var fixityPear);
 
 // Passing true reads the restraint with the edge words, so a point-only fixity gives a message and
 // not a silent default.
-var (fixity, release) = Supports.Read(SupportValues.Given(fixityPear), true, Supports.EdgeInputs[2], out string? homeMessage);
+var (fixity, release) = Supports.Read(SupportValues.Given(fixityPear), true, Supports.EdgeInputs[2], out string? fixityWarning);
 
-if (homeMessage is not null)
+if (fixityWarning is not null)
 
 {
 
-access.AddWarning(Supports.EdgeInputs[2], homeMessage);
+access.AddWarning(Supports.EdgeInputs[2], fixityWarning);
 
 }
 

@@ -80,7 +80,7 @@ public abstract class ResultCaseSelector : Component
 
 		// A missing name is passed on as null, leaving Pick to decide what that means and to warn
 		// or note.
-		var name = access.GetItem(PickIn, out string donated) ? donated : null;
+		var name = access.GetItem(PickIn, out string text) ? text : null;
 		var reduction = EnvelopeReduction.Worst;
 		if (Combinations)
 		{

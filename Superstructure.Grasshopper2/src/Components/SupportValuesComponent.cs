@@ -130,10 +130,10 @@ public sealed class SupportValuesComponent : Component, IPinCushion
     access.GetIPear(1, out var given);
     // Passing false reads the restraint with the point words.
     var fixity = Supports.Read(SupportValues.Given(given), false, Supports.PointInputs[1],
-      out string? therePlane);
-    if (therePlane is not null)
+      out string? warning);
+    if (warning is not null)
     {
-      access.AddWarning(Supports.PointInputs[1], therePlane);
+      access.AddWarning(Supports.PointInputs[1], warning);
     }
     return fixity;
   }

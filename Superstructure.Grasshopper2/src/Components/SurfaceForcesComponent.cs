@@ -81,7 +81,7 @@ public sealed class SurfaceForcesComponent : ResultComponent
   {
     var handle = ResultComponent.Handle(access);
     if (handle is null) return;
-    var branch = CaseText(access, 1);
+    var caseText = CaseText(access, 1);
 
     var pinned = PinnedUnits.Read(access, Document, this, handle);
     var units = Units(access, pinned);
@@ -90,7 +90,7 @@ public sealed class SurfaceForcesComponent : ResultComponent
 
     // ids is passed with a null-forgiving mark, but further down a null ids means every member, so
     // the asker must accept null as "all".
-    var view = AskAndWait(access, handle, branch,
+    var view = AskAndWait(access, handle, caseText,
       shown => SurfaceForceValues.Ask(Asker, handle, InstanceId,
         ids!,
         shown));
@@ -104,7 +104,7 @@ public sealed class SurfaceForcesComponent : ResultComponent
       return;
     }
 
-    var selected = Select(access, view, branch);
+    var selected = Select(access, view, caseText);
     if (selected is null) return;
     Show(access, selected, ResultKind.Uls);
 

@@ -140,9 +140,9 @@ public sealed class SurfaceMemberValuesComponent : Component, IPinCushion
 
     // The record's inputs layer over what came on: where given, each wins.
     var given = false;
-    if (access.GetItem(1, out object? boundary) && boundary is not null)
+    if (access.GetItem(1, out object? section) && section is not null)
     {
-      spec = Apply(access, Field(TableFields[0]), spec, boundary);
+      spec = Apply(access, Field(TableFields[0]), spec, section);
     }
     // Openings count as given only if at least one curve became a ring, since only then may the
     // member be redrawn.
@@ -184,9 +184,9 @@ public sealed class SurfaceMemberValuesComponent : Component, IPinCushion
     access.SetItem(0, figure, MemberValues.PieceMark(asData, SurfaceId(access)));
 
     // The outputs: the record's values as carried.
-    if ((Field(TableFields[0]).Get)(spec) is { } boundaryOut)
+    if ((Field(TableFields[0]).Get)(spec) is { } sectionOut)
     {
-      access.SetItem(1, boundaryOut);
+      access.SetItem(1, sectionOut);
     }
     if (((Field(TableFields[1]).Get)(spec) as IEnumerable<IReadOnlyList<Vec3d>>)
         is { } ringOuts)
