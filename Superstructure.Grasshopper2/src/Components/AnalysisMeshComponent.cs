@@ -72,8 +72,8 @@ public sealed class AnalysisMeshComponent : ResultComponent
     protected override void Process(IDataAccess access)
     {
         if (Handle(access) is not ModelVersion version) { return; }
-        string caseText = CaseText(access, 1);
-        double amplification = access.GetItem<double>(2, out double a) ? a : 1;
+        string caseText = CaseText(access, CaseIn);
+        double amplification = access.GetItem<double>(ScaleIn, out double a) ? a : 1;
         ResultsView? view = AskAndWait(
             access, version, caseText, c => Want(version, ResultWant.Mesh, chosen: c));
         if (view is null) { return; }

@@ -74,7 +74,7 @@ public sealed class DeformedShapeComponent : DrawingResultComponent
         {
             return;
         }
-        var name = CaseText(access, 1);
+        var name = CaseText(access, CaseIn);
         // GetItem returning false means no scale was wired; the scale is then fitted further down
         // and 1 is only a placeholder until then.
         var fit = !access.GetItem(ScaleIn, out double scale);

@@ -89,7 +89,7 @@ public class DiagramComponent : DrawingResultComponent
     protected override void Process(IDataAccess access)
     {
         if (Handle(access) is not { } handle) return;
-        var caseText = CaseText(access, 1);
+        var caseText = CaseText(access, CaseIn);
         var i = 2;
         DiagramQuantity quantity;
         if (Fixed is { } fixedValue)

@@ -98,7 +98,7 @@ public sealed class MemberForcesComponent : ResultComponent
 		if (handle is null)
 			return;
 
-		var expression = CaseText(access, 1); // Get the expression of the load case
+		var expression = CaseText(access, CaseIn); // Get the expression of the load case
 		var (members, ids) = LineMembers(access, 2, handle, T.Inputs[2].Name); // Get the members that are lines
 		var showText = ChoiceText.Read(access, 3, T.Inputs[3].Name, ResultValues.Show,
 			ValueShow.All); // Get if the Value is Forces, Moments or Both

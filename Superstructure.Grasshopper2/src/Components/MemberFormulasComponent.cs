@@ -94,7 +94,7 @@ public sealed class MemberFormulasComponent : ResultComponent
 		if (handle is null)
 			return;
 
-		var expression = CaseText(access, 1); // Get the expression of the load case
+		var expression = CaseText(access, CaseIn); // Get the expression of the load case
 		var quantityText = ChoiceText.Read(access, 2, T.Inputs[2].Name,
 			ResultQuantities.ForceChoice, DiagramQuantity.My); // Get the chosen quantity
 		if (quantityText is not { } quantity)

@@ -87,7 +87,7 @@ public sealed class ReactionsValuesComponent : ResultComponent
 		if (handle is null)
 			return;
 
-		var expression = CaseText(access, 1); // Get the expression of the load case
+		var expression = CaseText(access, CaseIn); // Get the expression of the load case
 		// The pins are read before the results are asked for, so their warnings come first.
 		var pinned = PinnedUnits.Read(access, Document, this, handle); // Read the pins before any warnings
 		var units = Units(access, pinned); // Get the selected units

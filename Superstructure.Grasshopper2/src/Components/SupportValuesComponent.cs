@@ -65,7 +65,7 @@ public sealed class SupportValuesComponent : Component, IPinCushion
   protected override void Process(IDataAccess access)
   {
     // Only a valid point makes a support; anything else ends the run without a message.
-    if (!access.GetIPear(0, out var pear)
+    if (!access.GetIPear(PointAt, out var pear)
         || ModelEntity.PointItem(pear?.Item) is not { } pointItem
         || ModelEntity.Plain(pointItem) is not Point3d point
         || !point.IsValid)
@@ -76,12 +76,12 @@ public sealed class SupportValuesComponent : Component, IPinCushion
     var (fixity, release) = Restraint(access);
 
     // An empty or invalid plane falls back to world XY, the input's default.
-    if (!access.GetItem(2, out Plane planePin) || !planePin.IsValid)
+    if (!access.GetItem(PlaneAt, out Plane planePin) || !planePin.IsValid)
     {
       planePin = Plane.WorldXY;
     }
 
-    access.GetItem(3, out string? name);
+    access.GetItem(NameAt, out string? name);
 
     SupportSpec spec;
     try
@@ -106,12 +106,12 @@ public sealed class SupportValuesComponent : Component, IPinCushion
 
     // The support travels as meta data on the point item, not as a separate object.
     var meta = SupportValues.Mark(SupportValues.Write(pear!.Meta ?? MetaData.Empty, spec, point));
-    access.SetItem(0, pointItem, MemberValues.PieceMark(meta, SupportId(access)));
+    access.SetItem(SupportOut, pointItem, MemberValues.PieceMark(meta, SupportId(access)));
 
     // The support's plane at its point, spanned by the first two axes of its own plane.
     var (xAxis, yAxis, _) = SupportPlanes.Axes(spec.Plane);
     // Output plane sits at the point in model units, not in metres.
-    access.SetItem(1, new Plane(point, new Vector3d(xAxis.X, xAxis.Y, xAxis.Z),
+    access.SetItem(PlaneOut, new Plane(point, new Vector3d(xAxis.X, xAxis.Y, xAxis.Z),
       new Vector3d(yAxis.X, yAxis.Y, yAxis.Z)));
   }
 
@@ -119,7 +119,7 @@ public sealed class SupportValuesComponent : Component, IPinCushion
 
   private Guid SupportId(IDataAccess access)
   {
-    var at = access.CoverageOut(0);
+    var at = access.CoverageOut(SupportOut);
     return MemberValues.IdAt(InstanceId, at.TwigIndex, at.ItemIndex);
   }
 
@@ -127,7 +127,7 @@ public sealed class SupportValuesComponent : Component, IPinCushion
 
   private static (SupportFixity Fixity, RestraintRelease? Release) Restraint(IDataAccess access)
   {
-    access.GetIPear(1, out var given);
+    access.GetIPear(RestraintAt, out var given);
     // Passing false reads the restraint with the point words.
     var fixity = Supports.Read(SupportValues.Given(given), false, Supports.PointInputs[1],
       out string? warning);

@@ -81,7 +81,7 @@ public sealed class SurfaceForcesComponent : ResultComponent
   {
     var handle = ResultComponent.Handle(access);
     if (handle is null) return;
-    var caseText = CaseText(access, 1);
+    var caseText = CaseText(access, CaseIn);
 
     var pinned = PinnedUnits.Read(access, Document, this, handle);
     var units = Units(access, pinned);

@@ -90,7 +90,7 @@ public sealed class SurfaceMemberValuesComponent : Component, IPinCushion
     var meta = MetaData.Empty;
     SurfaceSpec? piped = null;
     var fromSubD = false;
-    if (access.GetIPear(0, out var input) && input.Item is { } body)
+    if (access.GetIPear(SurfaceAt, out var input) && input.Item is { } body)
     {
       if (body is SubD subD)
       {
@@ -140,19 +140,19 @@ public sealed class SurfaceMemberValuesComponent : Component, IPinCushion
 
     // The record's inputs layer over what came on: where given, each wins.
     var given = false;
-    if (access.GetItem(1, out object? section) && section is not null)
+    if (access.GetItem(SectionAt, out object? section) && section is not null)
     {
       spec = Apply(access, Field(TableFields[0]), spec, section);
     }
     // Openings count as given only if at least one curve became a ring, since only then may the
     // member be redrawn.
-    if (access.GetTwig<object>(2, out var rings) && rings is not null && rings.ItemCount > 0
+    if (access.GetTwig<object>(OpeningsAt, out var rings) && rings is not null && rings.ItemCount > 0
         && Rings(access, rings.Items, scale, units.ToleranceM) is { } openingItems)
     {
       given = true;
       spec = Apply(access, Field(TableFields[1]), spec, openingItems);
     }
-    if (access.GetItem(3, out object? details) && details is not null)
+    if (access.GetItem(DetailsAt, out object? details) && details is not null)
     {
       spec = Apply(access, Field(TableFields[2]), spec, details);
     }
