@@ -86,7 +86,7 @@ internal static class SectionOutlines
         if (!AppWait.ReachApp(asker, factory, identity)) return null;
 
         var answers = AppWait.Value(asker,
-            Task.Run(() => missing.Select(s => SectionPropertiesComponent.Ask(factory, identity, s)).ToList()),
+            Task.Run(() => missing.Select(s => SectionPropertyOutputs.Ask(factory, identity, s)).ToList()),
             "reading the sections' outlines");
         // A null answer list means the wait gave no result, and nothing is stored.
         if (answers is null) return null;

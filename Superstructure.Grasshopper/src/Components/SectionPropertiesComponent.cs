@@ -98,7 +98,7 @@ public sealed class SectionPropertiesComponent : GH_Component
         {
             if (!AppWait.ReachApp(this, factory, identity)) return;
             // A null answer means the wait ended without a value, so nothing is cached or shown.
-            answer = AppWait.Value(this, Task.Run(() => Ask(factory, identity, section)), "calculating the section's properties");
+            answer = AppWait.Value(this, Task.Run(() => SectionPropertyOutputs.Ask(factory, identity, section)), "calculating the section's properties");
             if (answer is null) return;
             // Failed answers are never cached, so a later solve asks again once the app can
             // answer.
@@ -130,8 +130,7 @@ public sealed class SectionPropertiesComponent : GH_Component
     {
         // A bare designation or a catalogue profile needs the property tables first.
         bool needsTables = (section.Designation is not null && section.Profile is null)
-            || (section.Profile is { Shape: ProfileShape.Catalogue, Size: { Catalog: 0 } })
-            || (section.Designation is not null && section.Profile is { Shape: ProfileShape.Catalogue, Size: null });
+            || (section.Profile is { Shape: ProfileShape.Catalogue, Size: { Catalog: 0 } });
         // Tables are fetched only when needed, since a full profile is calculated on its own.
         var prior = needsTables
             ? factory.PropertyTables(identity, Timeout.InfiniteTimeSpan)
