@@ -17,15 +17,15 @@ public static class SurfaceMemberObject
         var problems = new List<string>();
         // Only the offset's Z survives, since a surface moves along its normal alone; a nonzero X
         // or Y is reported just below.
-        var out2 = s with { OffsetM = d.OffsetM.Z, Name = d.Label };
+        var result = s with { OffsetM = d.OffsetM.Z, Name = d.Label };
         if (d.OffsetM.X != 0.0 || d.OffsetM.Y != 0.0)
             problems.Add("a surface member's offset is along its normal only; x and y are left out.");
         if (d.RotationRad != 0.0)
             problems.Add("a surface member faces the way its surface is given and has no rotation; left out.");
-        out2 = out2 with { MeshSizeM = d.MeshSizeM, MeshMethod = d.MeshMethod };
+        result = result with { MeshSizeM = d.MeshSizeM, MeshMethod = d.MeshMethod };
         // An unset stability, span mode, span or span angle is written as its type's default
         // rather than left as it was, so each edit replaces all four.
-        out2 = out2 with { Stability = d.Stability.GetValueOrDefault(),
+        result = result with { Stability = d.Stability.GetValueOrDefault(),
             SpanMode = d.SpanMode.GetValueOrDefault(),
             Span = d.Span.GetValueOrDefault(),
             SpanAngleRad = d.SpanAngleRad.GetValueOrDefault() };
@@ -33,7 +33,7 @@ public static class SurfaceMemberObject
         // steps matters.
         if (d.SpanMode == SpanModeChoice.Cantilever)
         {
-            out2 = out2 with { SpanMode = SpanModeChoice.Auto };
+            result = result with { SpanMode = SpanModeChoice.Auto };
             problems.Add("a surface member has no cantilever span mode (its deflection is measured against its supported edges); auto is used.");
         }
         if (d.ReferencePoint is { } rp && rp != ReferencePointKind.Centroid)
@@ -44,19 +44,19 @@ public static class SurfaceMemberObject
         if (d.Type is { } t)
         {
             var kind = MemberTypes.SurfaceKindOf(t);
-            if (kind is { } k) out2 = out2 with { TypeAuto = false, Kind = k };
+            if (kind is { } k) result = result with { TypeAuto = false, Kind = k };
             else
             {
-                out2 = out2 with { TypeAuto = true };
+                result = result with { TypeAuto = true };
                 problems.Add($"a {MemberTypes.Name(t)} is a line member's type; a surface member is a slab, wall, plate or deep beam, so its type is auto.");
             }
         }
-        else out2 = out2 with { TypeAuto = true };
+        else result = result with { TypeAuto = true };
         // Partial lets the caller keep the surface with the valid parts applied even though the
         // edit failed.
         if (problems.Count > 0)
-            throw new FieldException(string.Join(" ", problems)) { Partial = out2 };
-        return out2;
+            throw new FieldException(string.Join(" ", problems)) { Partial = result };
+        return result;
     }
 
     /// <summary>Type auto: the type follows the surface; the default section must fit the kind after the edit.</summary>

@@ -221,12 +221,12 @@ internal static class AppWait
       return false;
     // Only the one that asks first schedules the separation, whatever the
     // documents involved: see Separations.
-    var doc0 = DocumentNamespace.Top(doc);
+    var top = DocumentNamespace.Top(doc);
     // The check and add happen as one step, so two components asking at once cannot both schedule
     // a separation.
     lock (Separations)
     {
-      if (Separations.TryGetValue(doc0, out var separation))
+      if (Separations.TryGetValue(top, out var separation))
       {
         separation.Waiting?.Add(c);
         // After the scheduled solution has taken the list, Waiting is null: the component is not
@@ -235,11 +235,11 @@ internal static class AppWait
       }
       var pending = new Separation();
       pending.Waiting.Add(c);
-      Separations.Add(doc0, pending);
+      Separations.Add(top, pending);
     }
     // Scheduled on the top document one millisecond on, so the separation runs outside the
     // solution that asked.
-    doc0.ScheduleSolution(1, _ =>
+    top.ScheduleSolution(1, _ =>
     {
       // Emptied under the lock, so a question asked after this point is
       // not added to these.
@@ -247,23 +247,23 @@ internal static class AppWait
       lock (Separations)
       {
         // The entry added above is found here; GetOrCreateValue only guards against its loss.
-        var separation = Separations.GetOrCreateValue(doc0);
+        var separation = Separations.GetOrCreateValue(top);
         // Null when the list was already taken; an empty list then expires nothing.
         waiting = separation.Waiting ?? new();
         separation.Waiting = null;
       }
-      DocumentNamespace.Renew(doc0);
+      DocumentNamespace.Renew(top);
       foreach (var asked in waiting)
       {
         // A model component outside the top document asked under the
         // namespace that has just been renewed, and takes the new one.
-        if (asked is ModelComponent model && model.OnPingDocument() != doc0)
+        if (asked is ModelComponent model && model.OnPingDocument() != top)
           model.RenewNamespace();
         asked.ExpireSolution(false);
         var above = asked.OnPingDocument();
         // Each nested document's owner is expired up to the top, so the enclosing objects
         // recompute too; an owner that is not active ends the climb.
-        while (above is not null && above != doc0)
+        while (above is not null && above != top)
         {
           if (above.Owner is not IGH_ActiveObject owner)
             break;

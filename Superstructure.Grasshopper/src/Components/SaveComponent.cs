@@ -88,7 +88,7 @@ public sealed class SaveComponent : GH_Component
             // message below.
             saver.Source = opened;
         }
-        if (saver.Last is not { } report2)
+        if (saver.Last is not { } last)
         {
             if (saver.Changes.Unchanged)
             {
@@ -97,18 +97,18 @@ public sealed class SaveComponent : GH_Component
             }
             return;
         }
-        if (report2.Error is null)
+        if (last.Error is null)
         {
             AddRuntimeMessage(GH_RuntimeMessageLevel.Remark,
-                saver.Source is { } src ? ModelFile.SavedTo(src, report2.Where) : ModelFile.SavedAs(ModelFile.IsUrl(dest) ? dest : report2.Where));
+                saver.Source is { } src ? ModelFile.SavedTo(src, last.Where) : ModelFile.SavedAs(ModelFile.IsUrl(dest) ? dest : last.Where));
         }
-        else if (NothingToSave(report2))
+        else if (NothingToSave(last))
         {
             AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Nothing to save: the model is the same as where it was opened from.");
         }
         else
         {
-            AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, $"Not saved: {report2.Error}");
+            AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, $"Not saved: {last.Error}");
         }
     }
 
