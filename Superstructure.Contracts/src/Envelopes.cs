@@ -4,7 +4,7 @@ namespace Superstructure.Contracts;
 /// Envelopes of analysis results. Displacements are vectors, so a two-sided envelope cannot be taken
 /// component by component without breaking the triangles and the ground. Two reductions are built
 /// here, each honest at its point (IntegrityAndGovernance §Envelopes):
-/// Worst is the point's greater magnitude over the two ends — the reduction a design check reads a
+/// Worst is the point's value of greater magnitude over the two ends, at its sign — the reduction a design check reads a
 /// combination over (EC0 §6.4.3.2: the unfavourable value), so the design view's continuous surface
 /// never dips under the contour banding's own value at the same point;
 /// Max is the two computed ends overlaid — the solver's own enclosure, so no value is invented and
@@ -12,16 +12,15 @@ namespace Superstructure.Contracts;
 /// </summary>
 public static class Envelopes
 {
-    /// <summary>The greater magnitude of the two values at each point. The arrays are taken at their common length, since two ends can carry differently many points. An empty input gives an empty envelope.</summary>
+    /// <summary>The value of greater magnitude of the two at each point, at its own sign. The arrays are taken at their common length, since two ends can carry differently many points. An empty input gives an empty envelope.</summary>
     public static float[] Worst(float[] max, float[] min)
     {
         // Two ends can carry differently many points; only the shared part is compared, so 5 and 3
         // values give 3.
         var count = Math.Min(max.Length, min.Length);
         var result = new float[count];
-        // The magnitude is kept without its sign, so max 2 and min -5 give 5; the result is never
-        // negative.
-        for (var i = 0; i < count; i++) result[i] = Math.Max(Math.Abs(max[i]), Math.Abs(min[i]));
+        // The sign is kept and a tie goes to max, so max 2 and min -5 give -5.
+        for (var i = 0; i < count; i++) result[i] = Math.Abs(max[i]) >= Math.Abs(min[i]) ? max[i] : min[i];
         return result;
     }
 
@@ -48,7 +47,7 @@ public static class Envelopes
     {
         var count = Math.Min(max.Count, min.Count);
         var result = new double[count];
-        // Unlike Worst, the sign is kept and a tie goes to max, so max 3 and min -3 give 3.
+        // As in Worst, the sign is kept and a tie goes to max, so max 3 and min -3 give 3.
         for (var i = 0; i < count; i++) result[i] = Math.Abs(max[i]) >= Math.Abs(min[i]) ? max[i] : min[i];
         return result;
     }

@@ -707,6 +707,23 @@ public class AppTests
         Assert.True(light.Top > 0);
         Assert.True(heavy.Top > light.Top * 1.5, $"{light.Top} then {heavy.Top}");
         Assert.True(heavy.Lines > light.Lines);
+
+        // The worst envelope of the sag keeps its sign: the slab deflects down, so no value is above 0.
+        var (sag, slab) = Slab<ContourComponent>(2);
+        var combination = new CombinationComponent();
+        combination.Give("Name", "SLS 1");
+        combination.Give("Kind", "SLS");
+        combination.Give("Cases", "Live");
+        combination.Give("Factors", 1.0);
+        sag.Document!.Add(combination);
+        sag.Document.Connect(combination.Parameters.Output(0), slab.In("Loads"));
+        sag.Give("Quantity", "Uz");
+        sag.Give("Result case", "Envelope");
+        sag.Document.Solve();
+        sag.NoErrors();
+        var tags = sag.Out("Legend tags").Select(p => double.Parse(((string)p!.Item!).Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture)).ToList();
+        Assert.True(tags.Min() < 0, string.Join(", ", tags));
+        Assert.True(tags.Max() <= 0, string.Join(", ", tags));
     }
 
     [Fact]
