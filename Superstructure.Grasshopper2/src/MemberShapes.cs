@@ -31,17 +31,15 @@ internal static class MemberShapes
         if (carried && MemberValues.CarriesSurfaceValues(meta))
         {
             var net = SubDReading.Net(s, scale);
-            var part = 0;
 
-            // One shape per face; the faces without an outline say why.
-            var read = net.FaceOutlines(toleranceM, out _);
-            foreach (var o in read)
-                shapes.Add(new ItemShape(ShapeKind.SurfaceMember,
-                    SurfaceMembers.OfOutline(o, carriedMeta), Values: carried, Part: ++part));
-            // The faces past the read outlines are the ones that gave none, so each still gets a
-            // shape and keeps the part count equal to the face count.
-            for (var i = read.Count; i < net.Faces.Count; i++)
-                shapes.Add(new ItemShape(ShapeKind.SurfaceMember, Why: "the face is not planar", Values: carried, Part: ++part));
+            // One shape per face, its part the face's own number; a face without an outline says why.
+            for (var i = 0; i < net.Faces.Count; i++)
+            {
+                var read = (net with { Faces = [net.Faces[i]] }).FaceOutlines(toleranceM, out var notPlanar);
+                shapes.Add(read.Count > 0
+                    ? new ItemShape(ShapeKind.SurfaceMember, SurfaceMembers.OfOutline(read[0], carriedMeta), Values: carried, Part: i + 1)
+                    : new ItemShape(ShapeKind.SurfaceMember, Why: notPlanar > 0 ? SubDReading.NotPlanar : "the face encloses no area", Values: carried, Part: i + 1));
+            }
 
             return shapes;
         }

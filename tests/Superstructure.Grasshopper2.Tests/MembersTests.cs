@@ -3,6 +3,7 @@ using Grasshopper2.Data.Meta;
 using Rhino.Geometry;
 using Superstructure.Contracts;
 using Superstructure.Grasshopper2.Components;
+using Superstructure.Rhino;
 
 namespace Superstructure.Grasshopper2.Tests;
 
@@ -112,6 +113,25 @@ public class MembersTests
         Assert.Equal(200, support.Surface.Section!.ThicknessMm, 9);
         var spring = Assert.IsType<ElasticFoundationSpec>(foundation.Item("Support"));
         Assert.Equal(8000e3, spring.KsNm3, 3);
+    }
+
+    [Fact]
+    public void EachFaceOfASubDIsTheSurfaceMemberOfItsOwnPart()
+    {
+        var surface = new SurfaceMemberValuesComponent();
+        surface.Give("Surface member", Slab);
+        Host.Place(surface).Solve();
+        // A square tube of four faces; one corner of its first face is pushed out, so the two faces at it are not planar.
+        var tube = SubD.CreateFromCylinder(new Cylinder(new Circle(Plane.WorldXY, 2), 3), 4, 1,
+            SubDEndCapStyle.None, SubDEdgeTag.Crease, SubDComponentLocation.ControlNet);
+        var corner = tube.Faces.First().VertexAt(0);
+        var at = corner.ControlNetPoint;
+        corner.SetControlNetPoint(at + new Vector3d(at.X, at.Y, 0), true);
+        var net = SubDReading.Net(tube, 1);
+
+        var shapes = MemberShapes.Many(tube, surface.Out("Surface member").Single()!.Meta!, 1, 0.001);
+        Assert.Equal(Enumerable.Range(1, 4), shapes.Select(s => s.Part));
+        Assert.Equal(net.Faces.Select(f => f.Contains(net.Faces[0][0]) ? SubDReading.NotPlanar : null), shapes.Select(s => s.Why));
     }
 
     [Fact]
